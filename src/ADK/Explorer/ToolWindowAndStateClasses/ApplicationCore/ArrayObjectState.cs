@@ -1,0 +1,45 @@
+using System;
+using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Registration;
+using ELDENIA.ADK.UI.Services;
+
+namespace ELDENIA.ADK.UI.States
+{
+#pragma warning disable CA1062 // Validate arguments of public methods
+#pragma warning disable CA1063 // Implement IDisposable correctly
+#pragma warning disable CA1307 // Specify StringComparison
+#pragma warning disable CA2100 // Review SQL queries for security vulnerabilities
+#pragma warning disable CA2119 // Seal methods that satisfy private interfaces
+	[State]
+    public class ArrayObjectState : StateObject
+    {
+        bool m_bIsArray;
+        string m_sID;
+
+        public ArrayObjectState(BCExplorerBase bc, string sID, bool bIsArray) : base(bc)
+        {
+            m_sID = sID;
+            m_bIsArray = bIsArray;
+        }
+
+        public bool bIsArrayItem
+        {
+            set
+            {
+                m_bIsArray = value;
+            }
+            get
+            {
+                return m_bIsArray;
+            }
+        }
+
+        public string sOptID
+        {
+            get
+            {
+                return m_sID;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ELDENIA.ADK.UI.BusinessClasses
+{
+	using System.Collections;
+
+	public interface IBCComparable
+	{
+		IComparer Comparer
+		{
+			get;
+		}
+	}
+}
