@@ -1,6 +1,4 @@
 using System;
-using Core;
-using ELDENIA.DataStore.Common;
 using System.Windows.Forms;
 using ComCtrlsNet;
 using ELDENIA.ADK.UI.Editors;

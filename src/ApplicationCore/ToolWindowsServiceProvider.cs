@@ -4,13 +4,8 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Diagnostics;
 using WindowStyles;
-using Timberline.Global;
-using Timberline.CRegistry;
 using System.ComponentModel;
 using ComCtrlsNet;
-using ResourceKeys;
-using CommandKeys;
-using ApplicationKeys;
 
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.Registration;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Timberline.CRegistry;
 using ELDENIA.ADK.UI.Services;
 
 namespace ELDENIA.ADK.UI.ToolWindows

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.DataClasses;
 using System.Xml.Serialization;
 using System.Collections;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -49,7 +48,7 @@ namespace ELDENIA.ADK.UI
         /// <returns><see cref="ELDENIA.ADK.UI.DataItem"/> object which represents the data of the business class object</returns>
         public static DataItem CreateDataItem(BCBase objectRef)
         {
-            if (objectRef != null && objectRef.Status == ELDENIA.ADK.UI.BusinessClasses.AvailabilityStatus.Regular)
+            if (objectRef != null && objectRef.Status == BusinessClassStatus.Valid)
             {
                 CDataAccessServiceProvider sp = (CDataAccessServiceProvider)CServiceManager.Instance.Services[typeof(CDataAccessServiceProvider)];
                 string packageID = sp.GetPackageIdByDataClass(objectRef.UnderlyingData.GetType().FullName);

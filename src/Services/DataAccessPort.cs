@@ -6,7 +6,6 @@ namespace ELDENIA.ADK.UI.Services
     using ELDENIA.ADK.UI.BusinessClasses;
     using ELDENIA.ADK.UI.Diagnostics;
     using ELDENIA.ADK.UI.States;
-    using ELDENIA.ADK.UI.DataClasses;
     using System.Xml.Serialization;
 
     public class IntegrationDataAccessPort : DataAccessPort
@@ -151,9 +150,9 @@ namespace ELDENIA.ADK.UI.Services
             }
         }
 
-        protected override DataAccessPort.EditMode GetDefaultDocumentAccessMode(FileInfo document)
+        protected override EditMode GetDefaultDocumentAccessMode(FileInfo document)
         {
-            return DataAccessPort.EditMode.ReadOnly;
+            return EditMode.ReadOnly;
         }
 
         protected override void AfterOpenDocument(bool statesNotification)

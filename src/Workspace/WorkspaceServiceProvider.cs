@@ -7,22 +7,17 @@ using System.Windows.Forms;
 
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Controls;
 using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Layouts;
 using ELDENIA.ADK.UI.Macros;
 using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.StartUp;
 using ELDENIA.ADK.UI.States;
 using ELDENIA.ADK.UI.Workspace;
 using ELDENIA.ADK.UI.Services;
 
-using ELDENIA.ADK.UI.Resources;
 using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.Database;
 
 using ELDENIA.DataStore;
-using ELDENIA.DataStore.Schema;
 
 namespace ELDENIA.ADK.UI.Services
 {

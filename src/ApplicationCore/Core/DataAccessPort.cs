@@ -644,7 +644,7 @@ namespace ELDENIA.ADK.UI.Services
                     ok = false;
                 }
 
-                if (!ok || bcRoot.Status != BCRootBase.ERootStatus.excOk)
+                if (!ok || bcRoot.Status != BusinessClassStatus.Valid)
                 {
                     CReports.ReportError(new Exception(m_Resources.ApplicationResources.GetString("DataAccess.DocumentCreationFailed_DataIntegrity").Replace("$document$", newDocumentFile.FullName)));
                     IsLoadedInternal = false;
@@ -715,7 +715,7 @@ namespace ELDENIA.ADK.UI.Services
                     ok = false;
                 }
 
-                if (ok && bcRoot.Status == BCRootBase.ERootStatus.excOk)
+                if (ok && bcRoot.Status == BusinessClassStatus.Valid)
                 {
                     // requested access could not be granted
                     if (!m_DocumentRoot.IsReadOnly != writeAccessRequested)

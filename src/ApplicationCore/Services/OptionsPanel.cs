@@ -349,7 +349,7 @@ namespace ELDENIA.ADK.UI.Services
         {
             switch (optionItem.DataSource)
             {
-                case OptionItemDataSource.XmlDocument:
+                case OptionItemDataSource.LocalSettings:
                     {
                         XmlDocument doc = xmlLocalSettingsFragment.OwnerDocument;
                         XmlNode optionItemNode = doc.CreateNode(XmlNodeType.Element, NODE_ITEM, "");
@@ -387,7 +387,7 @@ namespace ELDENIA.ADK.UI.Services
             object val;
             switch (optionItem.DataSource)
             {
-                case OptionItemDataSource.XmlDocument:
+                case OptionItemDataSource.LocalSettings:
                 {
                         XmlNode itemNode = xmlLocalSettingsFragment.SelectSingleNode("item[@id='" + optionItem.DataID + "']");
                         if (itemNode != null)

@@ -1,7 +1,6 @@
 namespace ELDENIA.ADK.UI
 {
     using ComCtrlsNet;
-    using ELDENIA.DataStore.Common;
     using ELDENIA.ADK.UI.Services;
     using ELDENIA.ADK.UI.States;
     using System;

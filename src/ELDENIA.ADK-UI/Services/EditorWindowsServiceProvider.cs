@@ -650,7 +650,7 @@ namespace ELDENIA.ADK.UI.Services
             this.Layouts.Clear();
             foreach (Layout layout in m_wsp.Layouts)
             {
-                if (layout.LayoutType == LayoutType.Visual || layout.LayoutType == LayoutType.DataState)
+                if (layout.LayoutType == LayoutType.Editor || layout.LayoutType == LayoutType.DataState)
                 {
                     this.Layouts.Add(layout);
                 }

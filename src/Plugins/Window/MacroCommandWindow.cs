@@ -52,7 +52,7 @@ namespace ELDENIA.ADK.UI.Workspace
                 MacroCommandAttr loc = Attributes[_location];
                 if (ed != null && attrObj != null)
                 {
-                    NodeBase n = CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.GetObjectByID(attrObj.Value);
+                    object n = CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.GetObjectByID(attrObj.Value);
                     if (n != null)
                     {
                         BCObjectBase bc = CDataAccessServiceProvider.Instance.CreateBusinessClass(n) as BCObjectBase;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections.Specialized;
 using System.Diagnostics;
@@ -8,7 +9,6 @@ using System.Windows.Forms;
 
 using ComCtrlsNet;
 
-using ELDENIA.ADK.Utility;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Layouts;
 using ELDENIA.ADK.UI.Registration;

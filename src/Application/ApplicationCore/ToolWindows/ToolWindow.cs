@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Reflection;
 
-using ELDENIA.ADK.Constants;
-using ELDENIA.ADK.Specialized;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.Constants;
 using ELDENIA.ADK.UI.Layouts;

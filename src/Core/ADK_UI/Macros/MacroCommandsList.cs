@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using ELDENIA.ADK.Registration;
+using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK;
 
 namespace ELDENIA.ADK.UI.Macros

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using ELDENIA.Arena.Windows.Base;
+using ELDENIA.ADK.UI.Registration;
 
 namespace ELDENIA.ADK.UI.Dialogs
 {
@@ -169,7 +169,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 					CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package[@id='" + packageID + "']/documentManagements/documentManagement/documentExtensions/documentExtension");
 					foreach(CRegistryNode node in nodes)
 					{
-						DocumentExtensionInfo extension = ELDENIA.ADK.UI.Registration.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
+						DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
 						if (categories != null)
 						{
 							foreach(ELDENIA.ADK.UI.Registration.DocumentExtensionCategory category in categories)
@@ -196,7 +196,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 				CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package/documentManagements/documentManagement/documentExtensions/documentExtension");
 				foreach(CRegistryNode node in nodes)
 				{
-					DocumentExtensionInfo extension = ELDENIA.ADK.UI.Registration.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
+					DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
 					if (categories.Length > 0)
 					{
 						foreach(ELDENIA.ADK.UI.Registration.DocumentExtensionCategory category in categories)
@@ -220,7 +220,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 			CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package/documentManagements/documentManagement[@integrationPackage='" + iPackageID + "']/documentExtensions/documentExtension");
 			foreach(CRegistryNode node in nodes)
 			{
-				DocumentExtensionInfo extension = ELDENIA.ADK.UI.Registration.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
+				DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
 				if (categories != null)
 				{
 					foreach(ELDENIA.ADK.UI.Registration.DocumentExtensionCategory category in categories)

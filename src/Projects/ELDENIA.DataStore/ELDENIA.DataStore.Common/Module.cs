@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using SysCAD.Protocol;
 using System.Diagnostics.CodeAnalysis;
-using SysCAD.Interface;
 using Microsoft.Win32;
 
 namespace ELDENIA.ADK {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ELDENIA.ADK.UI;
-using ELDENIA.ADK.UI.Loader;
 using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.BusinessClasses;
 

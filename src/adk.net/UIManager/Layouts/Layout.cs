@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Serialization;
 using ELDENIA.ADK.UI.Layouts;
 
 namespace ELDENIA.ADK.UI.Workspace

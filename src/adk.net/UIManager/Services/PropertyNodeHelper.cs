@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Locking;
 
 namespace ELDENIA.ADK.UI.Services
 {

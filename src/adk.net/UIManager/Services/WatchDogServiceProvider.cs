@@ -122,7 +122,7 @@ namespace ELDENIA.ADK.UI.Services
         }
 	    public void SetDirty(object sender, EventArgs e)
         {
-            EditorWindowsServiceProvider.EWCollection ewc = EditorWindowsServiceProvider.Instance.EditorWindows;
+            EditorWindowsCollection ewc = EditorWindowsServiceProvider.Instance.EditorWindows;
             foreach (EditorWindow ew in ewc)
             {
                 ew.Dirty = true;

@@ -362,7 +362,7 @@ namespace ELDENIA.ADK.UI.Services
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 				var assembly = ReflectionHelper.ProbeAssembly(localSettingsTemplate.Attributes["assembly"]);
-				doc.Load(ELDENIA.ADK.UI.Resources.ResourceHelper.GetManifestResourceStream(
+				doc.Load(ELDENIA.ADK.UI.ResourceHelper.GetManifestResourceStream(
 						assembly,
 						localSettingsTemplate.Attributes["name"]));
 				return doc.FirstChild.InnerXml;

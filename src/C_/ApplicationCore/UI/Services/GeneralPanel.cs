@@ -6,9 +6,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using ELDENIA.ADK.IO;
 using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.Utilities;
 using System.ComponentModel;
 using System.IO;
 

@@ -2,9 +2,6 @@ using System;
 using System.Xml;
 using System.Windows.Forms;
 
-using ADK;
-using ADK.SchemaUtil;
-using ELDENIAControls.Controls;
 
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.Registration;

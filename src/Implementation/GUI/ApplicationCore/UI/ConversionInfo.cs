@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO; // For Path class
 
-using ELDENIA.ADK.UI.Management;
 
 namespace ELDENIA.ADK.UI
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Resources;
 using System.Runtime.InteropServices;
 
-using ELDENIA.DataStore.Common.Interfaces;
 
 namespace ELDENIA.ADK.UI
 {

@@ -4,9 +4,6 @@ using System.Windows.Forms;
 
 using ELDENIA.ADK.UI.Services;
 
-using SysCAD.Interface;
-using SysCAD.Log;
-using SysCAD.Protocol;
 using ELDENIA.ADK.UI.States;
 
 namespace ELDENIA.ADK.UI

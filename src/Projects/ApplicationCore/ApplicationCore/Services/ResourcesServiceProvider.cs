@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.States;
 
-using CORESYSCADLib;
 
 namespace ELDENIA.ADK.UI.Services
 {

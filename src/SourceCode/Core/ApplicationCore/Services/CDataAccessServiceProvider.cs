@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using ELDENIA.DataStore.Common;
 using ELDENIA.DataStore.Engine;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.BusinessClasses;

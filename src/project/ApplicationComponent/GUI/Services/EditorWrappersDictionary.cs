@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using ELDENIA.ADK.UTI;
 
 namespace ELDENIA.ADK.UI.Services
 {

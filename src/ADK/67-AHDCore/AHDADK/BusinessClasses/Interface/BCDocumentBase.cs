@@ -81,7 +81,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 				//-------------------------------------- end
 
 				//-------------------------------------- Check if document ID matches.
-				if(status == BusinessClassStatus.OK)
+				if(status == BusinessClassStatus.Valid)
 				{
 					if(this.GetDataObjectDocumentID() != DocumentManagementBase.GetDocumentID(this.File.FullName))
 						status = BusinessClassStatus.InvalidIdentity;
@@ -182,7 +182,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		{
 			get
 			{
-				return (this.Status == BusinessClassStatus.OK && (File.Attributes & FileAttributes.ReadOnly) == 0);
+				return (this.Status == BusinessClassStatus.Valid && (File.Attributes & FileAttributes.ReadOnly) == 0);
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 			get
 			{
 				string strRet = null;
-				if(this.Status != BusinessClassStatus.OK)
+				if(this.Status != BusinessClassStatus.Valid)
 					strRet = (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledInvalid") + this.PrefixIconToolTip;
 				else if((File.Attributes & FileAttributes.ReadOnly) != 0)
 					strRet = (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledReadOnly");

@@ -28,7 +28,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		/// <param name="ID"></param>
 		public virtual object GetObjectByID(string ID)
 		{
-			if(Status == BusinessClassStatus.OK && RootData != null)
+			if(Status == BusinessClassStatus.Valid && RootData != null)
 				return RootData.GetObjectByID(ID);
 
 			return null;

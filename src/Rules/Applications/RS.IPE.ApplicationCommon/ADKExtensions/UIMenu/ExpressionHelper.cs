@@ -2,11 +2,9 @@ using System;
 using System.Windows.Forms;
 
 // Core project
-using ELDENIA.DataStore.Common;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.States;
 using ELDENIA.ADK.UI.Commands;
-using EabComponentRefNm = ComCtrlsNet.EabComponentRefNm;
 
 namespace ELDENIA.ADK.UI
 {

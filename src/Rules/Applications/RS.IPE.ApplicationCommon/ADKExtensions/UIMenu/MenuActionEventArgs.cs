@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 // Core project
-using ELDENIA.DataStore.Common;
 
 namespace ELDENIA.ADK.UI
 {

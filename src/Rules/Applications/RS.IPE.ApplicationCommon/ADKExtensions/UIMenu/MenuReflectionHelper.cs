@@ -1,6 +1,5 @@
 using System.Reflection;
 using System.Windows.Forms;
-using ELDENIA.DataStore.Common;
 
 namespace ELDENIA.ADK.UI
 {

@@ -1,0 +1,40 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.States;
+using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Registration;
+using ELDENIA.ADK.UI.Editors;
+using ELDENIA.ADK.UI.ToolWindows;
+using ELDENIA.ADK.UI.Layouts;
+using ELDENIA.ADK.UI.Commands;
+using ELDENIA.ADK.UI.Diagnostics;
+using ELDENIA.ADK.UI.Logging;
+using ELDENIA.ADK.UI.Navigation;
+using ELDENIA.ADK.UI.Constants;
+using ELDENIA.ADK.UI.Dialogs;
+using ELDENIA.ADK.UI.VirtualDataClasses;
+using ELDENIA.DataStore.Engine;
+using ComCtrlsNet;
+
+namespace ELDENIA.ADK.UI
+{
+	public abstract class ExpressionChecker
+	{
+		public bool EvaluateExpression(string expression, bool defaultValue, bool evaluate, bool handleExceptions) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateStateValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateServiceValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateCommandValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateToolWindowValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateManagementValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		protected virtual object EvaluateResourceValue(string name, bool evaluate) { throw new NotImplementedException("area E"); }
+		public static string[] StatesList(string expression) { throw new NotImplementedException("area E"); }
+	}
+}
