@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 
+using ELDENIA.ADK.UI.Commands;
+
 namespace ELDENIA.ADK.UI
 {
 	static class Program
@@ -8,6 +10,15 @@ namespace ELDENIA.ADK.UI
 		[STAThread]
 		static void Main(string[] args)
 		{
+			new ApplicationCommands(args);
+			try
+			{
+				using (CServiceManager manager = new CServiceManager())
+					Application.Run(manager.Parent);
+			}
+			catch (StopManagerExecutionException)
+			{
+			}
 		}
 	}
 }

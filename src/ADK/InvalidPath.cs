@@ -16,7 +16,9 @@ namespace ELDENIA.ADK.UI
 		{
 			ArrayList chars = new ArrayList();
 			chars.AddRange(Path.GetInvalidPathChars());
-			chars.AddRange(new char[] {'?', '*', '/'});
+			chars.AddRange(new char[] {'?', '*'});
+			if (Path.DirectorySeparatorChar != '/')
+				chars.Add('/');
 			m_invalidChars = (char[])chars.ToArray(typeof(char));
 		}
 

@@ -1,39 +1,66 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI
 {
+	/// <summary>
+	/// Finds assemblies and types by name and creates instances through reflection.
+	/// </summary>
 	public static class ReflectionHelper
 	{
-		public static Type GetTypeFromAssembly(string typeFullName) { throw new NotImplementedException("area A"); }
-		public static Type GetTypeFromAssembly(string assemblyName, string typeName) { throw new NotImplementedException("area A"); }
-		public static object CreateInstance(Type type, object[] args) { throw new NotImplementedException("area A"); }
-		public static Assembly ProbeAssembly(string assemblyName) { throw new NotImplementedException("area A"); }
-		public static bool ImplementsInterface(Type type, string interfaceFullName) { throw new NotImplementedException("area A"); }
-		public static bool InheritsClass(Type type, Type baseType) { throw new NotImplementedException("area A"); }
-		public static object GetFieldValue(string fieldName, object instance, Type declaringType) { throw new NotImplementedException("area A"); }
+		/// <summary>
+		/// Finds a type by its full name in the loaded assemblies; null if none has it.
+		/// </summary>
+		public static Type GetTypeFromAssembly(string typeFullName)
+		{
+			return Type.GetType(typeFullName)
+				?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeFullName)).FirstOrDefault(t => t != null);
+		}
+
+		public static Type GetTypeFromAssembly(string assemblyName, string typeName)
+		{
+			if (String.IsNullOrEmpty(assemblyName))
+				return GetTypeFromAssembly(typeName);
+			return ProbeAssembly(assemblyName).GetType(typeName, true);
+		}
+
+		/// <summary>
+		/// Creates an instance through the constructor that fits the arguments, public or not.
+		/// </summary>
+		public static object CreateInstance(Type type, object[] args)
+		{
+			return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+		}
+
+		/// <summary>
+		/// Finds an assembly by name (simple, full or file name): loaded, else beside the program.
+		/// </summary>
+		public static Assembly ProbeAssembly(string assemblyName)
+		{
+			string name = assemblyName.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || assemblyName.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)
+				? Path.GetFileNameWithoutExtension(assemblyName) : assemblyName;
+			Assembly loaded = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == name || a.GetName().Name == name);
+			if (loaded != null)
+				return loaded;
+			string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, new AssemblyName(name).Name + ".dll");
+			return File.Exists(file) ? Assembly.LoadFrom(file) : Assembly.Load(name);
+		}
+
+		public static bool ImplementsInterface(Type type, string interfaceFullName)
+		{
+			return type.GetInterfaces().Any(i => i.FullName == interfaceFullName);
+		}
+
+		public static bool InheritsClass(Type type, Type baseType)
+		{
+			return type.IsSubclassOf(baseType);
+		}
+
+		public static object GetFieldValue(string fieldName, object instance, Type declaringType)
+		{
+			return declaringType.GetField(fieldName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(instance);
+		}
 	}
 }

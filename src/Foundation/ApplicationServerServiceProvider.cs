@@ -1,34 +1,79 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
+
 using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI.Services
 {
-	public class ApplicationServerServiceProvider
+	/// <summary>
+	/// Runs queued tasks later on the UI thread.
+	/// </summary>
+	[ServiceProvider(ServiceStartup.BeforeMain)]
+	public class ApplicationServerServiceProvider : IDisposable
 	{
-		public static ApplicationServerServiceProvider Instance { get { throw new NotImplementedException("area A"); } }
-		public void AddTask(Action task) { throw new NotImplementedException("area A"); }
+		private readonly Queue<Action> m_Tasks = new Queue<Action>();
+		private readonly Timer m_Timer = new Timer();
+
+		public ApplicationServerServiceProvider()
+		{
+			m_Timer.Interval = 50;
+			m_Timer.Tick += new EventHandler(RunTasks);
+			m_Timer.Start();
+		}
+
+		public static ApplicationServerServiceProvider Instance
+		{
+			get { return (ApplicationServerServiceProvider)CServiceManager.Instance.Services[typeof(ApplicationServerServiceProvider)]; }
+		}
+
+		/// <summary>
+		/// Queues an action; it runs on the UI thread once the message loop gets to it. Any thread may call.
+		/// </summary>
+		public void AddTask(Action task)
+		{
+			lock (m_Tasks)
+				m_Tasks.Enqueue(task);
+		}
+
+		private void RunTasks(object sender, EventArgs e)
+		{
+			m_Timer.Stop();		// a task that shows a dialog must not run the next ones inside it
+			try
+			{
+				RunQueuedTasks();
+			}
+			finally
+			{
+				m_Timer.Start();
+			}
+		}
+
+		private void RunQueuedTasks()
+		{
+			while (true)
+			{
+				Action task;
+				lock (m_Tasks)
+				{
+					if (m_Tasks.Count == 0)
+						return;
+					task = m_Tasks.Dequeue();
+				}
+				try
+				{
+					task();
+				}
+				catch (Exception ex)
+				{
+					CReports.ReportError(this, ex);
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			m_Timer.Dispose();
+		}
 	}
 }

@@ -1,37 +1,33 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI.Commands
 {
+	/// <summary>
+	/// A command-line command: empty when the command line does not name it.
+	/// </summary>
 	public abstract class Command
 	{
-		protected Command(string[] args) { }
-		public bool IsEmpty { get { throw new NotImplementedException("area A"); } }
-		public CommandParameterCollection Params { get { throw new NotImplementedException("area A"); } }
+		private readonly bool m_IsEmpty;
+		private readonly CommandParameterCollection m_Params = new CommandParameterCollection();
+
+		/// <param name="args">The arguments that follow the switch; null when the switch is not given.</param>
+		protected Command(string[] args)
+		{
+			m_IsEmpty = args == null;
+		}
+
+		public bool IsEmpty
+		{
+			get { return m_IsEmpty; }
+		}
+
+		public CommandParameterCollection Params
+		{
+			get { return m_Params; }
+		}
+
 		public abstract string CommandName { get; }
+
 		public abstract string CommandDescription { get; }
 	}
 }

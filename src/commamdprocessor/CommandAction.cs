@@ -1,36 +1,30 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI.Commands
 {
-	public abstract class CommandAction : Commands.Command
+	/// <summary>
+	/// A command that does something once the services have started.
+	/// </summary>
+	public abstract class CommandAction : Command
 	{
-		protected CommandAction(string[] args) : base(args) { }
-		public virtual MenuCommandDef GetMenuCommand() { throw new NotImplementedException("area A"); }
-		public virtual bool ServicesRequired { get { throw new NotImplementedException("area A"); } }
+		protected CommandAction(string[] args)
+			: base(args)
+		{
+		}
+
+		/// <summary>
+		/// The menu item that runs the action from the program, or null.
+		/// </summary>
+		public virtual MenuCommandDef GetMenuCommand()
+		{
+			return null;
+		}
+
+		public virtual bool ServicesRequired
+		{
+			get { return true; }
+		}
+
 		public abstract void Execute();
 	}
 }

@@ -1,42 +1,49 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI.Commands
 {
+	/// <summary>
+	/// The argument at an index of the arguments that follow a switch.
+	/// </summary>
 	public class CommandParameter
 	{
-		public CommandParameter(int index, string[] args) { }
-		public string ParameterValue { get { throw new NotImplementedException("area A"); } }
-		public bool IsSpecified { get { throw new NotImplementedException("area A"); } }
+		private readonly string m_Value;
+
+		public CommandParameter(int index, string[] args)
+		{
+			if (args != null && index < args.Length)
+				m_Value = args[index];
+		}
+
+		public string ParameterValue
+		{
+			get { return m_Value; }
+		}
+
+		public bool IsSpecified
+		{
+			get { return m_Value != null; }
+		}
 	}
 
 	public class CommandParameterCollection
 	{
-		public int Count { get { throw new NotImplementedException("area A"); } }
-		public CommandParameter this[int index] { get { throw new NotImplementedException("area A"); } }
-		public void Add(CommandParameter parameter) { throw new NotImplementedException("area A"); }
+		private readonly List<CommandParameter> m_List = new List<CommandParameter>();
+
+		public int Count
+		{
+			get { return m_List.Count; }
+		}
+
+		public CommandParameter this[int index]
+		{
+			get { return m_List[index]; }
+		}
+
+		public void Add(CommandParameter parameter)
+		{
+			m_List.Add(parameter);
+		}
 	}
 }

@@ -1,47 +1,94 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
+using System.Linq;
 
 namespace ELDENIA.ADK.UI
 {
+	/// <summary>
+	/// The application's string table.
+	/// </summary>
 	public class ApplicationResourceReader
 	{
 		public string GetString(string context, string key) { throw new NotImplementedException("area B"); }
 	}
 
+	/// <summary>
+	/// The services by class; a service is started on first use.
+	/// </summary>
 	public class ServiceCollection : IEnumerable
 	{
-		public object this[Type serviceType] { get { throw new NotImplementedException("area A"); } }
-		public object this[string serviceClassName] { get { throw new NotImplementedException("area A"); } }
-		public IEnumerator GetEnumerator() { throw new NotImplementedException("area A"); }
+		private readonly ServiceWrapperDictionary m_Wrappers;
+
+		internal ServiceCollection(ServiceWrapperDictionary wrappers)
+		{
+			m_Wrappers = wrappers;
+		}
+
+		public object this[Type serviceType]
+		{
+			get { return Start(m_Wrappers[serviceType]); }
+		}
+
+		public object this[string serviceClassName]
+		{
+			get { return Start(m_Wrappers[serviceClassName]); }
+		}
+
+		private static object Start(ServiceWrapper wrapper)
+		{
+			if (wrapper == null)
+				return null;
+			wrapper.StartService();
+			return wrapper.Service;
+		}
+
+		/// <summary>
+		/// Enumerates the started services.
+		/// </summary>
+		public IEnumerator GetEnumerator()
+		{
+			return m_Wrappers.Wrappers.Where(w => w.IsStarted).Select(w => w.Service).ToList().GetEnumerator();
+		}
 	}
 
+	/// <summary>
+	/// The service wrappers by service class.
+	/// </summary>
 	public class ServiceWrapperDictionary : IEnumerable
 	{
-		public ServiceWrapper this[Type serviceType] { get { throw new NotImplementedException("area A"); } }
-		public IDictionaryEnumerator GetEnumerator() { throw new NotImplementedException("area A"); }
-		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+		private readonly Hashtable m_Wrappers = new Hashtable();
+		private readonly List<ServiceWrapper> m_List = new List<ServiceWrapper>();
+
+		internal void Add(ServiceWrapper wrapper)
+		{
+			m_Wrappers[wrapper.ServiceType] = wrapper;
+			m_List.Add(wrapper);
+		}
+
+		internal IEnumerable<ServiceWrapper> Wrappers
+		{
+			get { return m_List; }
+		}
+
+		public ServiceWrapper this[Type serviceType]
+		{
+			get { return (ServiceWrapper)m_Wrappers[serviceType]; }
+		}
+
+		internal ServiceWrapper this[string serviceClassName]
+		{
+			get { return m_List.FirstOrDefault(w => w.ServiceType.Name == serviceClassName || w.ServiceType.FullName == serviceClassName); }
+		}
+
+		public IDictionaryEnumerator GetEnumerator()
+		{
+			return m_Wrappers.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
 	}
 }

@@ -1,33 +1,21 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
-using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI.Registration
 {
+	/// <summary>
+	/// Marks a service: its start-up kind and the class names of the services it needs started first.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
 	public class ServiceProviderAttribute : Attribute
 	{
-		public ServiceProviderAttribute(ServiceStartup startup, params string[] dependsOnServices) { }
+		public ServiceProviderAttribute(ServiceStartup startup, params string[] dependsOnServices)
+		{
+			Startup = startup;
+			DependsOnServices = dependsOnServices ?? new string[0];
+		}
+
+		public ServiceStartup Startup { get; private set; }
+
+		public string[] DependsOnServices { get; private set; }
 	}
 }

@@ -1,47 +1,9 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Drawing;
-using System.IO;
-using System.Reflection;
+using System.Diagnostics;
 using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI
 {
-	public static class CReports
-	{
-		public static void ReportError(Exception e) { throw new NotImplementedException("area A"); }
-		public static void ReportError(object sender, Exception e) { throw new NotImplementedException("area A"); }
-		public static void ReportError(object sender, string message, Exception e) { throw new NotImplementedException("area A"); }
-		public static void ReportError(string message, Exception e, string category) { throw new NotImplementedException("area A"); }
-		public static void ReportInfo(string message) { throw new NotImplementedException("area A"); }
-		public static DialogResult ReportInfo(string message, MessageBoxButtons buttons) { throw new NotImplementedException("area A"); }
-		public static DialogResult ReportInfo(string message, MessageBoxButtons buttons, MessageBoxIcon icon) { throw new NotImplementedException("area A"); }
-		public static DialogResult ReportInfoEx(string message, InfoFormButtons buttons, ReportIcon icon) { throw new NotImplementedException("area A"); }
-		public static void UniReport(string message) { throw new NotImplementedException("area A"); }
-		public static void UniReport(string message, ReportIcon icon) { throw new NotImplementedException("area A"); }
-		public static void UniReport(string message, string details) { throw new NotImplementedException("area A"); }
-		public static void UniReport(string caption, string message, string details, ReportButtons buttons, ReportIcon icon) { throw new NotImplementedException("area A"); }
-	}
-
 	public enum InfoFormButtons
 	{
 		YesNo = 0,
@@ -61,5 +23,98 @@ namespace ELDENIA.ADK.UI
 		Information = 2,
 		Question = 3,
 		Stop = 4,
+	}
+
+	/// <summary>
+	/// Error and information boxes of the application; errors also go to the trace log.
+	/// </summary>
+	public static class CReports
+	{
+		private static string Caption
+		{
+			get { return GeneralProperties.Instance.ProductName; }
+		}
+
+		#region Errors
+
+		public static void ReportError(Exception e)
+		{
+			ReportError(null, null, e);
+		}
+
+		public static void ReportError(object sender, Exception e)
+		{
+			ReportError(sender, null, e);
+		}
+
+		public static void ReportError(string message, Exception e, string category)
+		{
+			ReportError(category, message, e);
+		}
+
+		public static void ReportError(object sender, string message, Exception e)
+		{
+			Trace.WriteLine(e);
+			string text = message == null ? e.Message : message + Environment.NewLine + e.Message;
+			MessageBox.Show(text, Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+
+		#endregion
+
+		#region Information
+
+		public static void ReportInfo(string message)
+		{
+			ReportInfo(message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		public static DialogResult ReportInfo(string message, MessageBoxButtons buttons)
+		{
+			return ReportInfo(message, buttons, MessageBoxIcon.Information);
+		}
+
+		public static DialogResult ReportInfo(string message, MessageBoxButtons buttons, MessageBoxIcon icon)
+		{
+			return MessageBox.Show(message, Caption, buttons, icon);
+		}
+
+		public static DialogResult ReportInfoEx(string message, InfoFormButtons buttons, ReportIcon icon)
+		{
+			return ReportInfo(message, buttons == InfoFormButtons.YesNo ? MessageBoxButtons.YesNo : MessageBoxButtons.OK, ToMessageBoxIcon(icon));
+		}
+
+		public static void UniReport(string message)
+		{
+			ReportInfo(message);
+		}
+
+		public static void UniReport(string message, ReportIcon icon)
+		{
+			ReportInfo(message, MessageBoxButtons.OK, ToMessageBoxIcon(icon));
+		}
+
+		public static void UniReport(string message, string details)
+		{
+			ReportInfo(message + Environment.NewLine + Environment.NewLine + details);
+		}
+
+		public static void UniReport(string caption, string message, string details, ReportButtons buttons, ReportIcon icon)
+		{
+			MessageBox.Show(message + Environment.NewLine + Environment.NewLine + details, caption, MessageBoxButtons.OK, ToMessageBoxIcon(icon));
+		}
+
+		private static MessageBoxIcon ToMessageBoxIcon(ReportIcon icon)
+		{
+			switch (icon)
+			{
+				case ReportIcon.Error: return MessageBoxIcon.Error;
+				case ReportIcon.Exclamation: return MessageBoxIcon.Exclamation;
+				case ReportIcon.Question: return MessageBoxIcon.Question;
+				case ReportIcon.Stop: return MessageBoxIcon.Stop;
+				default: return MessageBoxIcon.Information;
+			}
+		}
+
+		#endregion
 	}
 }

@@ -1,35 +1,41 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
-using System.Xml;
-using ELDENIA.ADK.UI.Services;
-using ELDENIA.ADK.UI.States;
-using ELDENIA.ADK.UI.BusinessClasses;
-using ELDENIA.ADK.UI.Registration;
-using ELDENIA.ADK.UI.Editors;
-using ELDENIA.ADK.UI.ToolWindows;
-using ELDENIA.ADK.UI.Layouts;
-using ELDENIA.ADK.UI.Commands;
-using ELDENIA.ADK.UI.Diagnostics;
-using ELDENIA.ADK.UI.Logging;
-using ELDENIA.ADK.UI.Navigation;
-using ELDENIA.ADK.UI.Constants;
-using ELDENIA.ADK.UI.Dialogs;
-using ELDENIA.ADK.UI.VirtualDataClasses;
-using ELDENIA.DataStore.Engine;
-using ComCtrlsNet;
 
 namespace ELDENIA.ADK.UI
 {
+	/// <summary>
+	/// The MDI main window; the services add its menu, toolbars, status bar, tool windows and editors.
+	/// </summary>
 	public class MDIParent : Form
 	{
-		public MDIParent() { }
+		public MDIParent()
+		{
+			IsMdiContainer = true;
+			Text = GeneralProperties.Instance.ProductName;
+			Size = new Size(1024, 768);
+		}
+
+		/// <summary>
+		/// Raised once the close is confirmed (no FormClosing handler cancelled it).
+		/// </summary>
 		public event EventHandler ClosingCommited;
-		public bool ValidateEx() { throw new NotImplementedException("area A"); }
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (!e.Cancel && ClosingCommited != null)
+				ClosingCommited(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Commits the pending edit of the active editor; false if its validation failed.
+		/// </summary>
+		public bool ValidateEx()
+		{
+			Form child = ActiveMdiChild;
+			return (child == null || child.Validate()) && Validate();
+		}
 	}
 }

@@ -48,7 +48,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// <param name="name">The name of the instance or null if this is a root level object</param>
 		protected static string ObjectToXml(object instance, string name)
 		{
-			Type itype = typeof(System.EventHandler);
+			Type itype = typeof(System.Delegate);
 
 			if ((instance.GetType().Attributes & TypeAttributes.Serializable)
 				!= TypeAttributes.Serializable )
@@ -70,7 +70,7 @@ namespace ELDENIA.ADK.UI.Services
 			string fields = "";
 			string xml_close = "</object>";
 			FieldInfo[] fi = instance.GetType().GetFields(BindingFlags.Public
-				| BindingFlags.NonPublic | BindingFlags.Instance|BindingFlags.Static);
+				| BindingFlags.NonPublic | BindingFlags.Instance);
 			foreach (FieldInfo field in fi)
 			{
 				if (!field.IsInitOnly && !field.IsNotSerialized
@@ -131,7 +131,8 @@ namespace ELDENIA.ADK.UI.Services
 					+ "\" count=\"" + arr.Length + "\">");
 
 				for (int i = 0; i < arr.Length; i++)
-					xml += ObjectToXml(arr.GetValue(i), "Item_" + i.ToString());
+					if (arr.GetValue(i) != null)
+						xml += ObjectToXml(arr.GetValue(i), "Item_" + i.ToString());
 
 				return xml + "</array>";
 			}

@@ -195,10 +195,11 @@ namespace ELDENIA.ADK.UI
                 nextCount = 1;
             for (int i=0; i < nextCount; ++i )
             {
-                SingetionDo();
+                if (!SingetionDo())
+                    return false;
             }
             m_batch.RestoreBatch();
-			return false;
+			return true;
 		}
 
 		public bool AllDone
@@ -236,10 +237,11 @@ namespace ELDENIA.ADK.UI
                 curCount = 1;
             for (int i = 0; i < curCount; ++i )
             {
-                SingetionUndo();
+                if (!SingetionUndo())
+                    return false;
             }
             m_batch.RemoveBatch();
-			return false;
+			return true;
 		}
 
 		private bool SingetionUndo()
