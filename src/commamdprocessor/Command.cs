@@ -1,4 +1,3 @@
-using System;
 
 namespace ELDENIA.ADK.UI.Commands
 {

@@ -1,12 +1,5 @@
-// Stand-in for an outside library that cannot be had here (see README).
+// Stand-in for the host's localisation strings (ELDENIA.Arena.UI.Localization).
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
-using System.Text;
-using System.Windows.Forms;
-using System.Xml;
 
 namespace ELDENIA.Arena.UI.Localization
 {

@@ -1,12 +1,6 @@
-// Stand-in for an outside library that cannot be had here (see README).
+// Stand-in for the ELDENIA data store (the document object store behind IMember and IRootMember).
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
-using System.Text;
-using System.Windows.Forms;
-using System.Xml;
 using ELDENIA.DataStore.Compression.Core;
 
 namespace ELDENIA.DataStore.Compression.Core

@@ -1,10 +1,6 @@
-// Stand-in for an outside library that cannot be had here (see README).
+// Stand-in for the WindowStyles docking manager, built on plain Windows Forms.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
