@@ -97,12 +97,15 @@ namespace ELDENIA.ADK.UI
 
 		public ApplicationResourceReader ApplicationResourceReader
 		{
-			get { throw new NotImplementedException("area B"); }
+			get { return new ApplicationResourceReader(ApplicationResourceAssembly); }
 		}
 
+		/// <summary>
+		/// The program assembly, which holds the application string table.
+		/// </summary>
 		public Assembly ApplicationResourceAssembly
 		{
-			get { throw new NotImplementedException("area B"); }
+			get { return typeof(CServiceManager).Assembly; }
 		}
 
 		public ServiceCollection Services

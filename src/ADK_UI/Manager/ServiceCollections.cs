@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace ELDENIA.ADK.UI
 {
@@ -10,7 +11,25 @@ namespace ELDENIA.ADK.UI
 	/// </summary>
 	public class ApplicationResourceReader
 	{
-		public string GetString(string context, string key) { throw new NotImplementedException("area B"); }
+		/// <summary>
+		/// The base name of the application string table.
+		/// </summary>
+		internal const string TableName = "ELDENIA.Arena.UI.Localization.ApplicationResources.TextResources.ApplicationCoreResources";
+
+		private readonly Assembly m_Assembly;
+
+		internal ApplicationResourceReader(Assembly assembly)
+		{
+			m_Assembly = assembly;
+		}
+
+		/// <summary>
+		/// The string of the key (the keys are whole, so the context is not needed); the key itself if the table has none.
+		/// </summary>
+		public string GetString(string context, string key)
+		{
+			return Editors.ResourceReader.GetResourceString(TableName, m_Assembly, key);
+		}
 	}
 
 	/// <summary>

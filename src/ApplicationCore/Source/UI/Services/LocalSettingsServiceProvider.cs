@@ -247,7 +247,7 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			if (m_file == null)
 			{
-				m_file = new FileInfo(LocalSettingsFolder + "\\" + m_filename);
+				m_file = new FileInfo(Path.Combine(LocalSettingsFolder, m_filename));
 			}
 			m_file.Refresh();
 			return m_file;
@@ -390,7 +390,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// </summary>
 		protected void LockLocalSettings()
 		{
-			m_stream.Lock(0, m_stream.Length);
+			m_stream.Lock(0, long.MaxValue);
 		}
 
 		/// <summary>
@@ -398,7 +398,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// </summary>
 		protected void UnlockLocalSettings()
 		{
-			m_stream.Unlock(0, m_stream.Length);
+			m_stream.Unlock(0, long.MaxValue);
 		}
 
 		/// <summary>
@@ -408,10 +408,18 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			FileInfo file = GetFile();
 			file.Attributes = FileAttributes.Archive;
-			m_stream.Position = 0;
-			m_stream.SetLength(0);
-			m_document.Save(m_stream);
-			m_stream.Flush();
+			LockLocalSettings();
+			try
+			{
+				m_stream.Position = 0;
+				m_stream.SetLength(0);
+				m_document.Save(m_stream);
+				m_stream.Flush();
+			}
+			finally
+			{
+				UnlockLocalSettings();
+			}
 			file.LastWriteTime = DateTime.Now;
 			m_lastWriteStamp = file.LastWriteTime;
 		}

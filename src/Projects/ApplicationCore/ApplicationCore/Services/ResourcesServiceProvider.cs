@@ -160,23 +160,25 @@ namespace ELDENIA.ADK.UI.Services
 
     public string ResourcesString(string name) {
       try {
+        string value = null;
         try {
           if (PackageResources != null) {
-            return PackageResources.GetString(name);
+            value = PackageResources.GetString(name);
           }
         }
         catch (MissingManifestResourceException) { 
         }
         try {
-          if(IntegrationResources != null) {
-            return IntegrationResources.GetString(name);
+          if(value == null && IntegrationResources != null) {
+            value = IntegrationResources.GetString(name);
           }
         }
         catch (MissingManifestResourceException) { 
         }
-        if (ApplicationResources != null) {
-          return ApplicationResources.GetString(name);
+        if (value == null && ApplicationResources != null) {
+          value = ApplicationResources.GetString(name);
         }
+        return value ?? "";
       } catch {
       }
       return "";
@@ -197,7 +199,7 @@ namespace ELDENIA.ADK.UI.Services
         ResourceFileType type = (ResourceFileType)Enum.Parse(typeof(ResourceFileType), pkgFile.Attributes["type"]);
         switch (type) {
           case ResourceFileType.LOOSE:
-            return new FileStream(GetPackagePath(packageId) + "\\" + pkgFile.Attributes["path"], FileMode.Open, FileAccess.Read);
+            return new FileStream(Path.Combine(GetPackagePath(packageId), pkgFile.Attributes["path"]), FileMode.Open, FileAccess.Read);
 
           case ResourceFileType.EMBEDDEDRESOURCE: {
               var assemblyName = pkgFile.Attributes["assembly"];
@@ -237,7 +239,7 @@ namespace ELDENIA.ADK.UI.Services
       string path = Application.StartupPath;
       var pkg = m_registry.SelectSingleNode("//applicationPackages/package[@id='" + packageId + "']");
       if (pkg != null)
-        path += "\\" + pkg.Attributes["defaultPath"];
+        path = Path.Combine(path, pkg.Attributes["defaultPath"]);
       return path;
     }
 
