@@ -83,6 +83,7 @@ namespace ELDENIA.ADK.UI.Services
             m_toolWrappers = new ToolWrappersDictionary();
             m_debug = !ApplicationCommands.Debug.IsEmpty;
             m_localsettings.LocalSettingsReset += new EventHandler(m_localsettings_LocalSettingsReset);
+            m_sbsp.StatusBarVisibleChanged += new EventHandler(StatusBar_VisibleChanged);
 
             // load up the default and application document package wrappers
             LoadPackageToolWindows(CServiceManager.DefaultPackage);
@@ -589,7 +590,9 @@ namespace ELDENIA.ADK.UI.Services
         // needed to set the visible property
         public ToolWindow AddToolWindow(string Class, string Assembly, string packageId, string iconId)
         {
-            return AddToolWindow(new ToolWrapper("", Class, Assembly, packageId, iconId, Shortcut.None, true, null, false, false, null));
+            ToolWrapper wrapper = new ToolWrapper(Class.Substring(Class.LastIndexOf('.') + 1), Class, Assembly, packageId, iconId, Shortcut.None, true, null, false, false, null);
+            m_toolWrappers.Add(wrapper);
+            return AddToolWindow(wrapper);
         }
 
         // returns null when a debug-only tool window is requested outside debug mode
@@ -634,6 +637,7 @@ namespace ELDENIA.ADK.UI.Services
                         }
                         menuItem.Shortcut = item.Tool.Wrapper.Shortcut;
                         menuItem.Tag = item.Tool;
+                        menuItem.Checked = item.Tool.IsToolVisible;
                         list.Add(menuItem);
                     }
                     catch (System.Exception ex)
@@ -654,7 +658,11 @@ namespace ELDENIA.ADK.UI.Services
                 try
                 {
                     ToolWindow tool = (ToolWindow)menuItem.Tag;
-                    if (tool.IsToolAccessible)
+                    if (tool.IsToolVisible)
+                    {
+                        tool.HideTool();
+                    }
+                    else if (tool.IsToolAccessible)
                     {
                         tool.ActivateTool(true);
                     }

@@ -89,6 +89,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
                 m_StateService.BeforeStateListChange -= new System.EventHandler(this.BeforeStateListChangeHandler);
                 m_StateService.AfterStateListChange -= new System.EventHandler(this.AfterStateListChangeHandler);				
                 m_StateService.StateChangeQueueEmpty -= new EventHandler(StateService_StateChangeQueueEmpty);
+                BeforeStateListChangeHandler(this, EventArgs.Empty);
                 if(components != null)
 				{
 					components.Dispose();

@@ -128,7 +128,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
         {
             get
             {
-                return this.GetType().Name;
+                return m_wrapper != null ? m_wrapper.ID : this.GetType().Name;
             }
         }
 

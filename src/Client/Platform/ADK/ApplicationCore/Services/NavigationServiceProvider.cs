@@ -111,6 +111,8 @@ namespace ELDENIA.ADK.UI.Services
 					// navigation services
 					if (navigationInfo.NavigationPath.DataObjectID != null)
 					{
+						NavigationAttribute objectIdAttribute = navigationInfo.NavigationPath.NavigationAttributes[NavigationAttributeType.ObjectID];
+						string objectId = objectIdAttribute.Value;
 						bool objectFound = true;
 						while (!result && objectFound && 
 							tempNavigationFailureRule == NavigationFailureRule.MoveToParentNavigationServices)
@@ -131,7 +133,9 @@ namespace ELDENIA.ADK.UI.Services
 								objectFound = false;
 							}
 						}
+						objectIdAttribute.Value = objectId;
 					}
+					navigationInfo.NavigationFailureRule = tempNavigationFailureRule;
 				}
 			}
 
