@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -114,32 +115,23 @@ namespace WindowStyles
 		}
 
 		/// <summary>
-		/// Keeps the boards in the parent form directly behind the MDI area and the front control (so that they
-		/// dock before these), and so in front of the back control and the other bars.
+		/// Puts the boards in the parent form in front of its bars (so the back control and the other bars dock
+		/// before them), and the MDI area and the front control in front of the boards.
 		/// </summary>
 		private void Arrange()
 		{
 			if (m_parentForm == null)
 				return;
-			Control.ControlCollection controls = m_parentForm.Controls;
 			foreach (WindowBoard board in m_boards)
 			{
-				controls.Add(board);
-				controls.Add(board.Splitter);
-				board.SendToBack();
-				board.Splitter.SendToBack();
+				m_parentForm.Controls.Add(board);
+				m_parentForm.Controls.Add(board.Splitter);
+				board.BringToFront();
+				board.Splitter.BringToFront();
 			}
-			int index = 0;
-			foreach (Control control in controls)
-				if (control is MdiClient || control == m_frontControl)
-					index = Math.Max(index, controls.GetChildIndex(control) + 1);
-			foreach (WindowBoard board in m_boards)
-			{
-				controls.SetChildIndex(board, index);
-				controls.SetChildIndex(board.Splitter, index);
-			}
-			if (m_backControl != null && controls.Contains(m_backControl) && controls.GetChildIndex(m_backControl) < index)
-				m_backControl.SendToBack();
+			foreach (Control control in new Control[] { m_parentForm.Controls.OfType<MdiClient>().FirstOrDefault(), m_frontControl })
+				if (control != null && control.Parent == m_parentForm)
+					control.BringToFront();
 		}
 	}
 
