@@ -3,7 +3,7 @@ using System;
 namespace ELDENIA.ADK.UI.Registration
 {
 	/// <summary>
-	/// Declares a tool window class: its tool window id.
+	/// Declares a tool window class with the ID of its registry node (toolWindows/toolWindow).
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ToolWndAttribute : Attribute
