@@ -74,20 +74,26 @@ namespace ELDENIA.ADK.UI.Services
 			switch(boundControl.GetType().FullName)
 			{
 				case CLASS_CHECKBOX:
+					((CheckBox)boundControl).CheckedChanged -= new EventHandler(ControlValueChanged);
 					((CheckBox)boundControl).Checked = (bool) newValue;
                     ((CheckBox)boundControl).CheckedChanged += new EventHandler(ControlValueChanged);
 					break;
 				case CLASS_RADIOBUTTON:
+					((RadioButton)boundControl).CheckedChanged -= new EventHandler(ControlValueChanged);
 					((RadioButton)boundControl).Checked = (bool) newValue;
                     ((RadioButton)boundControl).CheckedChanged += new EventHandler(ControlValueChanged);
 					break;
 				case CLASS_TEXTBOX:
+					boundControl.TextChanged -= new EventHandler(ControlValueChanged);
+					boundControl.Validating -= new System.ComponentModel.CancelEventHandler(NumericValidation);
 					boundControl.Text = newValue.ToString();
 				    boundControl.TextChanged += new EventHandler(ControlValueChanged);
                     if(dataType == OptionItemDataType.Integer)
                         boundControl.Validating += new System.ComponentModel.CancelEventHandler(NumericValidation);
 					break;
 				case CLASS_COMBOBOX:					
+					((ComboBox)boundControl).SelectedValueChanged -= new EventHandler(ControlValueChanged);
+					boundControl.Validating -= new System.ComponentModel.CancelEventHandler(NumericValidation);
 					boundControl.Text = newValue.ToString();
 				    ((ComboBox)boundControl).SelectedValueChanged += new EventHandler(ControlValueChanged);
                     if (dataType == OptionItemDataType.Integer)
@@ -171,6 +177,8 @@ namespace ELDENIA.ADK.UI.Services
         }
         private void RestoreEnabledStatusForPanelControl(Control ctrl)
         {
+            if (this.OptionsDialogWindow == null)
+                return;
 
             string key = this.Name + "." + ctrl.Name;
             object value = this.OptionsDialogWindow.m_EnabledStatusList[key];
@@ -288,6 +296,7 @@ namespace ELDENIA.ADK.UI.Services
             if (xmlLocalSettingsFragment == null)
             {
                 CReports.ReportInfo("Method 'LoadItems' doesn't accept null input parameter.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
 
             if (this.OptionItems != null)
@@ -325,6 +334,7 @@ namespace ELDENIA.ADK.UI.Services
             if (xmlLocalSettingsFragment == null)
             {
                 CReports.ReportInfo("Method 'OptionsPanel.SaveItems' doesn't accept null input parameter.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
             xmlLocalSettingsFragment.RemoveAll();
 

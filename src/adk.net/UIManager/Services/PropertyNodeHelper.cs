@@ -48,8 +48,8 @@ namespace ELDENIA.ADK.UI.Services
 						return;
 					}
 				}
-				PropertyNodeInfo nextInfo = (PropertyNodeInfo)Node.Nodes[0].Tag;
-				nextInfo.MakeSelected(ref panelType);
+				if (Node.Nodes.Count > 0)
+					((PropertyNodeInfo)Node.Nodes[0].Tag).MakeSelected(ref panelType);
 			}
 			else
 			{
@@ -72,13 +72,12 @@ namespace ELDENIA.ADK.UI.Services
 		}
 		private void CollapseNode(TreeNode n)
 		{
-			if (n.ImageIndex == 2)
-				return;
 			foreach (TreeNode node in n.Nodes)
 			{
 				CollapseNode(node);
 			}
-			n.Collapse();
+			if (n.ImageIndex != 2)
+				n.Collapse();
 		}
 		private void SetIconForNode(TreeNode n)
 		{

@@ -22,7 +22,6 @@ namespace ELDENIA.ADK.UI.Services
     {
         #region Fields
 
-        private const String DEFAULT_LOCATION = @"C:\";
         private System.Windows.Forms.CheckBox m_OpenEditorAfterInsert;
         private Label m_DefaultDataDocumentPathLabel;
         private TextBox m_DefaultDocumentsLocation;
@@ -93,7 +92,7 @@ namespace ELDENIA.ADK.UI.Services
 
         protected void InitializeData()
         {
-            m_DefaultDocumentLocation = @"\" + GeneralProperties.Instance.ProductName + @" Projects";
+            m_DefaultDocumentLocation = GeneralProperties.Instance.ProductName + " Projects";
 
             // setup combo boxes when the form initializes
             m_AtStartupCombo.Items.AddRange(new String[] { OPTION_VALUE_OPEN_LAST_LOADED_DOCUMENT, OPTION_VALUE_SHOW_EMPTY_ENVIRONMENT, OPTION_VALUE_SHOW_OPEN_DOCUMENT_DIALOG, OPTION_VALUE_SHOW_START_PAGE });
@@ -350,7 +349,7 @@ namespace ELDENIA.ADK.UI.Services
                     rf.AddRecentFile(new RecentFile(dap.DocumentPort.DocumentFullName));
                 }
 
-                m_ResetRecentDocuments.SelectNextControl(m_ResetLayouts, true, true, false, true);
+                SelectNextControl(m_ResetRecentDocuments, true, true, true, true);
                 SetEnabledStatusForPanelControl(m_ResetRecentDocuments, false);
             }
             catch (Exception error)
@@ -379,7 +378,7 @@ namespace ELDENIA.ADK.UI.Services
             if (MessageBox.Show(warningMessage, "Reset Confirmation", MessageBoxButtons.OKCancel,
                         MessageBoxIcon.Exclamation) == DialogResult.OK)
             {
-                m_ResetLocalSettings.SelectNextControl(m_DefaultDocumentsLocation, true, true, false, true);
+                SelectNextControl(m_ResetLocalSettings, true, true, true, true);
                 SetEnabledStatusForPanelControl(m_ResetLocalSettings, false);
                 
                 LocalSettingsServiceProvider lssp = LocalSettingsServiceProvider.Instance;
@@ -398,7 +397,7 @@ namespace ELDENIA.ADK.UI.Services
         {
             get
             {
-                String documentsLocation = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + m_DefaultDocumentLocation;
+                String documentsLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), m_DefaultDocumentLocation);
 
                 try
                 {
@@ -410,7 +409,7 @@ namespace ELDENIA.ADK.UI.Services
                 }
                 catch
                 {
-                    documentsLocation = DEFAULT_LOCATION;
+                    documentsLocation = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 }
 
                 return new OptionItemInfo[] {
