@@ -42,7 +42,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
 		{ 
 			get
 			{
-				return true; 
+				return IsInitialized; 
 			}
 
 		}
@@ -154,7 +154,8 @@ namespace ELDENIA.ADK.UI.Diagnostics
         /// <param name="severity">Either trace or error.</param>
         protected bool GetAudienceSeverityUserPreference(DiagAudience audience, DiagSeverity severity)
         {
-            bool enabled = false;
+            // Audiences without a filter of their own are logged.
+            bool enabled = (audience & (DiagAudience.Operator | DiagAudience.Engineer | DiagAudience.Developer)) == 0;
 
             if ((audience & DiagAudience.Operator) > 0)
                 enabled = ((severity & m_operatorFilter) > 0);
@@ -194,9 +195,11 @@ namespace ELDENIA.ADK.UI.Diagnostics
 
         private void UpdateFilterCategories()
         {
-            m_developerFilter = DiagSeverity.Error | DiagSeverity.TraceHigh;
-            m_engineerFilter = DiagSeverity.Error | DiagSeverity.TraceHigh;
-            m_operatorFilter = DiagSeverity.Error | DiagSeverity.TraceHigh;
+            // No preference narrows the log: every severity is logged.
+            DiagSeverity all = DiagSeverity.Debug | DiagSeverity.Data | DiagSeverity.TraceHigh | DiagSeverity.Information | DiagSeverity.Minor | DiagSeverity.Major | DiagSeverity.Error;
+            m_developerFilter = all;
+            m_engineerFilter = all;
+            m_operatorFilter = all;
         }
 
 		#endregion

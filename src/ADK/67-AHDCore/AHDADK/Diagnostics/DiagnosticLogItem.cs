@@ -2,6 +2,10 @@ using System;
 
 namespace ELDENIA.ADK.UI.Diagnostics
 {
+	/// <summary>
+	/// Who a log item is meant for.
+	/// </summary>
+	[Flags]
 	public enum DiagAudience
 	{
 		Auto = 1,
@@ -16,6 +20,10 @@ namespace ELDENIA.ADK.UI.Diagnostics
 		Exception = 512,
 	}
 
+	/// <summary>
+	/// How grave a log item is.
+	/// </summary>
+	[Flags]
 	public enum DiagSeverity
 	{
 		Debug = 1,
@@ -28,11 +36,36 @@ namespace ELDENIA.ADK.UI.Diagnostics
 		Error = 64,
 	}
 
+	/// <summary>
+	/// A log entry: a message or an exception, with its severity and audience.
+	/// </summary>
 	public class DiagnosticLogItem : Logging.LogItemBase
 	{
-		public DiagnosticLogItem(Exception exception) { }
-		public DiagnosticLogItem(string message, DiagSeverity severity, DiagAudience audience) { }
-		public DiagAudience Audience { get { throw new NotImplementedException("area D"); } }
-		public DiagSeverity Severity { get { throw new NotImplementedException("area D"); } }
+		private readonly DateTime m_time = DateTime.Now;
+		private readonly string m_message;
+
+		public DiagnosticLogItem(Exception exception)
+			: this(exception.ToString(), DiagSeverity.Error, DiagAudience.Exception)
+		{
+		}
+
+		public DiagnosticLogItem(string message, DiagSeverity severity, DiagAudience audience)
+		{
+			m_message = message;
+			Severity = severity;
+			Audience = audience;
+		}
+
+		public DiagAudience Audience { get; private set; }
+
+		public DiagSeverity Severity { get; private set; }
+
+		/// <summary>
+		/// The line written to a log: time, severity, audience and message.
+		/// </summary>
+		public override string ToString()
+		{
+			return m_time.ToString("yyyy-MM-dd HH:mm:ss") + " [" + Severity + "] [" + Audience + "] " + m_message;
+		}
 	}
 }

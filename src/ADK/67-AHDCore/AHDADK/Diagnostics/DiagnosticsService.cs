@@ -98,6 +98,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
             this.m_sm.ManagerStateUpdate -= new ManagerStateEventHandler(CServiceManager_ManagerStateUpdate);
 
             this.OnDriverStop();
+            m_instance = null;
             }
 
 		#endregion IDisposable implementation
@@ -225,7 +226,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
                 CReports.ReportError(exc);
 				// The application Trace log, if enabled, may hold errors too.
 				if(m_traceLog == null)
-					m_defaultService.LogManager.AddItem(new DiagnosticLogItem(exc));
+					m_defaultService.LogManager?.AddItem(new DiagnosticLogItem(exc));
 			}
 		}
 
@@ -238,7 +239,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
 			if(PrimaryService != null)
 				PrimaryService.LogManager.AddItem(item);
 			else
-				DefaultService.LogManager.AddItem(item);
+				DefaultService.LogManager?.AddItem(item);
 		}
 
 		/// <summary>
@@ -297,7 +298,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
                             CReports.ReportError(exc);
                         // The application Trace log, if enabled, may hold errors too.
 						if(m_traceLog == null)
-							m_defaultService.LogManager.AddItem(new DiagnosticLogItem(exc));
+							m_defaultService.LogManager?.AddItem(new DiagnosticLogItem(exc));
 						//----------- end of multiple diagnostic logging and reporting.
 					}
 				}

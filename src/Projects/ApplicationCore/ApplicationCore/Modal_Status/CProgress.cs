@@ -44,7 +44,7 @@ namespace ELDENIA.ADK.UI
 
     private void InitializeComponent()
     {
-      GeneralProperties gp = new GeneralProperties();
+      GeneralProperties gp = GeneralProperties.Instance;
 
       this.lbl = new System.Windows.Forms.Label();
       this.oPB = new ProgressBarEx();
@@ -166,7 +166,12 @@ namespace ELDENIA.ADK.UI
     /// <param name="callback">The callback to invoke, in case of a modal callback style.</param>
     protected static void ShowProgress(string label, VisualStyle style, ProgressCallback callback)
     {
-      if (Instance != null) {
+      if (Instance != null && callback != null) {
+        // Run the callback inside the open window, so that the caller finds its results.
+        Instance.Label = label;
+        Instance.ProcessCallback(callback);
+      }
+      else if (Instance != null) {
         ApplicationServerServiceProvider.Instance.AddTask(((Action)(() => CProgress.ShowProgress(label, style, callback))));
       }
       else {
