@@ -152,6 +152,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
 			{
 				if(this.m_primaryService == null || (this.m_primaryService!= null && !this.m_primaryService.IsActive))
 				{
+					this.m_primaryService = null;
 					IDiagnosticService[] servs = m_dscol.GetServices(ServiceType.Primary);
 					Array.Sort(servs, new __PriorityComparer());
 					for(int i = servs.Length - 1; i >= 0; i--)
