@@ -23,10 +23,16 @@ namespace ELDENIA.ADK.UI.Tests
 		public bool Active = true;
 		public string ProgressLabel;
 
+		protected TestDiagnostics(ServiceType type, int priority)
+		{
+			ServiceType = type;
+			Priority = priority;
+		}
+
 		public ILogManager LogManager { get { return this; } }
 		public bool IsActive { get { return Active; } }
-		public abstract ServiceType ServiceType { get; }
-		public abstract int Priority { get; }
+		public ServiceType ServiceType { get; private set; }
+		public int Priority { get; private set; }
 		public bool IsInitialized { get; private set; }
 
 		public virtual bool Initialize()
@@ -41,25 +47,13 @@ namespace ELDENIA.ADK.UI.Tests
 	}
 
 	[ServiceProvider(ServiceStartup.Auto)]
-	public class HighPrimaryLog : TestDiagnostics
-	{
-		public override ServiceType ServiceType { get { return ServiceType.Primary; } }
-		public override int Priority { get { return 9; } }
-	}
+	public class HighPrimaryLog : TestDiagnostics { public HighPrimaryLog() : base(ServiceType.Primary, 9) { } }
 
 	[ServiceProvider(ServiceStartup.Auto)]
-	public class LowPrimaryLog : TestDiagnostics
-	{
-		public override ServiceType ServiceType { get { return ServiceType.Primary; } }
-		public override int Priority { get { return 5; } }
-	}
+	public class LowPrimaryLog : TestDiagnostics { public LowPrimaryLog() : base(ServiceType.Primary, 5) { } }
 
 	[ServiceProvider(ServiceStartup.Auto)]
-	public class SecondaryLog : TestDiagnostics
-	{
-		public override ServiceType ServiceType { get { return ServiceType.Secondary; } }
-		public override int Priority { get { return 0; } }
-	}
+	public class SecondaryLog : TestDiagnostics { public SecondaryLog() : base(ServiceType.Secondary, 0) { } }
 
 	/// <summary>
 	/// The highest primary, whose initialisation fails while Broken is set.
@@ -67,8 +61,7 @@ namespace ELDENIA.ADK.UI.Tests
 	[ServiceProvider(ServiceStartup.Auto)]
 	public class BrokenLog : TestDiagnostics
 	{
-		public override ServiceType ServiceType { get { return ServiceType.Primary; } }
-		public override int Priority { get { return 99; } }
+		public BrokenLog() : base(ServiceType.Primary, 99) { }
 		public override bool Initialize() { return !Broken && base.Initialize(); }
 	}
 
