@@ -34,7 +34,7 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				CUserPreferencesService preferences = CUserPreferencesService.Instance;
 				string updated = null;
-				preferences.OptionItemsGroupUpdated += (s, e) => updated = updated ?? e.GroupID;
+				preferences.OptionItemsGroupUpdated += (s, e) => updated = updated ?? e.OptionItemsGroup;
 				bool before = (bool)preferences.GetOptionItem("Environment/Settings/ShowStatusBar");
 
 				UiTestHelper.RunClosingBoxes(() =>
@@ -89,7 +89,7 @@ namespace ELDENIA.ADK.UI.Tests
 			panel.Box.Checked = true;
 			Assert.Equal(1, dirty);
 
-			Assert.False(panel.LoadItems(null));
+			UiTestHelper.RunClosingBoxes(() => Assert.False(panel.LoadItems(null)));
 			panel.RestoreEnabledStatusForPanelControls();
 		}
 
