@@ -181,10 +181,18 @@ namespace ELDENIA.ADK.UI
 		/// </summary>
 		public void LoadPackageServices(string packageId)
 		{
+			RegisterPackageServices(packageId);
+			StartServices(packageId, s => Array.IndexOf(StartupOrder, s) < LoadPhases);
+		}
+
+		/// <summary>
+		/// Registers the services of the package's assembly (those of the default package are registered at the start).
+		/// </summary>
+		internal void RegisterPackageServices(string packageId)
+		{
 			if (packageId != DefaultPackage)
 				foreach (Assembly assembly in PackageAssemblies(packageId))
 					RegisterServices(assembly, packageId);
-			StartServices(packageId, s => Array.IndexOf(StartupOrder, s) < LoadPhases);
 		}
 
 		/// <summary>

@@ -99,6 +99,7 @@ namespace ELDENIA.ADK.UI.States
 				{
 					val = (string) m_Value.GetType().InvokeMember("Name", 
 							System.Reflection.BindingFlags.IgnoreCase |
+							System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
 							System.Reflection.BindingFlags.GetProperty,
 							null, m_Value, null);
 				} catch

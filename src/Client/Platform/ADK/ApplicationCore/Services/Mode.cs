@@ -33,7 +33,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public static Mode FromRegistryNode(CRegistryNode node)
 		{
-			Mode mode = new Mode(node.Attributes["id"], node.Attributes["name"], bool.Parse(node.Attributes["default"]));
+			Mode mode = new Mode(node.Attributes["id"], node.Attributes["name"], bool.Parse(node.Attributes["default"] ?? "false"));
 			mode.m_package = node.ParentNode.ParentNode.Attributes["id"];
 			return mode;
 		}

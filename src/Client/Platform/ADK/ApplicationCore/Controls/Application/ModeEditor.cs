@@ -49,12 +49,12 @@ namespace ELDENIA.ADK.UI.States
 	
 			m_ModeService = ELDENIA.ADK.UI.Services.ModeServiceProvider.Instance;
 			foreach(ELDENIA.ADK.UI.Services.Mode mode in m_ModeService.Modes)
-				m_Combo.Items.Add( mode.Id);
+				m_Combo.Items.Add( mode);
 		
 			if (modeState is ELDENIA.ADK.UI.States.Application_PackageMode)
 			{
 				m_CurrentMode = ((ELDENIA.ADK.UI.States.Application_PackageMode)modeState).Mode;
-				m_Combo.SelectedItem = m_CurrentMode.Id;
+				m_Combo.SelectedItem = m_CurrentMode;
 			}
 		}
 
@@ -102,6 +102,8 @@ namespace ELDENIA.ADK.UI.States
 			// 
 			// m_Combo
 			// 
+			this.m_Combo.DisplayMember = "DisplayName";
+			this.m_Combo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.m_Combo.Location = new System.Drawing.Point(8, 24);
 			this.m_Combo.Name = "m_Combo";
 			this.m_Combo.Size = new System.Drawing.Size(144, 21);
@@ -136,8 +138,9 @@ namespace ELDENIA.ADK.UI.States
 		{
 			if (m_ModeService != null)
 			{
-				if (m_CurrentMode == null || m_Combo.Text != m_CurrentMode.Id)
-				m_ModeService.SetPackageMode(m_Combo.Text);
+				ELDENIA.ADK.UI.Services.Mode mode = m_Combo.SelectedItem as ELDENIA.ADK.UI.Services.Mode;
+				if (mode != null && mode != m_CurrentMode)
+				m_ModeService.SetPackageMode(mode.Id);
 			}
 			this.Close();
 		}
