@@ -23,9 +23,13 @@ namespace ELDENIA.ADK.UI.Services
 		private readonly List<KeyValuePair<string, StateRuleBase>> m_PostRules = new List<KeyValuePair<string, StateRuleBase>>();
 		private int m_Depth;
 
+		/// <summary>
+		/// Loads the states of the default package when the service manager runs.
+		/// </summary>
 		public CStateServiceProvider()
 		{
-			LoadPackageStates(CServiceManager.DefaultPackage);
+			if (CServiceManager.Instance != null)
+				LoadPackageStates(CServiceManager.DefaultPackage);
 		}
 
 		public static CStateServiceProvider Instance
