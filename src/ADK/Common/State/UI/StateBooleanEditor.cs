@@ -21,6 +21,7 @@ namespace ELDENIA.ADK.UI.States
 			ok.Click += new System.EventHandler(m_OK_Click);
 			m_Check.Location = new Point(8, 8);
 			m_Check.Size = new Size(184, 24);
+			m_Check.UseMnemonic = false;
 			m_Check.Enabled = value != null;
 			m_Check.Checked = value != null && value.Value;
 			Controls.AddRange(new Control[] { m_Check, ok });
