@@ -3,8 +3,9 @@ using System;
 namespace ELDENIA.ADK.UI.Registration
 {
 	/// <summary>
-	/// Marks a state class, optionally with the editor that changes its value.
+	/// Marks a state class; with an editor type, the state viewer edits the state with it.
 	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
 	public class StateAttribute : Attribute
 	{
 		public StateAttribute() { }
