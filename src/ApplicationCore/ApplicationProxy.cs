@@ -25,7 +25,7 @@ namespace ELDENIA.ADK.UI
 			try
 			{
 				RegistryKey key = Registry.ClassesRoot.CreateSubKey("CLSID\\{" + _GUID + "}\\LocalServer32");
-				key.SetValue(null, System.Windows.Forms.Application.ExecutablePath);
+				key.SetValue(null, t.Assembly.Location);
 
 				COMHelper.RegisterInterface(typeof(IApplicationServerService));
 			}
@@ -55,7 +55,7 @@ namespace ELDENIA.ADK.UI
 					Process p = Process.Start(executablePath, "/nosplash");
 					p.WaitForInputIdle(-1);
 
-					while (GetService() == null)
+					for (int wait = 0; GetService() == null && wait < 600; wait++)		// a minute at most
 					{
 						System.Threading.Thread.Sleep(100);
 					}

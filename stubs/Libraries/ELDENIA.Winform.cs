@@ -1,14 +1,56 @@
 // Stand-in for the ELDENIA.Winform rich tool tip control.
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace ELDENIA.Winform
 {
+	/// <summary>
+	/// A tool tip showing RTF text: a borderless top-most window around a read-only rich text box.
+	/// </summary>
 	public class RichToolTip : IDisposable
 	{
-		public RichToolTip(int width) { }
-		public void Show(Point screenPosition, string rtf) { throw new NotImplementedException("area K"); }
-		public void Close() { throw new NotImplementedException("area K"); }
-		public void Dispose() { throw new NotImplementedException("area K"); }
+		private readonly Form m_Form = new TipForm();
+		private readonly RichTextBox m_Text = new RichTextBox { Dock = DockStyle.Fill, ReadOnly = true, BorderStyle = BorderStyle.None, ScrollBars = RichTextBoxScrollBars.None, BackColor = SystemColors.Info };
+
+		public RichToolTip(int width)
+		{
+			m_Form.ClientSize = new Size(width, m_Text.Font.Height);
+			m_Text.ContentsResized += (sender, e) => m_Form.ClientSize = new Size(width, e.NewRectangle.Height);
+			m_Form.Controls.Add(m_Text);
+		}
+
+		public void Show(Point screenPosition, string rtf)
+		{
+			m_Text.Rtf = rtf;
+			m_Form.Location = screenPosition;
+			m_Form.Show();
+		}
+
+		public void Close()
+		{
+			m_Form.Close();
+		}
+
+		public void Dispose()
+		{
+			m_Form.Dispose();
+		}
+
+		private class TipForm : Form
+		{
+			public TipForm()
+			{
+				FormBorderStyle = FormBorderStyle.None;
+				StartPosition = FormStartPosition.Manual;
+				ShowInTaskbar = false;
+				TopMost = true;
+			}
+
+			protected override bool ShowWithoutActivation
+			{
+				get { return true; }
+			}
+		}
 	}
 }

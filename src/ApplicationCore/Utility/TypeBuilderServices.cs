@@ -73,7 +73,7 @@ namespace ELDENIA.ADK.UI
 
 		public void SaveAssembly ()
 		{
-			m_assembly.Save(m_module.Name);
+			m_assembly.Save(m_assemblyName.Name + ".dll");
 		}
 		
 	}
@@ -255,7 +255,7 @@ namespace ELDENIA.ADK.UI
 
 		protected void DefineGetMethod(string propName, Type returnType, Type[] parameterTypes)
 		{
-			m_getMethod = m_type.DefineMethod("get" + propName,
+			m_getMethod = m_type.DefineMethod("get_" + propName,
 				MethodAttributes.FamANDAssem | MethodAttributes.Family
 				| MethodAttributes.HideBySig | MethodAttributes.SpecialName,
 				returnType, parameterTypes);
@@ -269,10 +269,10 @@ namespace ELDENIA.ADK.UI
 			if(parameterTypes != null && parameterTypes.Length > 0)
 			{
 				setParameterTypes = new Type[parameterTypes.Length + 1];
-				setParameterTypes[0] = returnType;
-				((Array)parameterTypes).CopyTo(setParameterTypes, 1);
+				((Array)parameterTypes).CopyTo(setParameterTypes, 0);
+				setParameterTypes[parameterTypes.Length] = returnType;
 			}
-            m_setMethod = m_type.DefineMethod("set" + propName, 
+            m_setMethod = m_type.DefineMethod("set_" + propName, 
 				MethodAttributes.FamANDAssem | MethodAttributes.Family
 				| MethodAttributes.HideBySig | MethodAttributes.SpecialName,
 				null, setParameterTypes);

@@ -23,7 +23,7 @@ namespace ELDENIA.ADK.UI
 			char nVal = (char)0;
             while (nVal == 0 || exclusionSet.IndexOf(nVal) != -1)
 			{
-				nVal = (char)m_rnd.Next((int)'0', (int)'z');
+				nVal = (char)m_rnd.Next((int)'0', (int)'z' + 1);
 			}
 			return nVal;
 		}
@@ -34,7 +34,7 @@ namespace ELDENIA.ADK.UI
 			string name = null;
             name += GenerateChar(m_excludedchars + @"0123456789");
 
-            for (int i = 1; i <= length; i++)
+            for (int i = 1; i < length; i++)
 			{
 				name += GenerateChar(m_excludedchars);
 			}

@@ -8,7 +8,7 @@ namespace ELDENIA.ADK.UI.Services
 		public LB(Bitmap bmp)
 		{
 			_lostBitmap = bmp;
-			_lbHandle = (IntPtr) ReflectionHelper.GetFieldValue("nativeImage", _lostBitmap, typeof(Image));
+			_lbHandle = (IntPtr) ReflectionHelper.GetFieldValue(Type.GetType("Mono.Runtime") == null ? "nativeImage" : "nativeObject", _lostBitmap, typeof(Image));
 		}
 		public Bitmap _lostBitmap;
 		public IntPtr _lbHandle;
