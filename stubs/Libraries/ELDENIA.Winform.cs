@@ -16,7 +16,6 @@ namespace ELDENIA.Winform
 		public RichToolTip(int width)
 		{
 			m_Form.ClientSize = new Size(width, m_Text.Font.Height);
-			m_Text.ContentsResized += (sender, e) => m_Form.ClientSize = new Size(width, e.NewRectangle.Height);
 			m_Form.Controls.Add(m_Text);
 		}
 
@@ -25,6 +24,8 @@ namespace ELDENIA.Winform
 			m_Text.Rtf = rtf;
 			m_Form.Location = screenPosition;
 			m_Form.Show();
+			// as high as the text, wrapped at the width
+			m_Form.ClientSize = new Size(m_Form.ClientSize.Width, m_Text.GetPositionFromCharIndex(m_Text.TextLength - 1).Y + m_Text.Font.Height + 4);
 		}
 
 		public void Close()

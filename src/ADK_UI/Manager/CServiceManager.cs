@@ -214,11 +214,11 @@ namespace ELDENIA.ADK.UI
 		/// </summary>
 		public void ShowOverviewDialog()
 		{
-			using (Form dialog = new Form { Text = "Services", Width = 640, Height = 480, ShowInTaskbar = false, MinimizeBox = false, StartPosition = FormStartPosition.CenterParent })
+			using (Form dialog = new Form { Text = "Services", Width = 760, Height = 480, ShowInTaskbar = false, MinimizeBox = false, StartPosition = FormStartPosition.CenterParent })
 			{
 				ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, Sorting = SortOrder.Ascending };
 				foreach (string column in new[] { "Service", "Package", "Startup", "State" })
-					list.Columns.Add(column, column == "Service" ? 280 : 110);
+					list.Columns.Add(column, column == "Service" ? 280 : 150);
 				foreach (ServiceWrapper wrapper in m_Wrappers.Wrappers)
 					list.Items.Add(new ListViewItem(new[] { wrapper.ServiceType.Name, wrapper.Package, wrapper.Startup.ToString(), wrapper.IsStarted ? "Started" : "Stopped" }));
 				dialog.Controls.Add(list);
