@@ -6,6 +6,11 @@ using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.States;
 using ComCtrlsNet;
 
+// The icons of the Application package (blank placeholders where no art exists).
+[assembly: IconResource("Blank", IconType.M16x16, "Blank.bmp")]
+[assembly: IconResource("Blank", IconType.M32x32, "Blank32.bmp")]
+[assembly: IconResource("windowdefault", IconType.M16x16, "windowdefault.bmp")]
+
 namespace ELDENIA.ADK.UI.Services
 {
 	[ServiceProvider(ServiceStartup.Automatic, new string[] {"CRegistryServiceProvider", "CDataAccessServiceProvider", "CStateServiceProvider"})]
@@ -185,31 +190,41 @@ namespace ELDENIA.ADK.UI.Services
 
 		protected void UnloadIconResources()
 		{
-			ArrayList indices = new ArrayList();
-			for(int i = m_dict.Count - 1; i >= 0; i--)
-			{
-				if(m_dict[i].PackageId != CServiceManager.DefaultPackage)
-				{
-					indices.Add(m_dict[i].Value);
-					m_dict.Remove(m_dict[i]);
-				}
-			}
-			indices.Sort();
-			for(int i = indices.Count - 1; i >= 0; i--)
-				ImageList.Images.RemoveAt((int)indices[i]);
+			UnloadIconResources(m_dict, ImageList);
+			UnloadIconResources(m_dict32x32, ImageList32x32);
+		}
 
-			indices.Clear();
-			for(int i = m_dict32x32.Count - 1; i >= 0; i--)
+		/// <summary>
+		/// Removes the icons of the document packages from a dictionary and its image list; the remaining icons get their new indexes.
+		/// </summary>
+		private void UnloadIconResources(IconDictionary dict, ImageList imageList)
+		{
+			ArrayList indices = new ArrayList();
+			for(int i = dict.Count - 1; i >= 0; i--)
 			{
-				if(m_dict32x32[i].PackageId != CServiceManager.DefaultPackage)
+				if(dict[i].PackageId != CServiceManager.DefaultPackage)
 				{
-					indices.Add(m_dict32x32[i].Value);
-					m_dict32x32.Remove(m_dict32x32[i]);
+					indices.Add(dict[i].Value);
+					dict.Remove(dict[i]);
 				}
 			}
 			indices.Sort();
 			for(int i = indices.Count - 1; i >= 0; i--)
-				ImageList32x32.Images.RemoveAt((int)indices[i]);
+				imageList.Images.RemoveAt((int)indices[i]);
+
+			for(int i = 0; i < dict.Count; i++)
+			{
+				IconItem item = dict[i];
+				int removedBefore = 0;
+				foreach(int index in indices)
+					if(index < item.Value)
+						removedBefore++;
+				if(removedBefore > 0)
+				{
+					dict.Remove(item);
+					dict.Add(new IconItem(new PictureItem(item.Key, imageList, item.Value - removedBefore, item.PictureItem.Size), item.PackageId));
+				}
+			}
 		}
 		#endregion
 
@@ -344,7 +359,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int GetBWPictureIndex(string key)
 		{
-			return GetBWPictureItem(key).Index;
+			return IndexOf(GetBWPictureItem(key));
 		}
 
 		public PictureItem GetBWPictureItem(string key)
@@ -408,7 +423,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int GetDisabledPictureIndex(string key)
 		{
-			return GetDisabledPictureItem(key).Index;
+			return IndexOf(GetDisabledPictureItem(key));
 		}
 
 		public PictureItem GetDisabledPictureItem(string key)
@@ -463,7 +478,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int GetOverlayedPictureIndex(string overlay_key, string key)
 		{
-			return GetOverlayedPictureItem(overlay_key, key).Index;
+			return IndexOf(GetOverlayedPictureItem(overlay_key, key));
 		}
 
 		public PictureItem GetOverlayedPictureItem(string overlay_key, string key)
@@ -527,7 +542,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int Get24x16PictureIndex(string shifted_key, string key)
 		{
-			return Get24x16PictureItem(shifted_key, key).Index;
+			return IndexOf(Get24x16PictureItem(shifted_key, key));
 		}
 
 		public PictureItem Get24x16PictureItem(string shifted_key, string key)
@@ -585,7 +600,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int Get32x16PictureIndex(string key1, string key2)
 		{
-			return Get32x16PictureItem(key1, key2).Index;
+			return IndexOf(Get32x16PictureItem(key1, key2));
 		}
 
 		public PictureItem Get32x16PictureItem(string key1, string key2)
@@ -710,7 +725,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public int GetDisabledPictureIndex32x32(string key)
 		{
-			return GetDisabledPictureItem32x32(key).Index;
+			return IndexOf(GetDisabledPictureItem32x32(key));
 		}
 
 		public PictureItem GetDisabledPictureItem32x32(string key)
@@ -740,11 +755,19 @@ namespace ELDENIA.ADK.UI.Services
 		}
 		#endregion
 
+		/// <summary>
+		/// The image index of a derived picture; -1 where it could not be made.
+		/// </summary>
+		private static int IndexOf(PictureItem pi)
+		{
+			return pi == null ? -1 : pi.Index;
+		}
+
 		protected string GetPackageIdFromIconKey(string key)
 		{
 			if(key != null)
 			{
-				IconItem ii = m_dict[key];
+				IconItem ii = m_dict[key] ?? m_dict32x32[key];
 				if(ii != null)
 					return ii.PackageId;
 			}
@@ -775,6 +798,10 @@ namespace ELDENIA.ADK.UI.Services
 						{
 							foreach(string packageId in gsp.m_dataaccess.DocumentPackages)
 								gsp.LoadPackageIconResources(packageId);
+						}
+						else if(!gsp.m_dataaccess.IsLoaded)
+						{
+							gsp.UnloadIconResources();
 						}
 					}
 					catch(Exception e)

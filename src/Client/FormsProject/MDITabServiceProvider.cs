@@ -66,6 +66,8 @@ namespace ELDENIA.ADK.UI.Services
 
 		private void TabControl_MouseUp(object sender, MouseEventArgs e)
 		{
+			if (e.Button == MouseButtons.Middle)
+				OnCloseEditor(sender, e);
 		}
 
 		private void OnCloseEditor(object Source, EventArgs e)
@@ -83,6 +85,7 @@ namespace ELDENIA.ADK.UI.Services
 			{
 				TabControl.addWindow(form);
 				form.TextChanged += new EventHandler(textChanged);
+				form.Disposed += new EventHandler(mdiChildDisposed);
 			}
 			catch (Exception e)
 			{
@@ -404,7 +407,14 @@ namespace ELDENIA.ADK.UI.Services
 
 		private void tabRemoved(int index)
 		{
-			((EditorWindow)windows[index]).CloseEditor(true);
+			// the tab is gone already: a closed editor finds no tab to remove, a kept one gets a new tab
+			Form window = (Form)windows[index];
+			windows.RemoveAt(index);
+			if (!((EditorWindow)window).CloseEditor(true))
+			{
+				addWindow(window);
+				focusWindow(window);
+			}
 		}
 
 		private void tabSwapped(int idx1, int idx2)

@@ -34,6 +34,7 @@ namespace ELDENIA.ADK.UI.Services
         private ArrayList m_OpenEditorQueue;
         private LayoutsCollection m_layouts;
         private List<BCExplorerBase> m_bcOptlist;
+        private bool m_runDisabled;
 
         public event EditorWindowEventHandler EditorWindowsChange;
 
@@ -503,6 +504,11 @@ namespace ELDENIA.ADK.UI.Services
                     MDIWindowState = m_manager.Parent.MdiChildren[0].WindowState;
                 }
                 m_mdiTab.addWindow(editor);
+                if (m_runDisabled)
+                {
+                    m_runDisabled = false;
+                    Application_DisabledMenuItems.Reset();
+                }
                 OnEditorWindowsChange(new EditorWindowEventArgs(editor, EditorWindowsCollectionChange.Add));
             }
         }
@@ -659,6 +665,7 @@ namespace ELDENIA.ADK.UI.Services
             if (m_editors.Count == 0)
             {
                 Application_DisabledMenuItems.Set(new string[] { "Run/Go", "Run/FastForward", "Run/Step", "Run/Refine" });
+                m_runDisabled = true;
             }
         }
 

@@ -92,7 +92,7 @@ namespace ELDENIA.ADK.UI.Editors
             if ( this.DataObject is  ELDENIA.ADK.UI.BusinessClasses.BCExplorerBase)
             {
                 string icon = ((ELDENIA.ADK.UI.BusinessClasses.BCExplorerBase)this.DataObject).IconKey;
-                if (gsp.ContainsImage16x16(icon))
+                if (icon != null && gsp.ContainsImage16x16(icon))
                     key = icon;
             }
             this.Icon = gsp.GetIcon(key);

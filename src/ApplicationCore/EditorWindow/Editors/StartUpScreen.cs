@@ -112,8 +112,6 @@ namespace ELDENIA.ADK.UI.Editors
 			m_LabelModificationDate.Text = ELDENIA.ADK.UI.CServiceManager.Instance.ApplicationResourceReader.GetString(this.GetType().FullName, "StartupScreen.m_LabelModificationDate.Text");
 
 
-			m_LabelWelcomeText.Text = "Welcome to " + GeneralProperties.Instance.ProductName + " 15.1";
-
 			m_ServiceManager = ELDENIA.ADK.UI.CServiceManager.Instance;
 			m_ServiceManager.ManagerStateUpdate += new ManagerStateEventHandler(m_ServiceManager_ManagerStateUpdate);
 
@@ -135,7 +133,8 @@ namespace ELDENIA.ADK.UI.Editors
 				m_ServiceManager.ManagerStateUpdate -= new ManagerStateEventHandler(m_ServiceManager_ManagerStateUpdate);
 				
 				// Stop listening for changes of the recent files.
-				ELDENIA.ADK.UI.Services.ApplicationServiceProvider.Instance.RecentFiles.Changed -= new EventHandler(m_DocumentList_Changed);
+				if (m_DocumentList != null)
+					m_DocumentList.Changed -= new EventHandler(m_DocumentList_Changed);
 
 				if( components != null )
 					components.Dispose();
@@ -413,8 +412,9 @@ namespace ELDENIA.ADK.UI.Editors
 			// Set the state of the don't use it again check box.
 			m_CheckBoxDontUseItAgain.Checked = !((SCStartUpScreenObject) this.DataObject).Data.AutoStart;
 
-			// Listen for changes of the recent files.
-			applicationServices.RecentFiles.Changed += new EventHandler(m_DocumentList_Changed);
+			// Listen for changes of the recent files shown.
+			if (m_DocumentList != null)
+				m_DocumentList.Changed += new EventHandler(m_DocumentList_Changed);
 		}
 
 		protected override void InitializeCulture ()
