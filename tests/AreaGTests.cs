@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using ComCtrlsNet;
+using ELDENIA.ADK.UI.Commands;
+using ELDENIA.ADK.UI.Editors;
+using ELDENIA.ADK.UI.Services;
+using Xunit;
+
+namespace ELDENIA.ADK.UI.Tests
+{
+	/// <summary>
+	/// An editor window without a business object: closing it needs no layouts, and it can refuse to close.
+	/// </summary>
+	[Obsolete("test editor: uses the designer constructor")]
+	public class TestEditor : EditorWindow
+	{
+		public bool Refuse;
+
+		public TestEditor(EditorWindowsServiceProvider service, string text)
+		{
+			m_serviceprovider = service;
+			Text = text;
+		}
+
+		public override bool CloseEditor(bool prompt)
+		{
+			if (Refuse)
+				return false;
+			Close();
+			return true;
+		}
+
+		protected override void OnClosing(CancelEventArgs e)
+		{
+		}
+
+		protected override void OnDirtyChange(bool oldValue)
+		{
+		}
+	}
+
+	public class AreaGTests
+	{
+		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		/// <summary>
+		/// Starts the manager (boxes of unfinished services closed) and puts an editor service with an empty editor list in.
+		/// </summary>
+		private static EditorWindowsServiceProvider StartWithEditorService(out CServiceManager manager)
+		{
+			new ApplicationCommands(new string[0]);
+			CServiceManager started = null;
+			UiTestHelper.RunClosingBoxes(() => started = new CServiceManager());
+			manager = started;
+			EditorWindowsServiceProvider service = (EditorWindowsServiceProvider)FormatterServices.GetUninitializedObject(typeof(EditorWindowsServiceProvider));
+			typeof(EditorWindowsServiceProvider).GetField("m_manager", Members).SetValue(service, manager);
+			typeof(EditorWindowsServiceProvider).GetField("m_editors", Members).SetValue(service, new EditorWindowsCollection());
+			typeof(ServiceWrapper).GetField("m_Service", Members).SetValue(manager.ServiceWrappers[typeof(EditorWindowsServiceProvider)], service);
+			manager.Parent.Show();
+			return service;
+		}
+
+		private static void Stop(CServiceManager manager)
+		{
+			UiTestHelper.RunClosingBoxes(() => { manager.Parent.Dispose(); manager.Dispose(); });
+		}
+
+#pragma warning disable CS0612, CS0618
+		private static TestEditor ShowEditor(EditorWindowsServiceProvider service, string text)
+		{
+			TestEditor editor = new TestEditor(service, text);
+			editor.MdiParent = service.ServiceManager.Parent;
+			service.EditorWindows.Add(editor);
+			MDITabServiceProvider.Instance.addWindow(editor);
+			editor.Show();
+			return editor;
+		}
+
+		[Fact]
+		public void TabStripFollowsTheEditorWindows()
+		{
+			EditorWindowsServiceProvider service = StartWithEditorService(out CServiceManager manager);
+			try
+			{
+				List<string> reported = UiTestHelper.RunClosingBoxes(() =>
+				{
+					TabControlEx strip = MDITabServiceProvider.Instance.TabControl;
+					TabControlCore core = (TabControlCore)strip.Controls[0];
+					TestEditor a = ShowEditor(service, "A"), b = ShowEditor(service, "B"), c = ShowEditor(service, "C");
+
+					// activating a window selects its tab; a tab click activates its window; the tab follows the text
+					a.Activate();
+					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 0));
+					core.ActiveTabItem = 2;
+					Assert.True(UiTestHelper.PumpUntil(() => manager.Parent.ActiveMdiChild == c));
+					b.Text = "B*";
+					Assert.Equal("B*", ((Control)core.TabItems[1]).Text);
+
+					// dragging tab A over tab B swaps the windows behind them
+					Control tabA = (Control)core.TabItems[0], tabB = (Control)core.TabItems[1];
+					typeof(Control).GetMethod("OnMouseMove", Members).Invoke(tabA, new object[] { new MouseEventArgs(MouseButtons.Left, 0, tabB.Right - tabA.Left - 2, 2, 0) });
+					Assert.Equal(new[] { "B*", "A", "C" }, Enumerable.Range(0, strip.TabsCount).Select(strip.GetTabName));
+
+					// the tab's close button: a refusing editor keeps (gets back) a tab, a closing one loses exactly its own
+					Button close = core.Controls.OfType<Button>().Single();
+					core.ActiveTabItem = 0;
+					b.Refuse = true;
+					close.PerformClick();
+					Assert.Equal(new[] { "A", "C", "B*" }, Enumerable.Range(0, strip.TabsCount).Select(strip.GetTabName));
+					Assert.Equal(2, strip.ActiveTabIndex);
+					core.ActiveTabItem = 1;
+					close.PerformClick();
+					Assert.True(c.IsDisposed);
+					Assert.Equal(new[] { "A", "B*" }, Enumerable.Range(0, strip.TabsCount).Select(strip.GetTabName));
+					Assert.Equal(strip.TabsCount, core.TabItems.Count);
+				});
+				Assert.Empty(reported);
+			}
+			finally
+			{
+				Stop(manager);
+			}
+		}
+
+		[Fact]
+		public void CloseAllEditorsAsksToSaveTheDirtyEditorsOnly()
+		{
+			EditorWindowsServiceProvider service = StartWithEditorService(out CServiceManager manager);
+			try
+			{
+				TestEditor clean = ShowEditor(service, "clean"), dirty = ShowEditor(service, "dirty");
+
+				// nothing dirty: no question, every editor closes
+				Assert.True(service.CloseAll());
+				Assert.True(clean.IsDisposed && dirty.IsDisposed);
+
+				clean = ShowEditor(service, "clean");
+				dirty = ShowEditor(service, "dirty");
+				dirty.Dirty = true;
+				// the question closed without an answer: Cancel, all stay open
+				UiTestHelper.RunClosingBoxes(() => Assert.False(service.CloseAll()));
+				Assert.Equal(2, service.EditorWindows.Count);
+
+				// Yes saves the listed (dirty) editor and closes all
+				EditorWindow[] listed = null;
+				Timer answer = new Timer { Interval = 50 };
+				answer.Tick += delegate
+				{
+					SaveDialog dialog = Application.OpenForms.OfType<SaveDialog>().FirstOrDefault(f => f.Visible);
+					if (dialog != null)
+					{
+						answer.Stop();
+						listed = dialog.SaveEditors;
+						((Button)dialog.AcceptButton).PerformClick();
+					}
+				};
+				answer.Start();
+				Assert.True(service.CloseAll());
+				answer.Dispose();
+				Assert.Equal(new EditorWindow[] { dirty }, listed);
+				Assert.False(dirty.Dirty);
+				Assert.Equal(0, service.EditorWindows.Count);
+			}
+			finally
+			{
+				Stop(manager);
+			}
+		}
+#pragma warning restore CS0612, CS0618
+
+		[Fact]
+		public void RecentFilesKeepTheLatestFirstWithinTheDepthAndRoundTripTheirXml()
+		{
+			RecentFilesList list = new RecentFilesList(3);
+			int changes = 0;
+			list.Changed += delegate { changes++; };
+			foreach (string path in new[] { "/d/a.x", "/d/b.x", "/d/c.x", "/d/d.x", "/d/b.x" })
+				list.AddRecentFile(new RecentFile(path));
+
+			Assert.Equal(new[] { "/d/b.x", "/d/d.x", "/d/c.x" }, Enumerable.Range(0, list.Count).Select(i => list[i].Name));
+			list.Depth = 2;
+			Assert.Equal(6, changes);
+			list.AddRecentFile(new RecentFile("/d/a & <b>.x"));
+
+			RecentFilesList copy = new RecentFilesList(2);
+			copy.FromXml(list.ToXml());
+			Assert.Equal(new[] { "/d/a & <b>.x", "/d/b.x" }, Enumerable.Range(0, copy.Count).Select(i => copy[i].Name));
+			RecentFilesList shallower = new RecentFilesList(1), none = new RecentFilesList(5);
+			shallower.FromXml(list.ToXml());
+			none.FromXml(null);
+			Assert.Equal(1, shallower.Count);
+			Assert.Equal(0, none.Count);
+		}
+
+		[Fact]
+		public void PackageLayoutKeepsTheMdiWindowState()
+		{
+			PackageLayout layout = new PackageLayout { MDIChildWindowsState = FormWindowState.Maximized };
+
+			Assert.Equal(FormWindowState.Maximized, PackageLayout.Deserialize(layout.Serialize()).MDIChildWindowsState);
+			Assert.DoesNotContain("<?xml", layout.Serialize());
+			Assert.ThrowsAny<InvalidOperationException>(() => PackageLayout.Deserialize(""));
+		}
+
+		/// <summary>
+		/// A graphics service with its image lists and dictionaries but no package icons loaded.
+		/// </summary>
+		private static GraphicsServiceProvider NewGraphicsService()
+		{
+			GraphicsServiceProvider gsp = (GraphicsServiceProvider)FormatterServices.GetUninitializedObject(typeof(GraphicsServiceProvider));
+			foreach (FieldInfo field in typeof(GraphicsServiceProvider).GetFields(Members))
+				if (field.FieldType == typeof(ImageList))
+					field.SetValue(gsp, new ImageList { ImageSize = field.Name == "ImageList" ? new Size(16, 16) : new Size(int.Parse(field.Name.Substring(9, 2)), int.Parse(field.Name.Substring(12))) });
+				else if (field.FieldType == typeof(IconDictionary) || field.FieldType == typeof(IconLibrary))
+					field.SetValue(gsp, Activator.CreateInstance(field.FieldType));
+			return gsp;
+		}
+
+		private static Bitmap Filled(Color color)
+		{
+			Bitmap bitmap = new Bitmap(16, 16);
+			using (Graphics g = Graphics.FromImage(bitmap))
+				g.Clear(color);
+			return bitmap;
+		}
+
+		[Fact]
+		public void IconsFallBackToBlankAndKeepTheirIndexesWhenAPackageUnloads()
+		{
+			GraphicsServiceProvider gsp = NewGraphicsService();
+			gsp.AddImage16x16("Blank", Filled(Color.White));
+			gsp.ImageList.Images.Add(Filled(Color.Red));
+			gsp.Icons16x16.Add(new IconItem(new PictureItem("package", gsp.ImageList, 1, PictureSize.ps16x16), "Package"));
+			gsp.AddImage16x16("after", Filled(Color.Blue));
+			int derived = gsp.GetBWPictureIndex("package");
+
+			Assert.Equal(0, gsp.GetPictureIndex("unknown"));
+			Assert.Equal(16, gsp.GetIcon("unknown").Width);
+			Assert.Equal(-1, gsp.GetDisabledPictureIndex32x32("unknown"));
+			Assert.Equal(3, derived);
+
+			typeof(GraphicsServiceProvider).GetMethod("UnloadIconResources", Members, null, Type.EmptyTypes, null).Invoke(gsp, null);
+			Assert.False(gsp.ContainsImage16x16("package") || gsp.ContainsImage16x16("bw_package"));
+			Assert.Equal(2, gsp.ImageList.Images.Count);
+			Assert.Equal(1, gsp.GetPictureIndex("after"));
+			Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)gsp.ImageList.Images[gsp.GetPictureIndex("after")]).GetPixel(8, 8).ToArgb());
+		}
+	}
+}
