@@ -3,7 +3,7 @@ using System;
 namespace ELDENIA.ADK.UI.Registration
 {
 	/// <summary>
-	/// Marks an editor window class: its editor ID and the data class it edits.
+	/// Declares an editor window class: its editor id and the data class it edits.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class)]
 	public class EditorWndAttribute : Attribute
@@ -15,6 +15,7 @@ namespace ELDENIA.ADK.UI.Registration
 		}
 
 		public string EditorId { get; private set; }
+
 		public string DataClassFullName { get; private set; }
 	}
 }
