@@ -7,9 +7,11 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using ComCtrlsNet;
+using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.VirtualDataClasses;
 using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
@@ -42,6 +44,42 @@ namespace ELDENIA.ADK.UI.Tests
 
 		protected override void OnDirtyChange(bool oldValue)
 		{
+		}
+	}
+
+	/// <summary>
+	/// Start Page data with an ID of its own per instance.
+	/// </summary>
+	public class NumberedStartPage : VDCStartUpScreenObject
+	{
+		private static int m_Count;
+
+		protected override void InitVirtualDataClassID()
+		{
+			m_IsValid = true;
+			m_ID = "page" + m_Count++;
+		}
+	}
+
+	/// <summary>
+	/// Runs once the registry (area B) and the business classes (area H) are in; skipped before.
+	/// </summary>
+	class EditorServiceFactAttribute : FactAttribute
+	{
+		public EditorServiceFactAttribute()
+		{
+			try
+			{
+				GC.KeepAlive(((CServiceManager)FormatterServices.GetUninitializedObject(typeof(CServiceManager))).ApplicationResourceReader);
+				new SCStartUpScreenObject(new DataMemberInfo(new VDCStartUpScreenObject())).GetEditMode(EditMode.ReadWrite);
+			}
+			catch (NotImplementedException)
+			{
+				Skip = "needs the registry (area B) and the business classes (area H)";
+			}
+			catch (Exception)
+			{
+			}
 		}
 	}
 
@@ -173,6 +211,45 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 #pragma warning restore CS0612, CS0618
+
+		[EditorServiceFact]
+		public void EditorsOpenAsMdiChildrenAndAreReusedOrSharedPerObject()
+		{
+			new ApplicationCommands(new string[0]);
+			CServiceManager manager = null;
+			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
+			try
+			{
+				List<string> reported = UiTestHelper.RunClosingBoxes(() =>
+				{
+					manager.Parent.Show();
+					EditorWindowsServiceProvider service = EditorWindowsServiceProvider.Instance;
+					// the registry's Start Page editor, by ID: an MDI child with its tab, title and icon; opened again it is the same window
+					EditorWindow startPage = service.OpenEditor("StartUpScreen", new SCStartUpScreenObject(new DataMemberInfo(new VDCStartUpScreenObject())));
+					Assert.True(startPage.IsMdiChild);
+					Assert.Equal("Start Page", startPage.Text);
+					Assert.NotNull(startPage.Icon);
+					Assert.Equal(1, MDITabServiceProvider.Instance.TabControl.TabsCount);
+					Assert.Same(startPage, service.OpenEditor(new SCStartUpScreenObject(new DataMemberInfo(new VDCStartUpScreenObject()))));
+
+					// a shared editor takes the next object of its data class
+					service.EditorWrappers.Add(new EditorWrapper("SharedPage", typeof(StartUpScreen).FullName, "ELDENIA.ADK.UI", typeof(NumberedStartPage).FullName, true, true, null, CServiceManager.DefaultPackage, "true"));
+					SCStartUpScreenObject first = new SCStartUpScreenObject(new DataMemberInfo(new NumberedStartPage())), second = new SCStartUpScreenObject(new DataMemberInfo(new NumberedStartPage()));
+					EditorWindow shared = service.OpenEditor(first);
+					Assert.NotSame(startPage, shared);
+					Assert.Same(shared, service.OpenEditor(second));
+					Assert.Same(second, shared.DataObject);
+					Assert.Equal(2, service.EditorWindows.Count);
+					Assert.True(service.CloseAll());
+					Assert.Equal(0, MDITabServiceProvider.Instance.TabControl.TabsCount);
+				});
+				Assert.Empty(reported);
+			}
+			finally
+			{
+				Stop(manager);
+			}
+		}
 
 		[Fact]
 		public void RecentFilesKeepTheLatestFirstWithinTheDepthAndRoundTripTheirXml()

@@ -1218,7 +1218,7 @@ namespace ELDENIA.ADK.UI.Services
                 {
                     if (subitem.MenuItems[i].Text == "-")
                     {
-                        MenuItemMSP item = (MenuItemMSP)subitem.MenuItems.PreviousVisibleItemTo(i);
+                        MenuItemEx item = subitem.MenuItems.PreviousVisibleItemTo(i);
                         if (item != null
                             && item.Text == "-")
                         {

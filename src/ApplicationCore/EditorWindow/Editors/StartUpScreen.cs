@@ -466,9 +466,9 @@ namespace ELDENIA.ADK.UI.Editors
 			pictureBox.TabIndex = 0;
 			pictureBox.TabStop = false;
 			// linkLabel
-			linkLabel.Dock = DockStyle.Fill;
+			linkLabel.AutoSize = true;	// Mono draws a link label's text only where it is as high as its text
 			linkLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((Byte)(0)));
-			linkLabel.Location = new Point(24, 0);
+			linkLabel.Location = new Point(24, 13);
 			linkLabel.Name = "linkLabel" + strixFolder;
 			linkLabel.Size = new Size(264, 40);
 			linkLabel.TabIndex = 1;
@@ -528,9 +528,9 @@ namespace ELDENIA.ADK.UI.Editors
 			pictureBox.TabIndex = 0;
 			pictureBox.TabStop = false;
 			// linkLabel
-			linkLabel.Dock = DockStyle.Fill;
+			linkLabel.AutoSize = true;	// Mono draws a link label's text only where it is as high as its text
 			linkLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((Byte)(0)));
-			linkLabel.Location = new Point(24, 0);
+			linkLabel.Location = new Point(24, 13);
 			linkLabel.Name = "linkLabel" + strixFolder;
 			linkLabel.Size = new Size(264, 40);
 			linkLabel.TabIndex = 1;
