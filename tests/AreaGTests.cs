@@ -106,7 +106,7 @@ namespace ELDENIA.ADK.UI.Tests
 
 		private static void Stop(CServiceManager manager)
 		{
-			UiTestHelper.RunClosingBoxes(() => { manager.Parent.Dispose(); manager.Dispose(); });
+			UiTestHelper.RunClosingBoxes(() => { manager.Parent.Close(); manager.Parent.Dispose(); manager.Dispose(); });
 		}
 
 #pragma warning disable CS0612, CS0618
@@ -243,6 +243,38 @@ namespace ELDENIA.ADK.UI.Tests
 					Assert.True(service.CloseAll());
 					Assert.Equal(0, MDITabServiceProvider.Instance.TabControl.TabsCount);
 				});
+				Assert.Empty(reported);
+			}
+			finally
+			{
+				Stop(manager);
+			}
+		}
+
+		[EditorServiceFact]
+		public void RecentFilesAndTheStartPageComeBackAfterARestart()
+		{
+			CServiceManager manager = null;
+			Action start = () => UiTestHelper.RunClosingBoxes(() => { new ApplicationCommands(new string[0]); manager = new CServiceManager(); });
+			start();
+			List<string> reported = UiTestHelper.RunClosingBoxes(() =>
+			{
+				ApplicationServiceProvider.Instance.RecentFiles.Clear();
+				ApplicationServiceProvider.Instance.RecentFiles.AddRecentFile(new RecentFile("/docs/a.sol"));
+				CUserPreferencesService.Instance.SetOptionItem("Environment/Settings/AtStartup", GeneralPanel.OPTION_VALUE_SHOW_START_PAGE);
+			});
+			Stop(manager);
+			start();
+			try
+			{
+				reported.AddRange(UiTestHelper.RunClosingBoxes(() =>
+				{
+					Assert.Equal("/docs/a.sol", ApplicationServiceProvider.Instance.RecentFiles[0].Name);
+					manager.Parent.Show();
+					Assert.True(UiTestHelper.PumpUntil(() => EditorWindowsServiceProvider.Instance.EditorWindows.Count == 1));
+					Assert.IsType<StartUpScreen>(EditorWindowsServiceProvider.Instance.EditorWindows[0]);
+					CUserPreferencesService.Instance.SetOptionItem("Environment/Settings/AtStartup", GeneralPanel.OPTION_VALUE_SHOW_EMPTY_ENVIRONMENT);
+				}));
 				Assert.Empty(reported);
 			}
 			finally
