@@ -138,7 +138,7 @@ namespace ELDENIA.ADK.UI
         /// <returns>Resulting drag-and-drop effect</returns>
         public static DragDropEffects GetResultEffect(DragDropEffects sourceEffects, DragDropEffects targetEffects, Keys pressedKeys)
         {
-            return GetResultEffect(sourceEffects, targetEffects, (int)pressedKeys & (int)Keys.Modifiers, DragDropEffects.Copy);
+            return GetResultEffect(sourceEffects, targetEffects, pressedKeys, DragDropEffects.Copy);
         }
 
         /// <summary>
@@ -163,7 +163,9 @@ namespace ELDENIA.ADK.UI
         /// <returns>Resulting drag-and-drop effect</returns>
         public static DragDropEffects GetResultEffect(DragDropEffects sourceEffects, DragDropEffects targetEffects, Keys pressedKeys, DragDropEffects defaultEffect)
         {
-            return GetResultEffect(sourceEffects, targetEffects, (int)pressedKeys & (int)Keys.Modifiers, defaultEffect);
+            // Keys modifiers as DragEventArgs.KeyState bits
+            int keyState = ((pressedKeys & Keys.Control) != 0 ? (int)DragDropKeyStates.CtrlKey : 0) | ((pressedKeys & Keys.Shift) != 0 ? (int)DragDropKeyStates.ShiftKey : 0);
+            return GetResultEffect(sourceEffects, targetEffects, keyState, defaultEffect);
         }
 
 
@@ -346,8 +348,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (ctrl is TextBoxBase)
                 {
-                    if (string.Compare(ctrl.GetType().FullName, "System.Windows.Forms.PropertyGridInternal.PropertyGridView+GridViewEdit") != 0 ||
-                        !((TextBoxBase)ctrl).ReadOnly)
+                    if (!((TextBoxBase)ctrl).ReadOnly)
                         effect = DragDropEffects.Copy | DragDropEffects.Move;
                 }
                 else if (ctrl is ComboBox)

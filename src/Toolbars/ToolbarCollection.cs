@@ -19,7 +19,7 @@ namespace ELDENIA.ADK.UI.Toolbars
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return this.m_enumerator;
+            return new ToolbarEnumerator(this.m_bands.GetEnumerator());
         }
 
         public int Add(ToolbarBase toolbar)

@@ -2,9 +2,28 @@ using System;
 
 namespace ELDENIA.ADK.UI.Registration
 {
+	/// <summary>
+	/// Declares a main-menu item (path "Parent/Id") whose sub-items the marked method returns (MenuItemEx[]); the properties are the constructor's arguments.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Method)]
 	public class MenuItemListAttribute : Attribute
 	{
-		public MenuItemListAttribute(string parentPath, string parentText, int mergeOrder) { }
-		public MenuItemListAttribute(string parentPath, string parentText, int mergeOrder, MenuItemMergeType mergeType, string arg5) { }
+		public MenuItemListAttribute(string parentPath, string parentText, int mergeOrder)
+			: this(parentPath, parentText, mergeOrder, MenuItemMergeType.Add, null) { }
+
+		public MenuItemListAttribute(string parentPath, string parentText, int mergeOrder, MenuItemMergeType mergeType, string arg5)
+		{
+			ParentPath = parentPath;
+			ParentText = parentText;
+			MergeOrder = mergeOrder;
+			MergeType = mergeType;
+			Arg5 = arg5;
+		}
+
+		public string ParentPath { get; private set; }
+		public string ParentText { get; private set; }
+		public int MergeOrder { get; private set; }
+		public MenuItemMergeType MergeType { get; private set; }
+		public string Arg5 { get; private set; }
 	}
 }

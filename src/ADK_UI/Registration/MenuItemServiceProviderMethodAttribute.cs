@@ -3,10 +3,45 @@ using System.Windows.Forms;
 
 namespace ELDENIA.ADK.UI.Registration
 {
+	/// <summary>
+	/// Declares a main-menu item (path "Parent/Id") that calls the marked service method; the properties are the constructor's arguments.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Method)]
 	public class MenuItemServiceProviderMethodAttribute : Attribute
 	{
-		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut) { }
-		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut, string enabledExpression, string visibleExpression, string checkedExpression) { }
-		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut, string enabledExpression, string visibleExpression, string checkedExpression, MenuItemMergeType mergeType, string arg11, string arg12) { }
+		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut)
+			: this(path, text, mergeOrder, iconId, toolTip, shortcut, null, null, null) { }
+
+		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut, string enabledExpression, string visibleExpression, string checkedExpression)
+			: this(path, text, mergeOrder, iconId, toolTip, shortcut, enabledExpression, visibleExpression, checkedExpression, MenuItemMergeType.Add, null, null) { }
+
+		public MenuItemServiceProviderMethodAttribute(string path, string text, int mergeOrder, string iconId, string toolTip, Shortcut shortcut, string enabledExpression, string visibleExpression, string checkedExpression, MenuItemMergeType mergeType, string arg11, string arg12)
+		{
+			Path = path;
+			Text = text;
+			MergeOrder = mergeOrder;
+			IconId = iconId;
+			ToolTip = toolTip;
+			Shortcut = shortcut;
+			EnabledExpression = enabledExpression;
+			VisibleExpression = visibleExpression;
+			CheckedExpression = checkedExpression;
+			MergeType = mergeType;
+			Arg11 = arg11;
+			Arg12 = arg12;
+		}
+
+		public string Path { get; private set; }
+		public string Text { get; private set; }
+		public int MergeOrder { get; private set; }
+		public string IconId { get; private set; }
+		public string ToolTip { get; private set; }
+		public Shortcut Shortcut { get; private set; }
+		public string EnabledExpression { get; private set; }
+		public string VisibleExpression { get; private set; }
+		public string CheckedExpression { get; private set; }
+		public MenuItemMergeType MergeType { get; private set; }
+		public string Arg11 { get; private set; }
+		public string Arg12 { get; private set; }
 	}
 }

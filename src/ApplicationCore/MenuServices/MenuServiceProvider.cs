@@ -28,7 +28,9 @@ namespace ELDENIA.ADK.UI.Services
         "CDataAccessServiceProvider",
         "CStateServiceProvider",
         "ToolWindowsServiceProvider",
-        "StatusBarServiceProvider"
+        "StatusBarServiceProvider",
+        "LocalSettingsServiceProvider",
+        "GraphicsServiceProvider"
         )]
     public class MenuServiceProvider : IDisposable, IMessageFilter
     {
@@ -351,7 +353,7 @@ namespace ELDENIA.ADK.UI.Services
 
             MnuCmd.ID = RegMnuNode.Attributes["id"];
             MnuCmd.EnabledExpression = RegMnuNode.Attributes["enableState"];
-            MnuCmd.VisibleExpression = RegMnuNode.Attributes["visibilityState"];
+            MnuCmd.VisibleExpression = RegMnuNode.Attributes[MenuGlobals.c_visibleStateAtt];
             MnuCmd.CheckedExpression = RegMnuNode.Attributes["checkState"];
             
             try
@@ -744,7 +746,7 @@ namespace ELDENIA.ADK.UI.Services
 
         private void CultureInfoHandler(StateBase State)
         {
-            _ResHelp.Reload(GetRegistryService(), GetDataAccessService().DocumentPort.DocumentPackageID, GetDataAccessService().DocumentPort.DocumentPackageID);
+            _ResHelp.Reload(GetRegistryService(), GetDataAccessService().IntegrationPort.DocumentPackageID, GetDataAccessService().DocumentPort.DocumentPackageID);
             foreach (MenuItemMSP mi in _MenuItems)
             {
                 mi.UpdateItemState(true);
@@ -892,6 +894,10 @@ namespace ELDENIA.ADK.UI.Services
                     if (so == null) return null;
 
                     return so.Value as BCBase;
+
+                case MenuItemEx.ActionTypeValues.EditorWindow:
+                    EditorWindow editorWindow = GetEditorWindowsService().ActiveEditorWindow;
+                    return editorWindow != null && editorWindow.Editor.ID == ActionClass ? editorWindow : null;
 
             }
             return null;
@@ -1100,7 +1106,8 @@ namespace ELDENIA.ADK.UI.Services
                 newItem.Checked = false;
             subitems.Add(newItem);
 
-            foreach (CRegistryNode pckg in ((Registry)CRegistryServiceProvider.Instance).SelectNodes(String.Format("//package[@id!='Application']/toolbar[@contextID='{0}']", "_PACKAGE")))
+            foreach (CRegistryNode pckg in ((Registry)CRegistryServiceProvider.Instance).SelectNodes(String.Format("//package[@id!='Application' and (@id='{1}' or @id='{2}')]/toolbar[@contextID='{0}']", "_PACKAGE",
+                GetDataAccessService().DocumentPort.DocumentPackageID, GetDataAccessService().IntegrationPort.DocumentPackageID)))
             {
                 string pckgId = pckg.ParentNode.Attributes["id"];
                 if (pckgId == "Solution")
@@ -1379,7 +1386,7 @@ namespace ELDENIA.ADK.UI.Services
             {
                 if (RegNode.Attributes["itemType"] == "Separator")
                 {
-                    string visibilityState = RegNode.Attributes["visibilityState"];
+                    string visibilityState = RegNode.Attributes[MenuGlobals.c_visibleStateAtt];
                     result = MenuItemMSP.CreateSeparatorItem(
                         Convert.ToInt32(RegNode.Attributes["order"]),
                         visibilityState);
@@ -1396,7 +1403,7 @@ namespace ELDENIA.ADK.UI.Services
                         result = (MenuItemMSP)refItem.Clone();
                         // We will be Checking by registry ID however we need full depth ID afterwards.
                         result.ID = cid;
-                        result.IsContextDefault = RegNode.Attributes["default"] == "True";
+                        result.IsContextDefault = String.Compare(bool.TrueString, RegNode.Attributes["default"], true) == 0;
                         result.MergeOrder = Convert.ToInt32(RegNode.Attributes["order"]);
 
 
@@ -1429,7 +1436,7 @@ namespace ELDENIA.ADK.UI.Services
                 string cid = (string)RegNode.Attributes["reference"];
                 if (RegNode.Attributes["itemType"] == "Separator")
                 {
-                    string visibilityState = RegNode.Attributes["visibilityState"];
+                    string visibilityState = RegNode.Attributes[MenuGlobals.c_visibleStateAtt];
                     if (ExpressionHelper.Evaluate(visibilityState, true, true))
                     {
                         result = new ToolStripSeparator();
@@ -1486,7 +1493,7 @@ namespace ELDENIA.ADK.UI.Services
                             if ((int)msg.WParam != (int)Keys.Menu)
                             {
                                 Shortcut AltShortcut = (Shortcut)((int)Keys.Alt + (int)msg.WParam);
-                                if (GenerateShortcut(AltShortcut, _MenuItems)) return true;
+                                if (GenerateShortcut(AltShortcut, _MainMenu.MenuItems)) return true;
                             }
                             break;
                     }

@@ -110,6 +110,9 @@ namespace ELDENIA.ADK.UI
                     case "ToolWindow":
                         button.ActionType = MenuItemEx.ActionTypeValues.View;
                         break;
+                    case "DocumentManagement":
+                        button.ActionType = MenuItemEx.ActionTypeValues.DocumentManagement;
+                        break;
                     case "Dialog":
                         button.ActionType = MenuItemEx.ActionTypeValues.Dialog;
                         break;
@@ -129,6 +132,7 @@ namespace ELDENIA.ADK.UI
 
         protected override void Dispose(bool disposing)
         {
+            this.DefaultToolTip = null;
             this._stateService.UnsubscribeState<Application_DisabledMenuItems>(new StateChangeHandler(this.UpdateTriggerStateHandler));
             base.Dispose(disposing);
         }
@@ -276,6 +280,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (this._enabledExpression != value)
                 {
+                    this.ResubscribeExpressionStates(this._enabledExpression, value, new StateChangeHandler(this.UpdateEnabledStateHandler));
                     this._enabledExpression = value;
                 }
             }
@@ -291,6 +296,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (this._visibleExpression != value)
                 {
+                    this.ResubscribeExpressionStates(this._visibleExpression, value, new StateChangeHandler(this.UpdateVisibleStateHandler));
                     this._visibleExpression = value;
                 }
             }
@@ -306,6 +312,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (this._checkedExpression != value)
                 {
+                    this.ResubscribeExpressionStates(this._checkedExpression, value, new StateChangeHandler(this.UpdatePushedStateHandler));
                     this._checkedExpression = value;
                 }
             }
@@ -442,7 +449,7 @@ namespace ELDENIA.ADK.UI
 
         private void UpdateVisibleStateHandler(StateBase state)
         {
-            this.UpdatePushedState();
+            this.UpdateVisibleState();
         }
 
         private void UpdateEnabledStateHandler(StateBase state)
@@ -465,8 +472,24 @@ namespace ELDENIA.ADK.UI
             this.UpdateCultureInfo();
         }
 
+        /// <summary>
+        /// Moves the subscriptions of the states that an expression reads to the new expression.
+        /// </summary>
+        private void ResubscribeExpressionStates(string oldExpression, string newExpression, StateChangeHandler handler)
+        {
+            foreach (string state in ExpressionChecker.StatesList(oldExpression))
+            {
+                this._stateService.UnsubscribeState(handler, state);
+            }
+            foreach (string state in ExpressionChecker.StatesList(newExpression))
+            {
+                this._stateService.SubscribeState(handler, state, false);
+            }
+        }
+
         public void ReleaseSources()
         {
+            this.DefaultToolTip = null;
             this.EnabledExpression = null;
             this.VisibleExpression = null;
             this.CheckedExpression = null;

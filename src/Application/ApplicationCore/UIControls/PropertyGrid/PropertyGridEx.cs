@@ -740,7 +740,7 @@ namespace ELDENIA.ADK.UI
             }
             set
             {
-                if (value > 0)
+                if (value > 0 && m_docComment != null)   // no DocComment control in Mono's PropertyGrid
                 {
                     if (!this.m_DescriptionAreaHeightSet)
                     {

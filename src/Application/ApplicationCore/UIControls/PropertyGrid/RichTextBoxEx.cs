@@ -37,7 +37,7 @@ namespace ELDENIA.ADK.UI
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Modifiers == Keys.Shift && ((e.KeyCode & Keys.F10) == Keys.F10))
+            if (e.Modifiers == Keys.Shift && e.KeyCode == Keys.F10)
             {
                 this.ShowContextMenu(this.PointToScreen(new Point(this.Width / 2, this.Height / 2)));
             }
@@ -46,7 +46,7 @@ namespace ELDENIA.ADK.UI
 
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            if (e.Modifiers == Keys.None && (e.KeyCode & Keys.Apps) == Keys.Apps)
+            if (e.Modifiers == Keys.None && e.KeyCode == Keys.Apps)
             {
                 this.ShowContextMenu(this.PointToScreen(new Point(this.Width / 2, this.Height / 2)));
             }
@@ -75,7 +75,7 @@ namespace ELDENIA.ADK.UI
         private void OnDeleteSelectedText(object sender, EventArgs e)
         {
             int selectStart=this.SelectionStart;
-            this.Text = this.Text.Remove(selectStart, this.SelectionLength);
+            this.SelectedText = "";
             this.SelectionLength = 0;
             this.SelectionStart = selectStart;
         }

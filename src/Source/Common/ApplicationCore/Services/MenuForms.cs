@@ -20,7 +20,7 @@ namespace ELDENIA.ADK.UI
 
         static ContextMenuMSP()
         {
-            _menuImages = MenuCommonHelper.LoadBitmapStrip(typeof(ContextMenuEx), "ELDENIA.ADK.UI.Services.Resources.ImagesPopupMenu.bmp", new Size(16, 16), true, new Point(0, 0));
+            _menuImages = MenuCommonHelper.LoadBitmapStrip(typeof(ContextMenuMSP), "ELDENIA.ADK.UI.Services.Resources.ImagesPopupMenu.bmp", new Size(16, 16), true, new Point(0, 0));
             _supportsLayered = (OSFeature.Feature.GetVersionPresent(OSFeature.LayeredWindows) != null);
         }
 
@@ -180,7 +180,7 @@ namespace ELDENIA.ADK.UI
             {
                 foreach (MenuItemMSP subMenuCommand in Template.MenuItems)
                 {
-                    MenuItems.Add(new MenuItemEx(subMenuCommand, true));
+                    MenuItems.Add(new MenuItemMSP(subMenuCommand, true));
                 }
             }
         }
@@ -210,11 +210,6 @@ namespace ELDENIA.ADK.UI
         }
 
         public override void SetParentCommand(MenuItemEx ParentCommandObj)
-        {
-            SetParentCommand(ParentCommandObj as MenuItemMSP);
-        }
-
-        public void SetParentCommand(MenuItemMSP ParentCommandObj)
         {
             if (_parentCommand != ParentCommandObj)
             {
@@ -721,6 +716,10 @@ namespace ELDENIA.ADK.UI
             if (activeIntegrationID != null && activeIntegrationID != "" && activeIntegrationID != "Application")
             {
                 _IntegrationRes = GetMenuResourceManager(registryService, activeIntegrationID);
+            }
+            else
+            {
+                _IntegrationRes = null;
             }
 
             if (activePackageID != null && activePackageID != "" && activePackageID != "Application")

@@ -251,7 +251,7 @@ namespace ELDENIA.ADK.UI
 
 					val = DocumentManagementBase.Create(split[1], false);
 					if(val == null)
-						throw new NullReferenceException("ToolWindow " + managementName + " is not initiated");
+						throw new NullReferenceException("Management " + managementName + " is not initiated");
 
 					for (int i = 2; i < split.Length; i++) 
 					{

@@ -118,7 +118,7 @@ namespace ELDENIA.ADK.UI
 								buttonsList.Add(ToolBarControlItem.FromRegNode(toolBarReg, order));
 								break;
 							default:
-								string[] menuPathParts = toolBarReg.Attributes["reference"].Split('/');
+								string[] menuPathParts = reference.Split('/');
 								string query = String.Format("//{0}/{1}[@{2}='{3}']/{4}", 
 									"applicationPackages", 
 									"package", 
