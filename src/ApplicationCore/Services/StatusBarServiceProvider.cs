@@ -88,7 +88,16 @@ namespace ELDENIA.ADK.UI.Services
 
 		private bool ShowStatusBarOption()
 		{
-			object show = m_preferences != null ? m_preferences.GetOptionItem(OPTION_SHOW_STATUS_BAR) : null;
+			object show = null;
+			try
+			{
+				if (m_preferences != null)
+					show = m_preferences.GetOptionItem(OPTION_SHOW_STATUS_BAR);
+			}
+			catch (Exception e)
+			{
+				CReports.ReportError(this, e);
+			}
 			return !(show is bool) || (bool)show;
 		}
 

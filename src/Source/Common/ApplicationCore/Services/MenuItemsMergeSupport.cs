@@ -52,11 +52,14 @@ namespace ELDENIA.ADK.UI.Services
                         continue;
 
                     case ComCtrlsNet.MenuItemEx.MergeTypeValues.Replace:
-                        col.Clear();
+                        // the replacing item stays, the items before it go
+                        while (i >= 0) col.RemoveAt(i--);
                         break;
 
                     case ComCtrlsNet.MenuItemEx.MergeTypeValues.Remove:
                         col.RemoveAt(i);
+                        // the removing item itself is not shown
+                        if (i == 0) col.RemoveAt(0);
                         continue;
 
                     case ComCtrlsNet.MenuItemEx.MergeTypeValues.MergeItems:
