@@ -109,7 +109,7 @@ namespace ELDENIA.ADK.UI.Tests
 			MenuItemEx.MergeTypeValues replace = MenuItemEx.MergeTypeValues.Replace, remove = MenuItemEx.MergeTypeValues.Remove;
 			ComCtrlsNet.MenuCollections.MenuItemsElementaryCollection menu = new ComCtrlsNet.MenuCollections.MenuItemsElementaryCollection(new MenuItemEx[] {
 				Item("File", 100, merge, app, Item("Open", 10, add, app), Item("Close", 30, add, app), Item("Exit", 90, add, app)),
-				Item("Edit", 200, add, app),
+				Item("Edit", 200, add, app, Item("Paste", 26, add, app), Item("Cut", 22, add, app)),
 				Item("File", 100, merge, package, Item("Import", 20, add, package), Item("Close", 30, replace, package), Item("Exit", 90, remove, package)),
 				Item("Package", 150, add, package) });
 
@@ -119,6 +119,8 @@ namespace ELDENIA.ADK.UI.Tests
 			Assert.Equal("Open,Import,Close", Texts(merged[0]));
 			Assert.Equal(package, merged[0].MenuItems[2].MergePriority);
 			Assert.Equal("File/Import", merged[0].MenuItems[1].FullID);
+			// the sub-items of an item that merges with none take the merge order too
+			Assert.Equal("Cut,Paste", Texts(merged[2]));
 			// the merge works on copies: the packages' menus stay as they were
 			Assert.Equal("Open,Close,Exit", Texts(menu[0]));
 			Assert.Equal(3, menu[2].MenuItems.Count);

@@ -31,6 +31,9 @@ namespace ELDENIA.ADK.UI.Services
             {
                 col.AddRange(MergedMenuItemsOfMergeOrder(MenuItems.ItemsByMergeOrder(mergeValue)).ToArray());
             }
+            // the sub-items of every item, merged or not, take the structure too
+            foreach (ComCtrlsNet.MenuItemEx item in col)
+                item.MenuItems.Refill(MergedMenuItemsStructure(item.MenuItems).ToArray());
             return col;
         }
 

@@ -67,6 +67,7 @@ namespace ELDENIA.ADK.UI
 			tb.Appearance = ToolBarAppearance.Flat;
 			tb.BorderStyle = BorderStyle.None;
 			tb.ButtonSize = new Size(20, 20);
+			tb.Wrappable = false;	// one row in its band (Mono wraps a toolbar exactly as wide as its buttons)
 			if (m_buttonClickHandler != null)
 				tb.ButtonClick += m_buttonClickHandler;
 			tb.ImageList = GraphicsServiceProvider.Instance.ImageList;
