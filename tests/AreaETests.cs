@@ -63,6 +63,22 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
+	class MenuKeysRichTextBox : RichTextBoxEx
+	{
+		public int Menus;
+
+		protected override void ShowContextMenu(System.Drawing.Point position)
+		{
+			Menus++;
+		}
+
+		public void Press(Keys keys)
+		{
+			OnKeyDown(new KeyEventArgs(keys));
+			OnKeyUp(new KeyEventArgs(keys));
+		}
+	}
+
 	public class AreaEFixture : IDisposable
 	{
 		public CServiceManager Manager;
@@ -87,6 +103,14 @@ namespace ELDENIA.ADK.UI.Tests
 		public AreaETests(AreaEFixture fixture)
 		{
 			m_manager = fixture.Manager;
+		}
+
+		/// <summary>
+		/// Runs the action; a report (and its box) fails the test.
+		/// </summary>
+		private static void NoReports(Action action)
+		{
+			Assert.Empty(UiTestHelper.RunClosingBoxes(action));
 		}
 
 		private static MenuItemMSP Item(string id, int mergeOrder, MenuItemEx.MergeTypeValues mergeType, MenuItemEx.MergePriorityValues priority, params MenuItemMSP[] subItems)
@@ -129,47 +153,53 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void MainMenuItemsFollowTheStatesOfTheirExpressions()
 		{
-			CStateServiceProvider states = CStateServiceProvider.Instance;
-			MainMenuEx mainMenu = new MainMenuEx();
-			MenuItemMSP edit = new MenuItemMSP("&Edit") { ID = "Edit", EnabledExpression = "state.MenuService_PasteEnabled", CheckedExpression = "MenuService_CutEnabled" };
-			states.SetState(new MenuService_PasteEnabled(false));
-			mainMenu.MenuItems.Refill(new MenuItemEx[] { edit });
+			NoReports(() =>
+			{
+				CStateServiceProvider states = CStateServiceProvider.Instance;
+				MainMenuEx mainMenu = new MainMenuEx();
+				MenuItemMSP edit = new MenuItemMSP("&Edit") { ID = "Edit", EnabledExpression = "state.MenuService_PasteEnabled", CheckedExpression = "MenuService_CutEnabled" };
+				states.SetState(new MenuService_PasteEnabled(false));
+				mainMenu.MenuItems.Refill(new MenuItemEx[] { edit });
 
-			Assert.False(edit.Enabled);
-			states.SetState(new MenuService_PasteEnabled(true));
-			states.SetState(new MenuService_CutEnabled(true));
-			Assert.True(edit.Enabled);
-			Assert.True(edit.Checked);
-			Application_DisabledMenuItems.Set("Edit");
-			Assert.False(edit.Enabled);
-			Application_DisabledMenuItems.Reset();
-			Assert.True(edit.Enabled);
+				Assert.False(edit.Enabled);
+				states.SetState(new MenuService_PasteEnabled(true));
+				states.SetState(new MenuService_CutEnabled(true));
+				Assert.True(edit.Enabled);
+				Assert.True(edit.Checked);
+				Application_DisabledMenuItems.Set("Edit");
+				Assert.False(edit.Enabled);
+				Application_DisabledMenuItems.Reset();
+				Assert.True(edit.Enabled);
 
-			// once out of the menu, the item no longer follows the states
-			mainMenu.MenuItems.Refill(new MenuItemEx[0]);
-			states.SetState(new MenuService_PasteEnabled(false));
-			Assert.True(edit.Enabled);
+				// once out of the menu, the item no longer follows the states
+				mainMenu.MenuItems.Refill(new MenuItemEx[0]);
+				states.SetState(new MenuService_PasteEnabled(false));
+				Assert.True(edit.Enabled);
+			});
 		}
 
 		[Fact]
 		public void ExpressionsReadStatesServicesAndCommandsByTheirPrefixes()
 		{
-			CStateServiceProvider.Instance.SetState(new MenuService_CopyEnabled(true));
-			CStateServiceProvider.Instance.SetState(new MenuService_CutEnabled(false));
+			NoReports(() =>
+			{
+				CStateServiceProvider.Instance.SetState(new MenuService_CopyEnabled(true));
+				CStateServiceProvider.Instance.SetState(new MenuService_CutEnabled(false));
 
-			Assert.True(ExpressionHelper.Evaluate("STATE.MenuService_CopyEnabled && !MenuService_CutEnabled && (service.AreaETestService.Ready || false) && commands.debug.IsEmpty", false, true, false));
-			Assert.True(ExpressionHelper.Evaluate("EqualStr(service.AreaETestService.Name, \"area E\") && !EqualStr(\"a\", \"b\")", false, true, false));
-			// || and && do not evaluate what cannot change the result
-			Assert.True(ExpressionHelper.Evaluate("true || toolwindow.Missing.Visible", false, true, false));
-			Assert.False(ExpressionHelper.Evaluate("false && management.Missing.Enabled", true, true, false));
-			// with evaluate false every term is true
-			Assert.True(ExpressionHelper.Evaluate("state.NotSet && service.Missing.Value", false, false, false));
-			Assert.Equal(new[] { "A", "B", "C" }, ExpressionChecker.StatesList("!state.A && (B || service.S.P) && EqualStr(state.C.Value, \"x\") && A"));
+				Assert.True(ExpressionHelper.Evaluate("STATE.MenuService_CopyEnabled && !MenuService_CutEnabled && (service.AreaETestService.Ready || false) && commands.debug.IsEmpty", false, true, false));
+				Assert.True(ExpressionHelper.Evaluate("EqualStr(service.AreaETestService.Name, \"area E\") && !EqualStr(\"a\", \"b\")", false, true, false));
+				// || and && do not evaluate what cannot change the result
+				Assert.True(ExpressionHelper.Evaluate("true || toolwindow.Missing.Visible", false, true, false));
+				Assert.False(ExpressionHelper.Evaluate("false && management.Missing.Enabled", true, true, false));
+				// with evaluate false every term is true
+				Assert.True(ExpressionHelper.Evaluate("state.NotSet && service.Missing.Value", false, false, false));
+				Assert.Equal(new[] { "A", "B", "C" }, ExpressionChecker.StatesList("!state.A && (B || service.S.P) && EqualStr(state.C.Value, \"x\") && A"));
 
-			string labels = "(state.MenuService_CopyEnabled->\"Copy \")(!state.MenuService_CopyEnabled->Nothing)(true->service.AreaETestService.Name)";
-			Assert.Equal(new[] { "Copy ", "area E" }, TextExpressionHelper.Evaluate(labels));
-			Assert.Equal(new[] { "Save project (Ctrl+S)" }, TextExpressionHelper.Evaluate("Save project (Ctrl+S)"));
-			Assert.Equal(new[] { "MenuService_CopyEnabled" }, TextExpressionChecker.StatesList(labels));
+				string labels = "(state.MenuService_CopyEnabled->\"Copy \")(!state.MenuService_CopyEnabled->Nothing)(true->service.AreaETestService.Name)";
+				Assert.Equal(new[] { "Copy ", "area E" }, TextExpressionHelper.Evaluate(labels));
+				Assert.Equal(new[] { "Save project (Ctrl+S)" }, TextExpressionHelper.Evaluate("Save project (Ctrl+S)"));
+				Assert.Equal(new[] { "MenuService_CopyEnabled" }, TextExpressionChecker.StatesList(labels));
+			});
 		}
 
 		[Fact]
@@ -194,11 +224,11 @@ namespace ELDENIA.ADK.UI.Tests
 			ToolBarButtonEx button = new ToolBarButtonEx(CStateServiceProvider.Instance) { ActionClass = "AreaETestService", ActionMember = "Run", MenuItemRef = "Tools/Run" };
 			try
 			{
-				Assert.Empty(UiTestHelper.RunClosingBoxes(() =>
+				NoReports(() =>
 				{
 					item.Clone().PerformClick();
 					menuService.OnToolbarItemClick(null, new ToolBarButtonClickEventArgs(button));
-				}));
+				});
 				Assert.IsType<MenuItemMSP>(service.Senders[0]);
 				Assert.Same(button, service.Senders[1]);
 				Assert.Equal("Tools/Run", clicked[1].FullID);
@@ -217,27 +247,30 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void ToolbarButtonMirrorsTheStatesOfItsMenuItem()
 		{
-			CStateServiceProvider states = CStateServiceProvider.Instance;
-			ToolBarButtonEx button = new ToolBarButtonEx(states, null) { MenuItemRef = "Edit/Copy", EnabledExpression = "state.MenuService_CopyEnabled", VisibleExpression = "!state.MenuService_CutEnabled", CheckedExpression = "MenuService_PasteEnabled" };
+			NoReports(() =>
+			{
+				CStateServiceProvider states = CStateServiceProvider.Instance;
+				ToolBarButtonEx button = new ToolBarButtonEx(states, null) { MenuItemRef = "Edit/Copy", EnabledExpression = "state.MenuService_CopyEnabled", VisibleExpression = "!state.MenuService_CutEnabled", CheckedExpression = "MenuService_PasteEnabled" };
 
-			states.SetState(new MenuService_CopyEnabled(true));
-			states.SetState(new MenuService_CutEnabled(false));
-			states.SetState(new MenuService_PasteEnabled(true));
-			Assert.True(button.Enabled && button.Visible && button.Pushed);
-			states.SetState(new MenuService_CopyEnabled(false));
-			states.SetState(new MenuService_CutEnabled(true));
-			states.SetState(new MenuService_PasteEnabled(false));
-			Assert.False(button.Enabled || button.Visible || button.Pushed);
-			states.SetState(new MenuService_CopyEnabled(true));
-			Application_DisabledMenuItems.Set("Edit/Copy");
-			Assert.False(button.Enabled);
-			Application_DisabledMenuItems.Reset();
-			Assert.True(button.Enabled);
+				states.SetState(new MenuService_CopyEnabled(true));
+				states.SetState(new MenuService_CutEnabled(false));
+				states.SetState(new MenuService_PasteEnabled(true));
+				Assert.True(button.Enabled && button.Visible && button.Pushed);
+				states.SetState(new MenuService_CopyEnabled(false));
+				states.SetState(new MenuService_CutEnabled(true));
+				states.SetState(new MenuService_PasteEnabled(false));
+				Assert.False(button.Enabled || button.Visible || button.Pushed);
+				states.SetState(new MenuService_CopyEnabled(true));
+				Application_DisabledMenuItems.Set("Edit/Copy");
+				Assert.False(button.Enabled);
+				Application_DisabledMenuItems.Reset();
+				Assert.True(button.Enabled);
 
-			// a released button no longer follows the states
-			button.ReleaseSources();
-			states.SetState(new MenuService_CopyEnabled(false));
-			Assert.True(button.Enabled);
+				// a released button no longer follows the states
+				button.ReleaseSources();
+				states.SetState(new MenuService_CopyEnabled(false));
+				Assert.True(button.Enabled);
+			});
 		}
 
 		[Fact]
@@ -264,62 +297,111 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
+		public void ContextMenusCopyTheMainMenuItems()
+		{
+			NoReports(() =>
+			{
+				MenuServiceProvider menuService = MenuServiceProvider.Instance;
+				MenuItemMSP edit = new MenuItemMSP("&Edit") { ID = "Edit" };
+				edit.MenuItems.Add(new MenuItemMSP("Cu&t", Shortcut.CtrlX, menuService.OnMenuItemClick) { ID = "Cut", ActionClass = "MenuServiceProvider", ActionMember = "OnCutItem", EnabledExpression = "state.MenuService_CutEnabled" });
+				menuService.MenuItems.Add(edit);
+				TextBox text = new TextBox { Text = "a b" };
+				try
+				{
+					text.Select(0, 2);
+					CStateServiceProvider.Instance.SetState(new Application_FocusedControl(text));
+					MenuItemEx cut = menuService.CloneMainMenuItem("Edit/Cut");
+					ToolStripItem item = menuService.GetContextItemByKey("Edit/Cut", true);
+
+					Assert.Equal("Edit/Cut", cut.FullID);
+					Assert.True(cut.Enabled && item.Enabled && item.Font.Bold);
+					item.PerformClick();
+					Assert.Equal("b", text.Text);
+					Assert.False(menuService.CloneMainMenuItem("Edit/Cut").Enabled);
+					Assert.Throws<Exception>(() => menuService.CloneMainMenuItem("Edit/Missing"));
+					Assert.NotNull(new ContextMenuMSP().MenuItems);
+
+					// the context menu of a rich text box opens on Shift+F10 and the Apps key only
+					MenuKeysRichTextBox rich = new MenuKeysRichTextBox();
+					rich.Press(Keys.OemCloseBrackets);
+					rich.Press(Keys.Shift | Keys.F12);
+					rich.Press(Keys.Apps);
+					rich.Press(Keys.Shift | Keys.F10);
+					Assert.Equal(2, rich.Menus);
+				}
+				finally
+				{
+					menuService.MenuItems.Remove(edit);
+				}
+			});
+		}
+
+		[Fact]
 		public void StatusBarShowsTextsAndTheBusyStatus()
 		{
-			StatusBarServiceProvider statusBar = StatusBarServiceProvider.Instance;
+			NoReports(() =>
+			{
+				StatusBarServiceProvider statusBar = StatusBarServiceProvider.Instance;
 
-			Assert.Same(m_manager.Parent, statusBar.Statusbar.Parent);
-			statusBar.StatusPanel.Text = "Saving...";
-			Assert.Equal("Saving...", ((StatusBar)statusBar.Statusbar).Panels[0].Text);
-			statusBar.ResetStatus();
-			Assert.Equal("", statusBar.StatusPanel.Text);
-			statusBar.BeginBusyStatus();
-			statusBar.BeginBusyStatus();
-			statusBar.EndBusyStatus();
-			Assert.True(m_manager.Parent.UseWaitCursor);
-			statusBar.EndBusyStatus();
-			Assert.False(m_manager.Parent.UseWaitCursor);
+				Assert.Same(m_manager.Parent, statusBar.Statusbar.Parent);
+				statusBar.StatusPanel.Text = "Saving...";
+				Assert.Equal("Saving...", ((StatusBar)statusBar.Statusbar).Panels[0].Text);
+				statusBar.ResetStatus();
+				Assert.Equal("", statusBar.StatusPanel.Text);
+				statusBar.BeginBusyStatus();
+				statusBar.BeginBusyStatus();
+				statusBar.EndBusyStatus();
+				Assert.True(m_manager.Parent.UseWaitCursor);
+				statusBar.EndBusyStatus();
+				Assert.False(m_manager.Parent.UseWaitCursor);
+			});
 		}
 
 		[Fact]
 		public void CopyAndPasteGoThroughTheDtoFormat()
 		{
-			MenuClipboardHelper clipboard = MenuServiceProvider.Instance.ClipboardHelper;
-			DtoControl control = new DtoControl();
-			CStateServiceProvider.Instance.SetState(new Application_FocusedControl(control));
-			Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CopyEnabled>().Value);
-			Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
+			NoReports(() =>
+			{
+				MenuClipboardHelper clipboard = MenuServiceProvider.Instance.ClipboardHelper;
+				DtoControl control = new DtoControl();
+				CStateServiceProvider.Instance.SetState(new Application_FocusedControl(control));
+				Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CopyEnabled>().Value);
+				Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
 
-			clipboard.OnCopyItem(null);
-			Assert.True(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
-			clipboard.OnPasteItem(null);
+				clipboard.OnCopyItem(null);
+				Assert.True(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
+				clipboard.OnPasteItem(null);
 
-			Assert.Equal(DragDropEffects.Copy, control.Transferred.Effect);
-			DataItem item = DtoHelper.DataItemsFromDataObject(control.Transferred.Data).Single();
-			Assert.Equal("object1", item.ObjectId);
-			Assert.Equal(DragDropEffects.Copy, item.RequestedOperation);
+				Assert.Equal(DragDropEffects.Copy, control.Transferred.Effect);
+				DataItem item = DtoHelper.DataItemsFromDataObject(control.Transferred.Data).Single();
+				Assert.Equal("object1", item.ObjectId);
+				Assert.Equal(DragDropEffects.Copy, item.RequestedOperation);
+			});
 		}
 
 		[Fact]
 		public void CutAndPasteWorkOnTheFocusedTextBox()
 		{
-			MenuClipboardHelper clipboard = MenuServiceProvider.Instance.ClipboardHelper;
-			TextBox source = new TextBox { Text = "cut this" }, target = new TextBox { Text = "here: " }, readOnly = new TextBox { ReadOnly = true };
-			source.Select(3, 5);
-			CStateServiceProvider.Instance.SetState(new Application_FocusedControl(source));
-			Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
+			NoReports(() =>
+			{
+				MenuClipboardHelper clipboard = MenuServiceProvider.Instance.ClipboardHelper;
+				TextBox source = new TextBox { Text = "cut this" }, target = new TextBox { Text = "here: " }, readOnly = new TextBox { ReadOnly = true };
+				source.Select(3, 5);
+				CStateServiceProvider.Instance.SetState(new Application_FocusedControl(source));
+				Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
 
-			clipboard.OnCutItem(null);
-			Assert.Equal("cut", source.Text);
-			Assert.False(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
+				clipboard.OnCutItem(null);
+				Assert.Equal("cut", source.Text);
+				Assert.False(CStateServiceProvider.Instance.GetState<MenuService_CutEnabled>().Value);
 
-			CStateServiceProvider.Instance.SetState(new Application_FocusedControl(readOnly));
-			Assert.False(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
-			CStateServiceProvider.Instance.SetState(new Application_FocusedControl(target));
-			Assert.True(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
-			target.Select(target.Text.Length, 0);
-			clipboard.OnPasteItem(null);
-			Assert.Equal("here:  this", target.Text);
+				CStateServiceProvider.Instance.SetState(new Application_FocusedControl(readOnly));
+				Assert.False(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
+				CStateServiceProvider.Instance.SetState(new Application_FocusedControl(target));
+				Assert.True(CStateServiceProvider.Instance.GetState<MenuService_PasteEnabled>().Value);
+				target.Select(target.Text.Length, 0);
+				clipboard.OnPasteItem(null);
+				Assert.Equal("here:  this", target.Text);
+			});
 		}
 
 		[Fact]
