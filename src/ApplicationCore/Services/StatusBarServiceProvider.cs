@@ -36,8 +36,6 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			if (m_preferences != null)
 				m_preferences.OptionItemsGroupUpdated -= new OptionItemsGroupUpdatedHandler(OnOptionItemsGroupUpdated);
-			if (m_statusBar.Parent != null)
-				m_statusBar.Parent.Controls.Remove(m_statusBar);
 			m_statusBar.Dispose();
 		}
 
@@ -103,10 +101,9 @@ namespace ELDENIA.ADK.UI.Services
 
 		private void OnOptionItemsGroupUpdated(object sender, OptionItemsGroupUpdatedArguments args)
 		{
-			bool visible = ShowStatusBarOption();
-			if (args.OptionItemsGroup == OPTION_TOPIC && visible != IsStatusBarVisible)
+			if (args.OptionItemsGroup == OPTION_TOPIC && ShowStatusBarOption() != IsStatusBarVisible)
 			{
-				m_statusBar.Visible = IsStatusBarVisible = visible;
+				m_statusBar.Visible = IsStatusBarVisible = !IsStatusBarVisible;
 				if (StatusBarVisibleChanged != null)
 					StatusBarVisibleChanged(m_statusBar, EventArgs.Empty);
 			}
