@@ -187,10 +187,10 @@ namespace ELDENIA.ADK.UI.Services
                     Stream resource = ResourceHelper.GetManifestResourceStream(assembly,
                         node.Attributes["resourceID"]);
 
-                    StreamReader tplReader = new StreamReader(resource, Encoding.Default);
+                    StreamReader tplReader = new StreamReader(resource, Encoding.UTF8);
 
                     FileStream tplStream = new FileStream(tplRes, FileMode.Create, FileAccess.Write);
-                    StreamWriter tplWriter = new StreamWriter(tplStream, Encoding.Default);
+                    StreamWriter tplWriter = new StreamWriter(tplStream, Encoding.UTF8);
 
                     tplWriter.Write(tplReader.ReadToEnd());
 
@@ -719,6 +719,8 @@ namespace ELDENIA.ADK.UI.Services
 
         void Parent_Closed(object sender, EventArgs e)
         {
+            if (m_DocumentOpened || m_IntegrationOpened)
+                OnDocumentOpenedChanged(false);
         }
 
         /* User preference notifications */
@@ -734,18 +736,34 @@ namespace ELDENIA.ADK.UI.Services
             {
                 try
                 {
-                    m_UPSavePerUser = true;
-                    m_UPSavePerDoc = false;
+                    m_UPSavePerUser = GetWorkspaceOption("SavePerUser", true);
+                    m_UPSavePerDoc = GetWorkspaceOption("SavePerDocument", false);
 
-                    m_UPRemEW = true;
-                    m_UPRemTW = true;
-                    m_UPRemExplorer = true;
+                    m_UPRemEW = GetWorkspaceOption("RememberEditorWindows", true);
+                    m_UPRemTW = GetWorkspaceOption("RememberToolWindows", true);
+                    m_UPRemExplorer = GetWorkspaceOption("RememberExplorer", true);
                 }
                 catch (Exception x)
                 {
                     CReports.ReportError(x);
                 }
             }
+        }
+
+        /// <summary>
+        /// The workspace option item of the user preferences; the default while it is not set.
+        /// </summary>
+        private bool GetWorkspaceOption(string item, bool defaultValue)
+        {
+            object value = null;
+            try
+            {
+                value = m_ups.GetOptionItem(_WorkspaceOptionGroup + "/" + item);
+            }
+            catch
+            {
+            }
+            return value is bool ? (bool)value : defaultValue;
         }
 
         protected virtual void OnRestore()

@@ -51,7 +51,8 @@ namespace ELDENIA.ADK.UI.Workspace
         protected bool CheckDocLoaded(string docName)
         {
             DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
-            return (port.DocumentFullName != null && port.DocumentFullName.ToLower().EndsWith(docName.ToLower()));
+            return (port.DocumentFullName != null && port.DocumentFullName.EndsWith(docName,
+                Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
         }
 
 		protected bool LoadDocument(string docName)
@@ -64,7 +65,7 @@ namespace ELDENIA.ADK.UI.Workspace
                 }
                 CDataAccessServiceProvider.Instance.OpenDocument(new FileInfo(docName),null, true);
                 
-                return true;
+                return CheckDocLoaded(docName);
             }
             return false;
         }
@@ -117,8 +118,8 @@ namespace ELDENIA.ADK.UI.Workspace
         }
         public static MacroCommandDocument Create(string docName, bool relative)
         {
-            return new MacroCommandDocument() { Attributes = { new MacroCommandAttr(_NAME, docName),
-                new MacroCommandAttr(_RELATIVE, relative.ToString()) } };
+            return new MacroCommandDocument(null, new[] { new MacroCommandAttr(_NAME, docName),
+                new MacroCommandAttr(_RELATIVE, relative.ToString()) }, null);
         }
 
         #endregion

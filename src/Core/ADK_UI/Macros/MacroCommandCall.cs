@@ -80,7 +80,8 @@ namespace ELDENIA.ADK.UI.Macros
 			/// <returns></returns>
 			protected MacroCommandFunction FindFunction(string subId)
 			{
-				foreach(MacroCommand cmd in Parent.Commands)
+				for(MacroCommand scope = Parent; scope != null; scope = scope.Parent)
+				foreach(MacroCommand cmd in scope.Commands)
 				{
 					MacroCommandFunction function = cmd as MacroCommandFunction;
 					if(function != null)

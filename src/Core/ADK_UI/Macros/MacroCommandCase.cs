@@ -73,7 +73,7 @@ namespace ELDENIA.ADK.UI.Macros
 		/// <returns> MacroCommandCase instance.</returns>
 		public static MacroCommandCase Create(string value)
 		{
-			return new MacroCommandCase() { Attributes = {  new MacroCommandAttr(MacroCommandCase._VALUE, value) } };
+			return new MacroCommandCase(null, new[] { new MacroCommandAttr(MacroCommandCase._VALUE, value) }, null);
 		}
 	}
 }

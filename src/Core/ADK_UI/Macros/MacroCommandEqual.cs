@@ -52,8 +52,8 @@ namespace ELDENIA.ADK.UI.Macros
 						break;
 					}
 				}
-			    ReturnValue = result;
 			}
+			ReturnValue = result;
 		}
 		#endregion
 	}

@@ -59,7 +59,7 @@ namespace ELDENIA.ADK.UI.Macros
 			ArrayList commands = new ArrayList();
 			doc.LoadXml(script);
 			MacroCommandMacro resultCmd = new MacroCommandMacro(null, null, null);
-			resultCmd.ProcessXmlNode(doc.FirstChild);
+			resultCmd.ProcessXmlNode(doc.DocumentElement);
 			return resultCmd;
 		}
 	}

@@ -80,7 +80,8 @@ namespace ELDENIA.ADK.UI.Macros
 				throw new Exception("Variable incorrectly defined!");
 			}
 			MacroCommandSub subParent = Parent as MacroCommandSub;
-			subParent.Variables.Add(this);
+			if(subParent != null)
+				subParent.Variables.Add(this);
 		}
 		#endregion
 		/// <summary>

@@ -27,10 +27,10 @@ namespace ELDENIA.ADK.UI.Layouts
 		{
 			try
 			{
-				LayoutItem property_sort_layout_item = new LayoutItem(m_ControlName + "_" + KEY_PROPERTY_SORT, m_PropertyGridControl.PropertySort.ToString());
+				LayoutItem property_sort_layout_item = new LayoutItem(m_control.Name + "_" + KEY_PROPERTY_SORT, m_PropertyGridControl.PropertySort.ToString());
 				layout.AddLayoutItem(property_sort_layout_item);
 
-				LayoutItem item = new LayoutItem(m_ControlName + "_" + KEY_PROPERTY_DOC_COMMENT_HEIGHT, m_PropertyGridControl.DescriptionAreaHeight.ToString());
+				LayoutItem item = new LayoutItem(m_control.Name + "_" + KEY_PROPERTY_DOC_COMMENT_HEIGHT, m_PropertyGridControl.DescriptionAreaHeight.ToString());
 				layout.AddLayoutItem(item);
 
 				// Remember, make control recalculte size to fit 'best fit' next time

@@ -78,6 +78,8 @@ namespace ELDENIA.ADK.UI.Macros
 			{
 				foreach (XmlNode cmd in node.ChildNodes)
 				{
+					if (cmd.NodeType != XmlNodeType.Element)
+						continue;
 					var mc = MacroCommand.FromXmlNode(this, cmd);
 
 					if (mc != null)

@@ -30,7 +30,7 @@ namespace ELDENIA.ADK.UI.Macros
 
 		public virtual string ToXml()
 		{
-			return Name + "=\"" + Value + "\"";
+			return Name + "=\"" + System.Security.SecurityElement.Escape(Value) + "\"";
 		}
 
 		public static MacroCommandAttr FromXmlAttribute(XmlAttribute attr)

@@ -42,6 +42,7 @@ namespace ELDENIA.ADK.UI.Layouts
 			if(inLay != null)
 			{
 				inLay.Items = (LayoutItem[])l.Items.Clone();
+				inLay.LayoutType = l.LayoutType;
 				return;
 			}
 			ArrayList al = new ArrayList(m_layouts);
@@ -293,7 +294,7 @@ namespace ELDENIA.ADK.UI.Layouts
 		
 		public Object Clone()
 		{
-			return new LayoutItem(m_Name.Clone() as string, m_Value.Clone() as String);
+			return new LayoutItem(m_Name?.Clone() as string, m_Value?.Clone() as String);
 		}
 		public string Name
 		{
