@@ -21,7 +21,8 @@ namespace ELDENIA.ADK.UI.Macros
 
 		public override void Execute(MacroCommand caller)
 		{
-			this.ReturnValue = ModeServiceProvider.Instance.SetPackageMode(this.Attributes[_VALUE].Value);
+			this.ReturnValue = ModeServiceProvider.Instance.SetPackageMode(this.Attributes[_VALUE].Value)
+				|| ModeServiceProvider.Instance.CurrentMode.Id == this.Attributes[_VALUE].Value;
 		}
 
 		public static MacroCommandRunTimeMode Create(Mode mode)
