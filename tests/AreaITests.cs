@@ -226,6 +226,7 @@ namespace ELDENIA.ADK.UI.Tests
 			using (DataGrid grid = new DataGrid { Name = "grid", Size = new Size(120, 60) })
 			using (PropertyGridEx properties = new PropertyGridEx { Name = "old" })
 			{
+				PropertyGridLayout propertiesLayout = new PropertyGridLayout(properties);
 				list.Columns.Add("one", 30);
 				list.Columns.Add("two", 40);
 				DataGridTableStyle style = new DataGridTableStyle();
@@ -233,7 +234,7 @@ namespace ELDENIA.ADK.UI.Tests
 				grid.TableStyles.Add(style);
 				properties.Name = "renamed";
 				properties.PropertySort = PropertySort.Alphabetical;
-				ControlLayout[] controls = { new FormLayout(form), new ListViewLayout(list), new DataGridLayout(grid), new PropertyGridLayout(properties) };
+				ControlLayout[] controls = { new FormLayout(form), new ListViewLayout(list), new DataGridLayout(grid), propertiesLayout };
 
 				Layout layout = new Layout("editor");
 				layout.PersistLayout(controls);
@@ -286,7 +287,7 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Contains("tool_DS", saved);
 
 				workspace.Layouts.Clear();
-				workspace.LoadPublicWorkspace(file);
+				Assert.Empty(Messages(() => workspace.LoadPublicWorkspace(file)));
 				Assert.Equal(1, restored);
 				Assert.Equal(Path.GetDirectoryName(file), workspace.CurrentWorkspaceDirectory);
 				Assert.Equal(saved, workspace.Layouts.Cast<Layout>().Select(l => l.Id));
@@ -322,7 +323,7 @@ namespace ELDENIA.ADK.UI.Tests
 					foreach (string file in new[] { documentWorkspace, userWorkspace })
 					{
 						workspace.Layouts.Clear();
-						workspace.LoadPublicWorkspace(file);
+						Assert.Empty(Messages(() => workspace.LoadPublicWorkspace(file)));
 						Assert.Equal(new[] { "editor" }, workspace.Layouts.Cast<Layout>().Select(l => l.Id));
 					}
 					Assert.Contains("<currentUser value=\"" + Environment.UserName + "\"/>", File.ReadAllText(documentWorkspace));
