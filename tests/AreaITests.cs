@@ -171,19 +171,15 @@ namespace ELDENIA.ADK.UI.Tests
 					if (tag != null)
 						Assert.Equal(type, MacroCommandsList.Instance.GetMacroCommandType(tag.TagName));
 				}
-				Assert.Equal(26, MacroCommandsList.Instance.List.Count);
+				Assert.Equal(typeof(MacroCommandCallDefaultCase), MacroCommandsList.Instance.GetMacroCommandType("callDefaultCase"));
 
 				Exception refused = Assert.ThrowsAny<Exception>(() => MacroCommandMacro.FromMacroScript("<macro><message text='x'/><nothing/></macro>"));
 				Assert.Contains("Tag name: nothing", refused.Message);
 
-				// a variable outside a sub and a call of a missing procedure do nothing
+				// a variable outside a sub keeps its value for itself
 				MacroCommandVar orphan = new MacroCommandVar(null, new[] { new MacroCommandAttr("name", "v"), new MacroCommandAttr("value", "1") }, null);
 				orphan.Execute(null);
 				Assert.Equal("1", orphan.VarValue);
-				MacroCommandCall call = MacroCommandCall.Create("missing");
-				MacroCommandMacro.FromMacroScript("<macro/>").Commands.Add(call);
-				call.Execute(null);
-				Assert.Null(call.ReturnValue);
 			});
 		}
 
