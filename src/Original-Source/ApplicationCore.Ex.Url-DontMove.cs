@@ -31,7 +31,7 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			CStateServiceProvider oStateService = CStateServiceProvider.Instance;
 			DataAccess_Dirty oDataAccessDirty = (DataAccess_Dirty)oStateService.GetState(typeof(DataAccess_Dirty));
-			if (oDataAccessDirty.Value == false)
+			if (oDataAccessDirty == null || oDataAccessDirty.Value == false)
 				oStateService.SetState(new DataAccess_Dirty(true));
 		}
 
@@ -59,11 +59,11 @@ namespace ELDENIA.ADK.UI.Services
 		private static string GetIntegrationDocumentUniqueName(DirectoryInfo directory, string idocPrefix, string idocExtension)
 		{
 			Int32 index = 1;
-			String name = directory.FullName + @"\" + idocPrefix + @"_" + index.ToString("D"+2) + @"."+idocExtension.ToLower();
+			String name = Path.Combine(directory.FullName, idocPrefix + @"_" + index.ToString("D"+2) + @"."+idocExtension.ToLower());
 			while(File.Exists(name))
 			{
 				index++;
-				name = directory.FullName + @"\" + idocPrefix + @"_" + index.ToString("D"+2) + @"."+idocExtension.ToLower();
+				name = Path.Combine(directory.FullName, idocPrefix + @"_" + index.ToString("D"+2) + @"."+idocExtension.ToLower());
 			}
 			return name;
 		}
@@ -120,7 +120,7 @@ namespace ELDENIA.ADK.UI.Services
 				{
 					CRegistryNode nativeDocumentManagementNode = nativeDocumentExtensionNode.ParentNode.ParentNode;
 					CRegistryNode integrationDocumentExtensionNode = registryService.SelectSingleNode(@"//package[@id='" + nativeDocumentManagementNode.Attributes["integrationPackage"] + 
-						@"']/documentManagements/documentManagement/documentExtensions/documentExtension[@documentCategory='" + DocumentExtensionCategory.Native.ToString() + @"']");
+						@"']/documentManagements/documentManagement/documentExtensions/documentExtension[@documentCategory='" + DocumentExtensionCategory.Integration.ToString() + @"']");
 					if (integrationDocumentExtensionNode != null)
 						result = integrationDocumentExtensionNode.Attributes["fileExtension"];
 				}
@@ -158,7 +158,15 @@ namespace ELDENIA.ADK.UI.Services
 		protected override bool BeforeOpenDocument(ref FileInfo openDocument, object[] args, bool indicateProgress)
 		{
 			bool result = base.BeforeOpenDocument(ref openDocument, args, indicateProgress);
-			if (result)
+			return result && OpenIntegrationDocument(openDocument, args, indicateProgress);
+		}
+
+		/// <summary>
+		/// Opens the integration document that lists the native document, or creates one for it.
+		/// </summary>
+		protected bool OpenIntegrationDocument(FileInfo openDocument, object[] args, bool indicateProgress)
+		{
+			bool result = true;
 			{
 				// Shortcuts
 				IntegrationDataAccessPort integrationDPort = CDataAccessServiceProvider.Instance.IntegrationPort;
@@ -569,7 +577,7 @@ namespace ELDENIA.ADK.UI.States
 
 		private void m_OK_Click(object sender, System.EventArgs e)
 		{
-			if (m_EditModeCombo.Text != m_EditMode.ToString())
+			if (m_EditModeCombo.Text != m_EditMode.ToString() || m_PackageTypeCombo.Text != m_PackageType.ToString())
 			{
 				try
 				{

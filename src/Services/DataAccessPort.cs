@@ -137,6 +137,8 @@ namespace ELDENIA.ADK.UI.Services
                     m_updating = false;
                     break;
                 case ManagementUpdate.End:
+                    IntegrationManagement.Update -= new ManagementUpdateEventHandler(this.im_Update);
+                    m_updating = false;
                     if (m_DocumentRoot != null)
                     {
                         IDisposable disposable = m_DocumentRoot.UnderlyingData as IDisposable;

@@ -1,10 +1,11 @@
 // Stand-in for the host's localisation strings (ELDENIA.Arena.UI.Localization).
-using System;
-
 namespace ELDENIA.Arena.UI.Localization
 {
 	public static class Resources
 	{
-		public static string DocumentDataAccessPort_Converting { get { throw new NotImplementedException("area H"); } }
+		public static string DocumentDataAccessPort_Converting
+		{
+			get { return "Converting"; }
+		}
 	}
 }

@@ -142,14 +142,7 @@ namespace ELDENIA.ADK.UI.Services
             {
                 string name = "";
                 if (m_DocumentPath != null)
-                {
-                    int pos = m_DocumentPath.LastIndexOf("\\");
-                    if (pos > 0 && pos < m_DocumentPath.Length - 1)
-                        // position of backslash in document path must be greater than 0 (some backslash) and document path can´t end with backslash
-                        name = m_DocumentPath.Substring(pos + 1);
-                    else
-                        name = m_DocumentPath;
-                }
+                    name = Path.GetFileName(m_DocumentPath);
                 return name;
             }
 
@@ -259,6 +252,8 @@ namespace ELDENIA.ADK.UI.Services
         protected bool SaveDocument(string documentPath)
         {
             bool result = false;
+            if (this.DocumentRoot == null)
+                return false;
 
             // Showing the progress indicator while the data store is being saved.
             if (this.DocumentRoot.UnderlyingData is IRootObject)
@@ -328,7 +323,7 @@ namespace ELDENIA.ADK.UI.Services
                 result = false;
             }
 
-            if (string.Compare(documentPath, m_DocumentPath, true) != 0)
+            if (result && string.Compare(documentPath, m_DocumentPath, true) != 0)
             {
                 m_DocumentPath = documentPath;
             }
@@ -369,7 +364,8 @@ namespace ELDENIA.ADK.UI.Services
             {
                 if (!string.IsNullOrEmpty(documentPath) && File.Exists(documentPath))
                     File.SetAttributes(documentPath, FileAttributes.Normal);
-                SaveDocument(documentPath);
+                if (!SaveDocument(documentPath))
+                    return;
                 StateEventArgs ea = new StateEventArgs(new DataAccess_ObjectModified(this.DocumentRoot));
                 OnChangeObjectModifiedState(ea);
 
@@ -901,7 +897,7 @@ namespace ELDENIA.ADK.UI.Services
         
         private string GetDefaultPackagePath(CRegistryNode node)
         {
-            return Application.StartupPath + @"\" + node.Attributes["defaultPath"];
+            return Path.Combine(Application.StartupPath, node.Attributes["defaultPath"] ?? "");
         }
 
         private string GetDefaultPackagePath()

@@ -180,7 +180,7 @@ namespace ELDENIA.ADK.UI.Dialogs {
 			int result = -1;
 
 			if (ext != null) {
-				if (!m_list.Contains(ext)) {
+				if (!Contains(ext.Extension)) {
 					OnAdding(ext);
 					result = m_list.Add(ext);
 					OnAdded(result, ext);

@@ -1,5 +1,6 @@
 using ELDENIA.ADK.UI.Registration;
 using System.Windows.Forms;
+using System.IO;
 
 namespace ELDENIA.ADK.UI
 {
@@ -34,9 +35,9 @@ namespace ELDENIA.ADK.UI
 
         public string GetDocumentFullName()
         {
-            return Location + @"\" + 
-                    (CreateDirForDocument ? Name + @"\" : string.Empty) + 
-                    Name + '.' + FileExtension.ToLower();
+            return Path.Combine(Location,
+                    (CreateDirForDocument ? Name : string.Empty),
+                    Name + '.' + FileExtension.ToLower());
         }
 
         public bool CreateDirForDocument = true;

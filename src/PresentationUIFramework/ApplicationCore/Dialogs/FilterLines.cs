@@ -170,7 +170,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 					foreach(CRegistryNode node in nodes)
 					{
 						DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
-						if (categories != null)
+						if (categories != null && categories.Length > 0)
 						{
 							foreach(ELDENIA.ADK.UI.Registration.DocumentExtensionCategory category in categories)
 							{
@@ -221,7 +221,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 			foreach(CRegistryNode node in nodes)
 			{
 				DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
-				if (categories != null)
+				if (categories != null && categories.Length > 0)
 				{
 					foreach(ELDENIA.ADK.UI.Registration.DocumentExtensionCategory category in categories)
 					{

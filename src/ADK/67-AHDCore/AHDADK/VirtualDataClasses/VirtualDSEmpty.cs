@@ -17,6 +17,7 @@ namespace ELDENIA.ADK.UI.VirtualDataClasses
 		protected override void InitVirtualDataClassID()
 		{
 			m_ID = Guid.NewGuid().ToString();
+			m_IsValid = true;
 		}
 
 		public override string Name

@@ -110,8 +110,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 			if (File.Exists(filePath))
 			{
 				message = ResourceReader.GetResourceString(
-					"ELDENIA.Arena.UI.Localization.ApplicationCore." + 
-					"ApplicationCoreResources",
+					"ELDENIA.Arena.UI.Localization.ApplicationResources.TextResources.ApplicationCoreResources",
 					CServiceManager.Instance.ApplicationResourceAssembly,
 					"CommonDialogEx.DocumentExists").Replace("%document%", filePath);
 				return false;
@@ -228,7 +227,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 			string result = m_dap.DocumentFullName;
 			if (result != null && File.Exists(result))
 				return result;
-			return @"C:\";
+			return Path.GetPathRoot(System.Environment.CurrentDirectory);
         }
         
         /// <summary>

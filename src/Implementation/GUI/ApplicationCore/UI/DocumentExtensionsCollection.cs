@@ -40,7 +40,7 @@ namespace ELDENIA.ADK.UI
         //--------------------------------------------------------------
         public bool Contains(string key)
         {
-            return this.m_InnerList.Contains(key);
+            return this.m_InnerList.Contains(key.ToUpper());
         }
         //--------------------------------------------------------------
         public int Count

@@ -297,7 +297,7 @@ namespace ELDENIA.ADK.UI
             {
                 string sQuery = "";
                 if (fullNameMatch)
-                    sQuery = REGISTRY_PATH_TO_DOCUMENT_MANAGEMENT.Replace("$typeName$", className);
+                    sQuery = REGISTRY_PATH_TO_DOCUMENT_MANAGEMENT.Replace("$classAttribute$", "class").Replace("$typeName$", className);
                 else
                     sQuery = "//documentManagement[contains(@class,'" + className + "')]";
 
@@ -313,7 +313,7 @@ namespace ELDENIA.ADK.UI
                 }
                 if (oRegistryNode != null)
                 {
-                    string sAssemblyPath = System.Windows.Forms.Application.StartupPath + "\\" + oRegistryNode.Attributes["assembly"];
+                    string sAssemblyPath = Path.Combine(System.Windows.Forms.Application.StartupPath, oRegistryNode.Attributes["assembly"]);
                     FileInfo oAssemblyInfo = new FileInfo(sAssemblyPath);
 
                     if (oAssemblyInfo.Exists)

@@ -243,7 +243,7 @@ namespace ELDENIA.ADK.UI.Services
 			}
 			finally
 			{
-                if (result == DialogResult.OK)
+                if (result == DialogResult.OK && IntegrationPort.DocumentRoot != null)
                 {
                     DataAccess_ObjectModified oState = new DataAccess_ObjectModified((BCBase)IntegrationPort.DocumentRoot, ModificationType.UpdateHierarchical, true);
                     CStateServiceProvider.Instance.SetState(oState);
@@ -352,8 +352,8 @@ namespace ELDENIA.ADK.UI.Services
 			"&Close", 8000, "Close", "Close project", Shortcut.None, "!EqualStr(service.CDataAccessServiceProvider.DocumentPort.DocumentName, \"\")", null, null)]
 		public void CloseDocument(object sender, EventArgs args)
 		{
-			DocumentPort.CloseDocument();
-			OnCloseDocumentCommand();
+			if (DocumentPort.CloseDocument())
+				OnCloseDocumentCommand();
 		}
 
 		public bool CloseSolutionVisible()
@@ -536,7 +536,7 @@ namespace ELDENIA.ADK.UI.Services
                                 {
                                     // create instance for provided data object
                                     BCExplorerBase businessObject = ReflectionHelper.CreateInstance(classType,
-                                                                                                    new object[] {obj}) as BCExplorerBase;
+                                                                                                    new object[] {new DataMemberInfo(obj as IMember)}) as BCExplorerBase;
                                     // add only created instances
                                     if (businessObject != null)
                                     {

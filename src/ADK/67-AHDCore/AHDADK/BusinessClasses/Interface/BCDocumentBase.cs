@@ -31,7 +31,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 
 		protected string GetDataObjectDocumentID()
 		{
-			if(m_im == null)
+			if(m_im == null && File.Extension.Length > 1)
 			{
 				CRegistryServiceProvider registry = CRegistryServiceProvider.Instance;
 				
@@ -83,8 +83,16 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 				//-------------------------------------- Check if document ID matches.
 				if(status == BusinessClassStatus.Valid)
 				{
-					if(this.GetDataObjectDocumentID() != DocumentManagementBase.GetDocumentID(this.File.FullName))
+					try
+					{
+						if(this.GetDataObjectDocumentID() != DocumentManagementBase.GetDocumentID(this.File.FullName))
+							status = BusinessClassStatus.InvalidIdentity;
+					}
+					catch
+					{
+						// the identity of a file of no registered type cannot be read
 						status = BusinessClassStatus.InvalidIdentity;
+					}
 				}
 				//-------------------------------------- end
 
@@ -298,7 +306,11 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		{
 			get
 			{
-				return new ProcessStartInfo(Application.ExecutablePath, "\"" + File.FullName + "\" /nosplash");
+				string arguments = "\"" + File.FullName + "\" /nosplash";
+				// under Mono an .exe is started by the runtime
+				if (System.Type.GetType("Mono.Runtime") != null)
+					return new ProcessStartInfo("mono", "\"" + Application.ExecutablePath + "\" " + arguments);
+				return new ProcessStartInfo(Application.ExecutablePath, arguments);
 			}
 		}
 

@@ -37,7 +37,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		{
 			BCExplorerBase[] arChildren = this.GetChildren();
 			IComparer comparer = Comparer;
-			if( comparer != null )
+			if( comparer != null && arChildren != null )
 				Array.Sort( arChildren, comparer );
 
 			return arChildren;
@@ -230,17 +230,15 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		{
 			get
 			{
-				switch (this.Status)
-				{
-					case BusinessClassStatus.InvalidDataReference:
-						return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef");
-					case BusinessClassStatus.InvalidDocumentReference:
-						return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument");
-					case BusinessClassStatus.InvalidIdentity:
-						return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.InvalidId");
-					case BusinessClassStatus.RuntimeError:
-						return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.RuntimeError");
-				}
+				BusinessClassStatus status = this.Status;
+				if((status & BusinessClassStatus.InvalidDataReference) != 0)
+					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef");
+				if((status & BusinessClassStatus.InvalidDocumentReference) != 0)
+					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument");
+				if((status & BusinessClassStatus.InvalidIdentity) != 0)
+					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.InvalidId");
+				if((status & BusinessClassStatus.RuntimeError) != 0)
+					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.RuntimeError");
 
 				return null;
 			}
