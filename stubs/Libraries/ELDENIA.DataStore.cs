@@ -210,6 +210,11 @@ namespace ELDENIA.DataStore.Engine
 			m_Root = this;
 		}
 
+		/// <summary>
+		/// The file the document was last loaded from or saved to.
+		/// </summary>
+		public string FilePath { get; private set; }
+
 		public void InitNew()
 		{
 			XmlDocument document = new XmlDocument();
@@ -224,6 +229,7 @@ namespace ELDENIA.DataStore.Engine
 			XmlDocument document = new XmlDocument();
 			document.Load(path);
 			m_Element = document.DocumentElement;
+			FilePath = path;
 			m_ReadOnly = !writeAccess || (File.GetAttributes(path) & FileAttributes.ReadOnly) != 0;
 		}
 
@@ -245,6 +251,7 @@ namespace ELDENIA.DataStore.Engine
 				}
 				writer.WriteEndElement();
 			}
+			FilePath = path;
 		}
 
 		public string DocumentMemo
