@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI.Services;
 
@@ -75,7 +76,11 @@ namespace ELDENIA.ADK.UI.Dialogs
 			set
 			{
 				m_FileFilter = value;
-				Filter = value != null ? value.ToString() : "";
+				// the filter's patterns are upper case; file systems that tell case apart need the lower-case ones too
+				string[] parts = (value != null ? value.ToString() : "").Split(FileFilter._FILTER_LINE_SEPARATOR);
+				for (int i = 1; i < parts.Length; i += 2)
+					parts[i] = string.Join(";", parts[i].Split(FileFilter._FILTER_EXTENSION_SEPARATOR).SelectMany(p => new string[] { p, p.ToLower() }).Distinct());
+				Filter = string.Join(FileFilter._FILTER_LINE_SEPARATOR.ToString(), parts);
 			}
 		}
 
