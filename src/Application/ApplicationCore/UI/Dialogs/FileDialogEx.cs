@@ -18,6 +18,10 @@ namespace ELDENIA.ADK.UI.Dialogs
 		protected FileDialogEx(string dialogID) : base(dialogID)
 		{
 			m_dialog = GetDialogInstance();
+			// OnFileOk checks the existence and asks about overwriting, with the program's messages
+			m_dialog.CheckFileExists = false;
+			if (m_dialog is SaveFileDialog)
+				((SaveFileDialog)m_dialog).OverwritePrompt = false;
 			m_dialog.FileOk += delegate(object sender, CancelEventArgs e) { OnFileOk(e); };
 		}
 
