@@ -1,0 +1,360 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Arena.Core;
+using DocumentPackage;
+using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Commands;
+using ELDENIA.ADK.UI.Diagnostics;
+using ELDENIA.ADK.UI.Dialogs;
+using ELDENIA.ADK.UI.Registration;
+using ELDENIA.ADK.UI.Services;
+using ELDENIA.ADK.UI.States;
+using ELDENIA.DataStore.Engine;
+using Xunit;
+
+namespace ELDENIA.ADK.UI.Tests
+{
+	/// <summary>
+	/// A test of the document jobs, which run on the registry (area B), package states (C), the log (D), the status
+	/// bar (E) and the application service (G); skipped while one of them is still missing.
+	/// </summary>
+	class DocumentFactAttribute : FactAttribute
+	{
+		public DocumentFactAttribute()
+		{
+			Action[] probes =
+			{
+				() => ((Registry)FormatterServices.GetUninitializedObject(typeof(CRegistryServiceProvider))).SelectSingleNode("/"),
+				() => ((CStateServiceProvider)FormatterServices.GetUninitializedObject(typeof(CStateServiceProvider))).LoadPackageStates("Sample"),
+				() => GC.KeepAlive(new DiagnosticLogItem("", DiagSeverity.Information, DiagAudience.User).Audience),
+				() => GC.KeepAlive(StatusBarServiceProvider.Instance),
+				() => GC.KeepAlive(ApplicationServiceProvider.Instance),
+			};
+			foreach (Action probe in probes)
+			{
+				try
+				{
+					probe();
+				}
+				catch (NotImplementedException e)
+				{
+					Skip = "needs " + e.Message;
+					return;
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+	}
+
+	public class AreaHTests
+	{
+		#region Helpers
+
+		/// <summary>
+		/// Runs the test with the services started, in a new folder for its documents.
+		/// </summary>
+		private static void WithServices(Action<string> test)
+		{
+			new ApplicationCommands(new string[0]);
+			CServiceManager manager = null;
+			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
+			string folder = Path.Combine(Path.GetTempPath(), "adk-h-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				test(folder);
+			}
+			finally
+			{
+				UiTestHelper.RunClosingBoxes(() => manager.Dispose());
+				Directory.Delete(folder, true);
+			}
+		}
+
+		private static FileInfo WriteDocument(string folder, string name, string format, string content)
+		{
+			string path = Path.Combine(folder, name);
+			File.WriteAllText(path, "<document id='root' DocumentID='" + Guid.NewGuid() + "' DocumentFormat='" + format + "'>" + content + "</document>");
+			return new FileInfo(path);
+		}
+
+		private static object Call(object target, string method, params object[] args)
+		{
+			try
+			{
+				return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+		}
+
+		/// <summary>
+		/// What OpenDocument does once the licence check of BeforeOpenDocument has passed: the format check,
+		/// the load and the states.
+		/// </summary>
+		private static bool OpenBehindLicenceCheck(DataAccessPort port, FileInfo document)
+		{
+			UseManagement(port, document);
+			object[] check = { document, false };
+			if ((bool)Call(port, "DocumentFormatCheck", check) && (bool)Call(port, "LoadDocumentData", check[0], null, false))
+				Call(port, "AfterOpenDocument", true);
+			return port.IsLoaded;
+		}
+
+		/// <summary>
+		/// The document management of the document, as BeforeOpenDocument and BeforeNewDocument pick it.
+		/// </summary>
+		private static void UseManagement(DataAccessPort port, FileInfo document)
+		{
+			typeof(DataAccessPort).GetField("m_dm", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(port, DocumentManagementBase.FromFileName(document.FullName));
+		}
+
+		private static bool StateValue<T>() where T : StateBoolean
+		{
+			return CStateServiceProvider.Instance.GetState<T>().Value;
+		}
+
+		#endregion
+
+		[Fact]
+		public void DocumentFormatsCompareByVersionAndInvalidOnesNeverOrder()
+		{
+			DocumentFormat old = new DocumentFormat("1.9"), current = new DocumentFormat("2.0"), invalid = new DocumentFormat("x");
+
+			Assert.True(old < current && current > old && !(current < old));
+			Assert.True(current == new DocumentFormat("2") && current != old);
+			Assert.False(invalid.IsValidFormat || invalid < current || invalid > current || invalid == current);
+			Assert.True(invalid == DocumentFormat.InvalidDocumentFormat && (DocumentFormat)null == null && current != null);
+			Assert.Equal("?", invalid.ToString());
+		}
+
+		[Fact]
+		public void LicenceRefusesEveryKey()
+		{
+			foreach (string key in new[] { "ELDENIA.Sample", "ELDENIA.Sample.ALF", "" })
+			{
+				Job job;
+				Assert.False(RSIFTA.Inst.CheckOutJob(key, out job));
+				Assert.Contains("'" + key + "'", job.GetErrorDescription());
+			}
+		}
+
+		[DocumentFact]
+		public void StoreRoundTripThroughTheRootBusinessClass()
+		{
+			WithServices(folder =>
+			{
+				string path = Path.Combine(folder, "round.a23");
+				DocumentManagementBase management = DocumentManagementBase.FromFileExtension("a23");
+				BCRootBase root = management.CreateDocument(path, null, null);
+				RootMember data = (RootMember)root.Data;
+				data.AddMember("b").AddMember("b1");
+				data.AddMember("a");
+				root.DocumentMemo = "memo";
+				double progress = 0;
+				data.RootSerializer.Container.SaveProgress += (s, e) => progress = e.PercentComplete;
+				root.Save(path);
+
+				BCRootBase loaded = management.LoadDocument(path, null, false);
+				BCExplorerBase[] children = loaded.LoadChildren();
+				Assert.Equal(100, progress);
+				Assert.IsType<RootBC>(loaded);
+				Assert.True(loaded.IsReadOnly);
+				Assert.Equal("memo", loaded.DocumentMemo);
+				Assert.Equal(new[] { "a", "b" }, children.Select(c => c.Name));
+				Assert.Equal("b1", children[1].LoadChildren().Single().Name);
+				Assert.Null(children[0].LoadChildren());
+				Assert.Equal("b", ((IMember)loaded.GetObjectByID(children[1].ID)).Name);
+				Assert.Same(loaded.Data, children[0].ParentData);
+				Assert.Equal(management.GetCurrentDocumentFormat(), management.GetDocumentFormat(path));
+			});
+		}
+
+		[DocumentFact]
+		public void OpeningOrCreatingADocumentIsRefusedByTheLicenceAndLogged()
+		{
+			WithServices(folder =>
+			{
+				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+				FileInfo document = WriteDocument(folder, "refused.a23", "2.0", "");
+
+				UiTestHelper.RunClosingBoxes(() => data.OpenDocument(document, null, false));
+				UiTestHelper.RunClosingBoxes(() => data.NewDocument(new FileInfo(Path.Combine(folder, "new", "refused.a23")), null, null));
+
+				Assert.False(data.IsLoaded);
+				Assert.False(StateValue<DataAccess_DocumentLoaded>());
+				Assert.False(Directory.Exists(Path.Combine(folder, "new")));
+				Assert.Contains("No licence is available for 'ELDENIA.Sample'", File.ReadAllText(ApplicationLogDiagnosticService.ApplicationLogPath));
+			});
+		}
+
+		[DocumentFact]
+		public void MissingFilesUnknownExtensionsAndNewerFormatsAreNotOpened()
+		{
+			WithServices(folder =>
+			{
+				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+				FileInfo newer = WriteDocument(folder, "newer.a23", "3.0", "");
+				FileInfo unknown = WriteDocument(folder, "unknown.xyz", "2.0", "");
+
+				UiTestHelper.RunClosingBoxes(() =>
+				{
+					data.OpenDocument(new FileInfo(Path.Combine(folder, "missing.a23")), null, false);
+					data.OpenDocument(unknown, null, false);
+					Assert.False(OpenBehindLicenceCheck(data.DocumentPort, newer));
+				});
+
+				Assert.False(data.IsLoaded);
+			});
+		}
+
+		[DocumentFact]
+		public void NewSaveSaveAsCloseAndOpenBehindTheLicenceCheck()
+		{
+			WithServices(folder =>
+			{
+				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
+				FileInfo created = new FileInfo(Path.Combine(folder, "created.a23"));
+				string copy = Path.Combine(folder, "copy.a23");
+				UseManagement(port, created);
+				if ((bool)Call(port, "CreateDocumentData", created, null, null))
+					Call(port, "AfterNewDocument");
+
+				Assert.True(StateValue<DataAccess_DocumentLoaded>() && StateValue<DataAccess_DocumentOpened>());
+				Assert.Equal(EditMode.ReadWrite, port.DocumentEditMode);
+				Assert.Equal("created.a23", port.DocumentName);
+				port.DocumentRoot.DocumentMemo = "saved";
+				UiTestHelper.RunClosingBoxes(() => port.SaveDocument());
+				UiTestHelper.RunClosingBoxes(() => port.SaveDocumentAs(Path.Combine(folder, "no folder", "lost.a23")));
+				Assert.Equal(created.FullName, port.DocumentFullName);
+				UiTestHelper.RunClosingBoxes(() => port.SaveDocumentAs(copy));
+				Assert.Equal(copy, port.DocumentFullName);
+				UiTestHelper.RunClosingBoxes(() => Assert.True(port.CloseDocument()));
+
+				Assert.False(port.IsLoaded || StateValue<DataAccess_DocumentLoaded>() || StateValue<DataAccess_DocumentOpened>());
+				File.SetAttributes(copy, FileAttributes.ReadOnly);
+				Assert.True(OpenBehindLicenceCheck(port, new FileInfo(copy)));
+				Assert.Equal("saved", port.DocumentRoot.DocumentMemo);
+				Assert.Equal(EditMode.ReadOnly, port.DocumentEditMode);
+				Assert.Equal("saved", DocumentManagementBase.FromFileName(created.FullName).LoadDocument(created.FullName, null, false).DocumentMemo);
+				UiTestHelper.RunClosingBoxes(() => port.CloseDocument());
+				File.SetAttributes(copy, FileAttributes.Normal);
+			});
+		}
+
+		[DocumentFact]
+		public void NativeDocumentIsPairedWithTheSolutionOfItsFolder()
+		{
+			WithServices(folder =>
+			{
+				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+				IntegrationDataAccessPort solutionPort = data.IntegrationPort;
+				FileInfo native = WriteDocument(folder, "native.a23", "2.0", "");
+				FileInfo solution = DocumentDataAccessPort.CreateIntegrationDocument(native);
+
+				Assert.Equal("Solution_01.sol", solution.Name);
+				Assert.True(OpenBehindLicenceCheck(solutionPort, solution));
+				Assert.Equal(EditMode.ReadOnly, solutionPort.DocumentEditMode);
+				solutionPort.BeginUpdate();
+				solutionPort.IntegrationManagement.InsertNativeDocument("Sample", native.Name, "Native");
+				solutionPort.EndUpdate();
+				solutionPort.BeginUpdate();
+				solutionPort.CancelUpdate();
+
+				Assert.False(solutionPort.IsUpdating);
+				UseManagement(data.DocumentPort, native);
+				Assert.True((bool)Call(data.DocumentPort, "OpenIntegrationDocument", native, null, false));
+				Assert.True(solutionPort.IsLoaded);
+				BCDocumentBase listed = solutionPort.IntegrationManagement.GetNativeDocuments(solutionPort.DocumentRoot, "Sample").Single();
+				Assert.Equal(BusinessClassStatus.Valid, listed.Status);
+				Assert.Single(data.DocumentPort.DocumentManagement.GetPackageFolderChildren(solutionPort.DocumentRoot));
+				DocumentManagementBase.UpdateDocumentID(native.FullName);
+				Assert.Equal(BusinessClassStatus.InvalidIdentity, listed.Status);
+				native.Delete();
+				Assert.Equal(BusinessClassStatus.InvalidDocumentReference, listed.Status);
+				Assert.Equal(CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument"), listed.PrefixIconToolTip);
+				UiTestHelper.RunClosingBoxes(() => solutionPort.CloseDocument());
+				Assert.False(solutionPort.IsLoaded);
+			});
+		}
+
+		[DocumentFact]
+		public void ConvertUpgradesAnOlderDocumentKeepsABackupAndEndsTheRun()
+		{
+			WithServices(folder =>
+			{
+				FileInfo old = WriteDocument(folder, "old.a23", "1.0", "<memo>old notes</memo>");
+				ApplicationCommands commands = new ApplicationCommands(new[] { "/convert", old.FullName, "/silent" });
+
+				Assert.Throws<StopManagerExecutionException>(() => commands.ExecuteServiceCommands());
+
+				BCRootBase converted = DocumentManagementBase.FromFileName(old.FullName).LoadDocument(old.FullName, null, false);
+				Assert.Equal("old notes", converted.DocumentMemo);
+				Assert.Equal(new DocumentFormat("2.0"), DocumentManagementBase.FromFileName(old.FullName).GetDocumentFormat(old.FullName));
+				Assert.True(File.Exists(old.FullName + ".1.0"));
+			});
+		}
+
+		[DocumentFact]
+		public void FileFiltersListTheDocumentTypesAndValidationNamesTheFault()
+		{
+			WithServices(folder =>
+			{
+				FileFilter filter = CommonDialogEx.GenerateFilter(DocumentExtensionCategory.Native, DocumentExtensionCategory.Integration);
+				FileFilter samples = CommonDialogEx.GenerateFilter("Sample");
+				FileInfo existing = WriteDocument(folder, "existing.a23", "2.0", "");
+				string message;
+
+				Assert.Equal("All documents (*.A23;*.SOL)|*.A23;*.SOL|Sample Document (*.A23)|*.A23|Solution (*.SOL)|*.SOL", filter.ToString());
+				Assert.Equal("Sample Document (*.A23)|*.A23", samples.ToString());
+				FilterExtensions extensions = new FilterExtensions();
+				extensions.Add("a23");
+				extensions.Add("*.A23");
+				Assert.Equal(1, extensions.Count);
+				Assert.False(OpenFileDialogEx.ValidateFilePath(Path.Combine(folder, "bad?.a23"), filter, out message));
+				Assert.Contains("not allowed", message);
+				Assert.False(OpenFileDialogEx.ValidateFilePath(Path.Combine(folder, "x.txt"), filter, out message));
+				Assert.Contains("\"TXT\"", message);
+				Assert.False(OpenFileDialogEx.ValidateFilePath(Path.Combine(folder, "missing.a23"), filter, out message));
+				Assert.Contains("does not exist", message);
+				Assert.True(OpenFileDialogEx.ValidateFilePath(existing.FullName, filter, out message));
+				Assert.False(SaveFileDialogEx.ValidateFilePath(existing.FullName, filter, out message));
+				Assert.Contains("already exists", message);
+				Assert.True(DocumentManagementBase.FromFileExtension("a23").DocumentExtensions.Contains("a23"));
+			});
+		}
+
+		[DocumentFact]
+		public void NewDialogListsTheDocumentTypesAndNamesTheNewDocument()
+		{
+			WithServices(folder =>
+			{
+				NewDialog dialog = (NewDialog)ApplicationServiceProvider.Instance.GetDialog("File/New");
+				DocumentItem item = null;
+				string[] types = null;
+				dialog.Shown += delegate
+				{
+					types = dialog.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+					dialog.ebName.Text = "First";
+					item = dialog.Document;
+					item.Location = folder;
+					dialog.btnOK.PerformClick();
+				};
+
+				UiTestHelper.RunClosingBoxes(() => dialog.ShowDocumentDialog(null));
+
+				Assert.Equal(new[] { "Sample Document", "Solution" }, types);
+				Assert.Equal(Path.Combine(folder, "First", "First.a23"), item.GetDocumentFullName());
+				Assert.False(CDataAccessServiceProvider.Instance.IsLoaded);
+			});
+		}
+	}
+}
