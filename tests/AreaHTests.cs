@@ -231,7 +231,7 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.True(StateValue<DataAccess_DocumentLoaded>() && StateValue<DataAccess_DocumentOpened>());
 				Assert.Equal(EditMode.ReadWrite, port.DocumentEditMode);
 				Assert.Equal("created.a23", port.DocumentName);
-				port.DocumentRoot.DocumentMemo = "saved";
+				((RootMember)port.DocumentRoot.Data).AddMember("saved");
 				UiTestHelper.RunClosingBoxes(() => port.SaveDocument());
 				UiTestHelper.RunClosingBoxes(() => port.SaveDocumentAs(Path.Combine(folder, "no folder", "lost.a23")));
 				Assert.Equal(created.FullName, port.DocumentFullName);
@@ -242,9 +242,9 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.False(port.IsLoaded || StateValue<DataAccess_DocumentLoaded>() || StateValue<DataAccess_DocumentOpened>());
 				File.SetAttributes(copy, FileAttributes.ReadOnly);
 				Assert.True(OpenBehindLicenceCheck(port, new FileInfo(copy)));
-				Assert.Equal("saved", port.DocumentRoot.DocumentMemo);
+				Assert.Equal("saved", port.DocumentRoot.LoadChildren().Single().Name);
 				Assert.Equal(EditMode.ReadOnly, port.DocumentEditMode);
-				Assert.Equal("saved", DocumentManagementBase.FromFileName(created.FullName).LoadDocument(created.FullName, null, false).DocumentMemo);
+				Assert.Equal("saved", DocumentManagementBase.FromFileName(created.FullName).LoadDocument(created.FullName, null, false).LoadChildren().Single().Name);
 				UiTestHelper.RunClosingBoxes(() => port.CloseDocument());
 				File.SetAttributes(copy, FileAttributes.Normal);
 			});
@@ -262,7 +262,7 @@ namespace ELDENIA.ADK.UI.Tests
 
 				Assert.Equal("Solution_01.sol", solution.Name);
 				Assert.True(OpenBehindLicenceCheck(solutionPort, solution));
-				Assert.Equal(EditMode.ReadOnly, solutionPort.DocumentEditMode);
+				Assert.True(solutionPort.DocumentRoot.IsReadOnly);
 				solutionPort.BeginUpdate();
 				solutionPort.IntegrationManagement.InsertNativeDocument("Sample", native.Name, "Native");
 				solutionPort.EndUpdate();

@@ -1,6 +1,6 @@
 // Stand-in for a document package plug-in: the native document type "Sample Document" (.a23, package "Sample")
 // and the integration document type "Solution" (.sol, package "Solution"), their business classes over the
-// data store, a New dialog extension and a memo editor. DocumentPackage.registry.xml registers them.
+// data store, a New dialog extension and an item editor. DocumentPackage.registry.xml registers them.
 using System;
 using System.IO;
 using System.Linq;
@@ -311,24 +311,24 @@ namespace DocumentPackage
 	}
 
 	/// <summary>
-	/// Editor of the memo of a sample document.
+	/// Editor of the notes of an item.
 	/// </summary>
-	public class MemoEditor : EditorWindow
+	public class ItemEditor : EditorWindow
 	{
-		private readonly TextBox m_Memo = new TextBox { Multiline = true, Dock = DockStyle.Fill };
+		private readonly TextBox m_Notes = new TextBox { Multiline = true, Dock = DockStyle.Fill };
 
-		public MemoEditor(EditorWindowsServiceProvider ewsp, BCObjectBase instance)
+		public ItemEditor(EditorWindowsServiceProvider ewsp, BCObjectBase instance)
 			: base(ewsp, instance)
 		{
-			m_Memo.Text = ((BCRootBase)instance).DocumentMemo;
-			m_Memo.TextChanged += delegate { Dirty = true; };
-			Controls.Add(m_Memo);
+			m_Notes.Text = ((Member)instance.Data)["notes"];
+			m_Notes.TextChanged += delegate { Dirty = true; };
+			Controls.Add(m_Notes);
 		}
 
 		protected override void OnApplyChanges(ref PromptResult result)
 		{
 			if (result == PromptResult.Save)
-				((BCRootBase)DataObject).DocumentMemo = m_Memo.Text;
+				((Member)DataObject.Data)["notes"] = m_Notes.Text;
 			base.OnApplyChanges(ref result);
 		}
 	}
