@@ -13,6 +13,7 @@ using ELDENIA.ADK.UI.Dialogs;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.States;
+using ELDENIA.ADK.UI.VirtualDataClasses;
 using ELDENIA.DataStore.Engine;
 using Xunit;
 
@@ -57,7 +58,7 @@ namespace ELDENIA.ADK.UI.Tests
 		#region Helpers
 
 		/// <summary>
-		/// Runs the test with the services started, in a new folder for its documents.
+		/// Runs the test with the services started, in a new folder for its documents; boxes are closed.
 		/// </summary>
 		private static void WithServices(Action<string> test)
 		{
@@ -68,7 +69,7 @@ namespace ELDENIA.ADK.UI.Tests
 			Directory.CreateDirectory(folder);
 			try
 			{
-				test(folder);
+				UiTestHelper.RunClosingBoxes(() => test(folder));
 			}
 			finally
 			{
@@ -175,6 +176,8 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal("b", ((IMember)loaded.GetObjectByID(children[1].ID)).Name);
 				Assert.Same(loaded.Data, children[0].ParentData);
 				Assert.Equal(management.GetCurrentDocumentFormat(), management.GetDocumentFormat(path));
+				Assert.IsType<SampleManagement>(DocumentManagementBase.Create("DocumentPackage.SampleManagement", true));
+				Assert.True(((VirtualDSEmpty)new BCEmpty("empty").Data).IsValid);
 			});
 		}
 
@@ -186,8 +189,8 @@ namespace ELDENIA.ADK.UI.Tests
 				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
 				FileInfo document = WriteDocument(folder, "refused.a23", "2.0", "");
 
-				UiTestHelper.RunClosingBoxes(() => data.OpenDocument(document, null, false));
-				UiTestHelper.RunClosingBoxes(() => data.NewDocument(new FileInfo(Path.Combine(folder, "new", "refused.a23")), null, null));
+				data.OpenDocument(document, null, false);
+				data.NewDocument(new FileInfo(Path.Combine(folder, "new", "refused.a23")), null, null);
 
 				Assert.False(data.IsLoaded);
 				Assert.False(StateValue<DataAccess_DocumentLoaded>());
@@ -205,12 +208,9 @@ namespace ELDENIA.ADK.UI.Tests
 				FileInfo newer = WriteDocument(folder, "newer.a23", "3.0", "");
 				FileInfo unknown = WriteDocument(folder, "unknown.xyz", "2.0", "");
 
-				UiTestHelper.RunClosingBoxes(() =>
-				{
-					data.OpenDocument(new FileInfo(Path.Combine(folder, "missing.a23")), null, false);
-					data.OpenDocument(unknown, null, false);
-					Assert.False(OpenBehindLicenceCheck(data.DocumentPort, newer));
-				});
+				data.OpenDocument(new FileInfo(Path.Combine(folder, "missing.a23")), null, false);
+				data.OpenDocument(unknown, null, false);
+				Assert.False(OpenBehindLicenceCheck(data.DocumentPort, newer));
 
 				Assert.False(data.IsLoaded);
 			});
@@ -232,12 +232,12 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal(EditMode.ReadWrite, port.DocumentEditMode);
 				Assert.Equal("created.a23", port.DocumentName);
 				((RootMember)port.DocumentRoot.Data).AddMember("saved");
-				UiTestHelper.RunClosingBoxes(() => port.SaveDocument());
-				UiTestHelper.RunClosingBoxes(() => port.SaveDocumentAs(Path.Combine(folder, "no folder", "lost.a23")));
+				port.SaveDocument();
+				port.SaveDocumentAs(Path.Combine(folder, "no folder", "lost.a23"));
 				Assert.Equal(created.FullName, port.DocumentFullName);
-				UiTestHelper.RunClosingBoxes(() => port.SaveDocumentAs(copy));
+				port.SaveDocumentAs(copy);
 				Assert.Equal(copy, port.DocumentFullName);
-				UiTestHelper.RunClosingBoxes(() => Assert.True(port.CloseDocument()));
+				Assert.True(port.CloseDocument());
 
 				Assert.False(port.IsLoaded || StateValue<DataAccess_DocumentLoaded>() || StateValue<DataAccess_DocumentOpened>());
 				File.SetAttributes(copy, FileAttributes.ReadOnly);
@@ -245,7 +245,7 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal("saved", port.DocumentRoot.LoadChildren().Single().Name);
 				Assert.Equal(EditMode.ReadOnly, port.DocumentEditMode);
 				Assert.Equal("saved", DocumentManagementBase.FromFileName(created.FullName).LoadDocument(created.FullName, null, false).LoadChildren().Single().Name);
-				UiTestHelper.RunClosingBoxes(() => port.CloseDocument());
+				port.CloseDocument();
 				File.SetAttributes(copy, FileAttributes.Normal);
 			});
 		}
@@ -281,7 +281,8 @@ namespace ELDENIA.ADK.UI.Tests
 				native.Delete();
 				Assert.Equal(BusinessClassStatus.InvalidDocumentReference, listed.Status);
 				Assert.Equal(CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument"), listed.PrefixIconToolTip);
-				UiTestHelper.RunClosingBoxes(() => solutionPort.CloseDocument());
+				Assert.Equal(CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef"), new SampleDocumentBC(new DocumentMemberInfo(null, native)).PrefixIconToolTip);
+				solutionPort.CloseDocument();
 				Assert.False(solutionPort.IsLoaded);
 			});
 		}
@@ -309,7 +310,8 @@ namespace ELDENIA.ADK.UI.Tests
 			WithServices(folder =>
 			{
 				FileFilter filter = CommonDialogEx.GenerateFilter(DocumentExtensionCategory.Native, DocumentExtensionCategory.Integration);
-				FileFilter samples = CommonDialogEx.GenerateFilter("Sample");
+				FileFilter samples = new FileFilter();
+				samples.AddPackageCategoriesFilterLines(new[] { "Sample" });
 				FileInfo existing = WriteDocument(folder, "existing.a23", "2.0", "");
 				string message;
 
@@ -349,7 +351,7 @@ namespace ELDENIA.ADK.UI.Tests
 					dialog.btnOK.PerformClick();
 				};
 
-				UiTestHelper.RunClosingBoxes(() => dialog.ShowDocumentDialog(null));
+				dialog.ShowDocumentDialog(null);
 
 				Assert.Equal(new[] { "Sample Document", "Solution" }, types);
 				Assert.Equal(Path.Combine(folder, "First", "First.a23"), item.GetDocumentFullName());
