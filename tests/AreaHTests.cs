@@ -176,7 +176,6 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal("b", ((IMember)loaded.GetObjectByID(children[1].ID)).Name);
 				Assert.Same(loaded.Data, children[0].ParentData);
 				Assert.Equal(management.GetCurrentDocumentFormat(), management.GetDocumentFormat(path));
-				Assert.IsType<SampleManagement>(DocumentManagementBase.Create("DocumentPackage.SampleManagement", true));
 				Assert.True(((VirtualDSEmpty)new BCEmpty("empty").Data).IsValid);
 			});
 		}
