@@ -142,7 +142,7 @@ namespace WindowStyles
 	{
 		public WindowArea SelectedArea
 		{
-			get { return SelectedTab == null ? null : (WindowArea)SelectedTab.Tag; }
+			get { return TabCount == 0 || SelectedTab == null ? null : (WindowArea)SelectedTab.Tag; }
 		}
 	}
 

@@ -57,7 +57,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public bool Contains(string IconItemKey)
 		{
-			return m_list.Contains(IconItemKey);
+			return IconItemKey != null && m_list.Contains(IconItemKey);
 		}
 
 		public bool Contains(IconItem item)
