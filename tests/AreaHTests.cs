@@ -230,6 +230,9 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.True(StateValue<DataAccess_DocumentLoaded>() && StateValue<DataAccess_DocumentOpened>());
 				Assert.Equal(EditMode.ReadWrite, port.DocumentEditMode);
 				Assert.Equal("created.a23", port.DocumentName);
+				SaveAsDialog saveAs = SaveAsDialog.GetInstance("DASaveAs");
+				Assert.True((bool)Call(saveAs, "BeforeShowDialog"));
+				Assert.Equal("Sample Document (*.A23)|*.A23", saveAs.FileFilter.ToString());
 				((RootMember)port.DocumentRoot.Data).AddMember("saved");
 				port.SaveDocument();
 				port.SaveDocumentAs(Path.Combine(folder, "no folder", "lost.a23"));

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using ELDENIA.DataStore.Engine;
 using ELDENIA.ADK.UI;
 using ELDENIA.ADK.UI.BusinessClasses;
+using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Dialogs;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.States;
@@ -354,6 +355,14 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			if (DocumentPort.CloseDocument())
 				OnCloseDocumentCommand();
+		}
+
+		[MenuItemServiceProviderMethodAttribute("File/ConvertDocument",
+			"Convert Document...", 50, null, "Convert a document to the current format.", Shortcut.None)]
+		public void ConvertDocument(object sender, EventArgs args)
+		{
+			// the menu command of the /convert command
+			((CommandAction)ApplicationCommands.Instance.Commands.GetCommandByType(typeof(ConvertCommand))).GetMenuCommand().Click(sender, args);
 		}
 
 		public bool CloseSolutionVisible()
