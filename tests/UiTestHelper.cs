@@ -31,7 +31,7 @@ namespace ELDENIA.ADK.UI.Tests
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
-				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is CProgress)).ToArray())
 					form.Close();
 			};
 			Trace.Listeners.Add(listener);

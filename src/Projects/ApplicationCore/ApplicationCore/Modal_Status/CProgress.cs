@@ -175,8 +175,14 @@ namespace ELDENIA.ADK.UI
         ApplicationServerServiceProvider.Instance.AddTask(((Action)(() => CProgress.ShowProgress(label, style, callback))));
       }
       else {
-        Instance = new CProgress();
-        Instance.ShowProgressBar(label, style, callback);
+        CProgress progress = Instance = new CProgress();
+        try {
+          progress.ShowProgressBar(label, style, callback);
+        }
+        catch {
+          progress.Dispose();   // a window that failed to show is no current one
+          throw;
+        }
       }
     }
 
