@@ -119,23 +119,6 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 
-		/// <summary>
-		/// True when the service (or resource) the test needs answers.
-		/// </summary>
-		private static bool Runs(Func<object> service)
-		{
-			try
-			{
-				object answer = null;
-				UiTestHelper.RunClosingBoxes(() => answer = service());
-				return answer != null;
-			}
-			catch (NotImplementedException)
-			{
-				return false;
-			}
-		}
-
 		[Fact]
 		public void StateSetAtStartIsResetWhenTheMainWindowClosesAndReachesTheSubscribers()
 		{
@@ -227,8 +210,6 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			WithStates((manager, states) =>
 			{
-				if (!Runs(() => CRegistryServiceProvider.Instance) || !Runs(() => StatusBarServiceProvider.Instance))
-					return;
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
 				List<string> seen = new List<string>();
 				states.SubscribeState(s => seen.Add(((Application_PackageMode)s).Value), typeof(Application_PackageMode));
@@ -256,8 +237,6 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			WithStates((manager, states) =>
 			{
-				if (!Runs(() => CRegistryServiceProvider.Instance))
-					return;
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
 				modes.Modes.Clear();
 
@@ -275,8 +254,6 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			WithStates((manager, states) =>
 			{
-				if (!Runs(() => manager.ApplicationResourceReader.GetString("", "General.Ok")))
-					return;
 				CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
 				try
 				{

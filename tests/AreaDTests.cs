@@ -65,27 +65,6 @@ namespace ELDENIA.ADK.UI.Tests
 		public override bool Initialize() { return !Broken && base.Initialize(); }
 	}
 
-	/// <summary>
-	/// A test that needs the application string table (area B); skipped while the table is missing.
-	/// </summary>
-	class StringTableFactAttribute : FactAttribute
-	{
-		public StringTableFactAttribute()
-		{
-			try
-			{
-				GC.KeepAlive(((CServiceManager)FormatterServices.GetUninitializedObject(typeof(CServiceManager))).ApplicationResourceReader);
-			}
-			catch (NotImplementedException)
-			{
-				Skip = "needs the application string table (area B)";
-			}
-			catch (Exception)
-			{
-			}
-		}
-	}
-
 	public class AreaDTests
 	{
 		private static void WithManager(Action<CServiceManager> test)
@@ -184,7 +163,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[StringTableFact]
+		[Fact]
 		public void LoadedMainWindowReloadsTheDiagnosticServicesUnderTheProgressLabel()
 		{
 			WithManager(manager =>
@@ -208,7 +187,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[StringTableFact]
+		[Fact]
 		public void ModalProgressRunsTheCallbackBeforeItReturnsAlsoInsideAnOpenWindow()
 		{
 			WithManager(manager =>
@@ -233,7 +212,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[StringTableFact]
+		[Fact]
 		public void NonModalBarShowsLabelAndRangeAndDisablesMenusUntilItEnds()
 		{
 			WithManager(manager => UiTestHelper.RunClosingBoxes(() =>

@@ -61,28 +61,6 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
-	/// <summary>
-	/// Runs once the registry (area B) and the business classes (area H) are in; skipped before.
-	/// </summary>
-	class EditorServiceFactAttribute : FactAttribute
-	{
-		public EditorServiceFactAttribute()
-		{
-			try
-			{
-				GC.KeepAlive(((CServiceManager)FormatterServices.GetUninitializedObject(typeof(CServiceManager))).ApplicationResourceReader);
-				new SCStartUpScreenObject(new DataMemberInfo(new VDCStartUpScreenObject())).GetEditMode(EditMode.ReadWrite);
-			}
-			catch (NotImplementedException)
-			{
-				Skip = "needs the registry (area B) and the business classes (area H)";
-			}
-			catch (Exception)
-			{
-			}
-		}
-	}
-
 	public class AreaGTests
 	{
 		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -218,7 +196,7 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 #pragma warning restore CS0612, CS0618
 
-		[EditorServiceFact]
+		[Fact]
 		public void EditorsOpenAsMdiChildrenAndAreReusedOrSharedPerObject()
 		{
 			new ApplicationCommands(new string[0]);
@@ -257,7 +235,7 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 
-		[EditorServiceFact]
+		[Fact]
 		public void RecentFilesAndTheStartPageComeBackAfterARestart()
 		{
 			CServiceManager manager = null;

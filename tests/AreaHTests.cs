@@ -19,40 +19,6 @@ using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
 {
-	/// <summary>
-	/// A test of the document jobs, which run on the registry (area B), package states (C), the log (D), the status
-	/// bar (E) and the application service (G); skipped while one of them is still missing.
-	/// </summary>
-	class DocumentFactAttribute : FactAttribute
-	{
-		public DocumentFactAttribute()
-		{
-			Action[] probes =
-			{
-				() => ((Registry)FormatterServices.GetUninitializedObject(typeof(CRegistryServiceProvider))).SelectSingleNode("/"),
-				() => ((CStateServiceProvider)FormatterServices.GetUninitializedObject(typeof(CStateServiceProvider))).LoadPackageStates("Sample"),
-				() => GC.KeepAlive(new DiagnosticLogItem("", DiagSeverity.Information, DiagAudience.User).Audience),
-				() => GC.KeepAlive(StatusBarServiceProvider.Instance),
-				() => GC.KeepAlive(ApplicationServiceProvider.Instance),
-			};
-			foreach (Action probe in probes)
-			{
-				try
-				{
-					probe();
-				}
-				catch (NotImplementedException e)
-				{
-					Skip = "needs " + e.Message;
-					return;
-				}
-				catch (Exception)
-				{
-				}
-			}
-		}
-	}
-
 	public class AreaHTests
 	{
 		#region Helpers
@@ -148,7 +114,7 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void StoreRoundTripThroughTheRootBusinessClass()
 		{
 			WithServices(folder =>
@@ -180,7 +146,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void OpeningOrCreatingADocumentIsRefusedByTheLicenceAndLogged()
 		{
 			WithServices(folder =>
@@ -198,7 +164,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void MissingFilesUnknownExtensionsAndNewerFormatsAreNotOpened()
 		{
 			WithServices(folder =>
@@ -215,7 +181,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void NewSaveSaveAsCloseAndOpenBehindTheLicenceCheck()
 		{
 			WithServices(folder =>
@@ -252,7 +218,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void NativeDocumentIsPairedWithTheSolutionOfItsFolder()
 		{
 			WithServices(folder =>
@@ -289,7 +255,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void ConvertUpgradesAnOlderDocumentKeepsABackupAndEndsTheRun()
 		{
 			WithServices(folder =>
@@ -306,7 +272,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void FileFiltersListTheDocumentTypesAndValidationNamesTheFault()
 		{
 			WithServices(folder =>
@@ -336,7 +302,7 @@ namespace ELDENIA.ADK.UI.Tests
 			});
 		}
 
-		[DocumentFact]
+		[Fact]
 		public void NewDialogListsTheDocumentTypesAndNamesTheNewDocument()
 		{
 			WithServices(folder =>
