@@ -177,7 +177,6 @@ namespace ELDENIA.ADK.UI.Tests
 					SaveDialog dialog = Application.OpenForms.OfType<SaveDialog>().FirstOrDefault(f => f.Visible);
 					if (dialog != null)
 					{
-						answer.Stop();
 						listed = dialog.SaveEditors;
 						((Button)dialog.AcceptButton).PerformClick();
 					}
