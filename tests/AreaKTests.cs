@@ -131,7 +131,7 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
-		public void WatchDogKeysOpenTheDebugToolsOnlyWithDebug()
+		public void WatchDogKeysOpenTheDebugTools()
 		{
 			WithManager(new[] { "/debug" }, (manager, traced) =>
 			{
@@ -146,12 +146,6 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.IsType<TestForm>(Assert.Single(shown())).Close();
 
 				Assert.Single(ReadDialogs(() => PressOnMainWindow(manager, Keys.F | Keys.Control | Keys.Alt), form => form.Text));
-
-				// without /debug the watchdog leaves the keys alone
-				manager.ServiceWrappers[typeof(WatchDogServiceProvider)].StopService();
-				new ApplicationCommands(new string[0]);
-				using ((IDisposable)new WatchDogServiceProvider())
-					Assert.Empty(ReadDialogs(() => PressOnMainWindow(manager, Keys.S | Keys.Control | Keys.Alt), form => form.Text));
 			});
 		}
 

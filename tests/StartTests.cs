@@ -64,6 +64,8 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal(GeneralProperties.Instance.ProductName, manager.Parent.Text);
 				Assert.True(((StateBoolean)CStateServiceProvider.Instance.GetState(typeof(Application_ApplicationLoaded))).Value);
 				Assert.True(CServiceManager.IsInitialized);
+				// a [Debug] service only with /debug
+				Assert.Null(manager.ServiceWrappers[typeof(WatchDogServiceProvider)]);
 
 				ServiceWrapper[] order = manager.StartOrder(CServiceManager.DefaultPackage);
 				foreach (ServiceWrapper wrapper in order)

@@ -136,12 +136,13 @@ namespace ELDENIA.ADK.UI
 		}
 
 		/// <summary>
-		/// Registers the [ServiceProvider] classes of an assembly as services of the package.
+		/// Registers the [ServiceProvider] classes of an assembly as services of the package; [Debug] ones only with /debug.
 		/// </summary>
 		internal void RegisterServices(Assembly assembly, string packageId)
 		{
 			foreach (Type type in assembly.GetTypes())
-				if (type.IsDefined(typeof(ServiceProviderAttribute), false) && m_Wrappers[type] == null)
+				if (type.IsDefined(typeof(ServiceProviderAttribute), false) && m_Wrappers[type] == null
+					&& (!type.IsDefined(typeof(DebugAttribute), false) || !ApplicationCommands.Debug.IsEmpty))
 					m_Wrappers.Add(new ServiceWrapper(type, packageId));
 		}
 

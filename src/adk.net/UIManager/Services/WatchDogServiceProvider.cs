@@ -55,8 +55,6 @@ namespace ELDENIA.ADK.UI.Services
         }
         private void ServiceLogInit()
         {
-            if (ApplicationCommands.Debug.IsEmpty)     // the debug tools only with /debug
-                return;
             m_manager.Parent.KeyPreview = true;
             // Wire-up an event listener for the Ctrl+Alt key combinations
             m_manager.Parent.KeyUp += new KeyEventHandler(ECmdi_KeyUp);
