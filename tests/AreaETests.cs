@@ -88,11 +88,12 @@ namespace ELDENIA.ADK.UI.Tests
 			new ApplicationCommands(new string[0]);
 			UiTestHelper.RunClosingBoxes(() => Manager = new CServiceManager());
 			Manager.RegisterServices(typeof(AreaETests).Assembly, "Tests");
+			UiTestHelper.RunClosingBoxes(() => Manager.Parent.Show());
 		}
 
 		public void Dispose()
 		{
-			UiTestHelper.RunClosingBoxes(() => Manager.Dispose());
+			UiTestHelper.RunClosingBoxes(() => { Manager.Parent.Close(); Manager.Dispose(); });
 		}
 	}
 
@@ -334,6 +335,15 @@ namespace ELDENIA.ADK.UI.Tests
 					menuService.MenuItems.Remove(edit);
 				}
 			});
+		}
+
+		[Fact]
+		public void MenuItemOfAnAttributeHasItsHint()
+		{
+			// no document: File/Close is disabled and tells what it does
+			MenuItemEx close = MenuServiceProvider.Instance.CloneMainMenuItem("File/Close");
+			Assert.False(close.Enabled);
+			Assert.Equal("Close project", close.HintText);
 		}
 
 		[Fact]

@@ -85,8 +85,8 @@ namespace ELDENIA.ADK.UI
 			MenuItemSeparatorAttribute separator = attribute as MenuItemSeparatorAttribute;
 			if (item != null)
 				Set(MenuNode(package, item.Path), "defaultLabel", item.Text, "mergeOrder", item.MergeOrder.ToString(), "mergeType", item.MergeType.ToString(),
-					"iconID", item.IconId, "toolTip", item.ToolTip, "shortcut", item.Shortcut == Shortcut.None ? null : item.Shortcut.ToString(),
-					"enableState", item.EnabledExpression, "visibilityState", item.VisibleExpression, "visibleState", item.VisibleExpression, "checkState", item.CheckedExpression,
+					"iconID", item.IconId, "toolTip", item.ToolTip, "toolTipExpression", item.ToolTip, "shortcut", item.Shortcut == Shortcut.None ? null : item.Shortcut.ToString(),
+					"enableState", item.EnabledExpression, "visibleState", item.VisibleExpression, "checkState", item.CheckedExpression,
 					"actionType", "ServiceProvider", "actionClass", type.FullName, "actionMember", method.Name);
 			else if (list != null)
 				Set(MenuNode(package, list.ParentPath), "defaultLabel", list.ParentText, "mergeOrder", list.MergeOrder.ToString(), "mergeType", list.MergeType.ToString(),
