@@ -347,6 +347,21 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
+		public void ClickOnAnEmptyItemListIsNoCommand()
+		{
+			// without /debug View/Tool Windows lists nothing
+			ToolStripMenuItem view = MenuServiceProvider.Instance.MainMenu.Controls.OfType<MenuStrip>().Single().Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&View");
+			NoReports(() =>
+			{
+				view.ShowDropDown();
+				ToolStripMenuItem toolWindows = view.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Tool Windows");
+				Assert.False(toolWindows.HasDropDownItems);
+				toolWindows.PerformClick();
+				view.HideDropDown();
+			});
+		}
+
+		[Fact]
 		public void StatusBarShowsTextsAndTheBusyStatus()
 		{
 			NoReports(() =>
