@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Arena.Core;
+using ComCtrlsNet;
 using DocumentPackage;
 using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Commands;
@@ -252,6 +253,22 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal(CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef"), new SampleDocumentBC(new DocumentMemberInfo(null, native)).PrefixIconToolTip);
 				solutionPort.CloseDocument();
 				Assert.False(solutionPort.IsLoaded);
+			});
+		}
+
+		[Fact]
+		public void FileCloseSolutionClosesASolutionOpenedAlone()
+		{
+			WithServices(folder =>
+			{
+				IntegrationDataAccessPort solutionPort = CDataAccessServiceProvider.Instance.IntegrationPort;
+				Assert.True(OpenBehindLicenceCheck(solutionPort, DocumentDataAccessPort.CreateIntegrationDocument(WriteDocument(folder, "native.a23", "2.0", ""))));
+				MenuItemEx closeSolution = MenuServiceProvider.Instance.CloneMainMenuItem("File/CloseSolution");
+				Assert.True(closeSolution.Visible && closeSolution.Enabled);
+
+				closeSolution.PerformClick();
+				Assert.False(solutionPort.IsLoaded);
+				Assert.False(MenuServiceProvider.Instance.CloneMainMenuItem("File/CloseSolution").Enabled);
 			});
 		}
 
