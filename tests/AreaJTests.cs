@@ -36,6 +36,7 @@ namespace ELDENIA.ADK.UI.Tests
 				string updated = null;
 				preferences.OptionItemsGroupUpdated += (s, e) => updated = updated ?? e.OptionItemsGroup;
 				bool before = (bool)preferences.GetOptionItem("Environment/Settings/ShowStatusBar");
+				preferences.SetOptionItem("Environment/Settings/LastLoadedDocumentPath", "/tmp/last.a23");
 
 				UiTestHelper.RunClosingBoxes(() =>
 				{
@@ -50,6 +51,8 @@ namespace ELDENIA.ADK.UI.Tests
 				});
 
 				Assert.Equal(!before, (bool)preferences.GetOptionItem("Environment/Settings/ShowStatusBar"));
+				// the option without a control keeps its value
+				Assert.Equal("/tmp/last.a23", preferences.GetOptionItem("Environment/Settings/LastLoadedDocumentPath"));
 				Assert.NotNull(updated);
 			}
 			finally

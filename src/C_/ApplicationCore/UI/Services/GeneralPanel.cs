@@ -40,6 +40,7 @@ namespace ELDENIA.ADK.UI.Services
         private GroupBox groupRecentFiles;
         private GroupBox groupToolWindows;
         private Button m_ResetLocalSettings;
+        private OptionItemInfo[] m_OptionItems;
         #endregion
 
         #region Constructors/Destructors
@@ -397,6 +398,8 @@ namespace ELDENIA.ADK.UI.Services
         {
             get
             {
+                if (m_OptionItems != null)
+                    return m_OptionItems;
                 String documentsLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), m_DefaultDocumentLocation);
 
                 try
@@ -412,7 +415,7 @@ namespace ELDENIA.ADK.UI.Services
                     documentsLocation = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 }
 
-                return new OptionItemInfo[] {
+                return m_OptionItems = new OptionItemInfo[] {
 				new OptionItemInfo(m_OpenEditorAfterInsert, OPTION_OPEN_EDITOR_AFTER_INSERT, true),
 				new OptionItemInfo(m_CreateProjectFolder, OPTION_CREATE_NEW_PROJECT_FOLDER, false),
 				new OptionItemInfo(m_DefaultDocumentsLocation, OPTION_DEFAULT_DOCUMENT_LOCATION, documentsLocation),
