@@ -22,6 +22,7 @@ namespace ELDENIA.ADK.UI.Services
     {
         #region Fields
 
+        private const String DEFAULT_LOCATION = @"C:\";
         private System.Windows.Forms.CheckBox m_OpenEditorAfterInsert;
         private Label m_DefaultDataDocumentPathLabel;
         private TextBox m_DefaultDocumentsLocation;
