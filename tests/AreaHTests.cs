@@ -339,7 +339,8 @@ namespace ELDENIA.ADK.UI.Tests
 				dialog.ShowDocumentDialog(null);
 
 				Assert.Equal(new[] { "Sample Document", "Solution" }, types);
-				Assert.Equal(Path.Combine(folder, "First", "First.a23"), item.GetDocumentFullName());
+				// the option "Create folder for new project" is off
+				Assert.Equal(Path.Combine(folder, "First.a23"), item.GetDocumentFullName());
 				Assert.False(CDataAccessServiceProvider.Instance.IsLoaded);
 			});
 		}

@@ -192,6 +192,7 @@ namespace ELDENIA.ADK.UI
 				foreach (DocumentItem item in extension.DocumentListItems())
 				{
 					m_Extensions[item] = extension;
+					item.CreateDirForDocument = (bool)CUserPreferencesService.Instance.GetOptionItem("Environment/Settings/CreateNewProjectFolder");
 					if (m_FilePath != null && string.Compare(Path.GetExtension(m_FilePath), "." + item.FileExtension, true) == 0)
 					{
 						item.Location = Path.GetDirectoryName(m_FilePath);
