@@ -135,12 +135,6 @@ namespace ELDENIA.ADK.UI.Tests
 					Assert.True(c.IsDisposed);
 					Assert.Equal(new[] { "A", "B*" }, Enumerable.Range(0, strip.TabsCount).Select(strip.GetTabName));
 					Assert.Equal(strip.TabsCount, core.TabItems.Count);
-
-					// a middle click closes the tab's editor; its tab goes with the disposed window
-					foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-						typeof(Control).GetMethod(handler, Members).Invoke(core.TabItems[0], new object[] { new MouseEventArgs(MouseButtons.Middle, 1, 2, 2, 0) });
-					Assert.True(a.IsDisposed);
-					Assert.Equal(new[] { "B*" }, Enumerable.Range(0, strip.TabsCount).Select(strip.GetTabName));
 				});
 				Assert.Empty(reported);
 			}

@@ -66,8 +66,6 @@ namespace ELDENIA.ADK.UI.Services
 
 		private void TabControl_MouseUp(object sender, MouseEventArgs e)
 		{
-			if (e.Button == MouseButtons.Middle)
-				OnCloseEditor(sender, e);
 		}
 
 		private void OnCloseEditor(object Source, EventArgs e)
