@@ -66,7 +66,7 @@ namespace ELDENIA.ADK.UI.Tests
 		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		/// <summary>
-		/// Starts the manager (boxes of unfinished services closed) and puts an editor service with an empty editor list in.
+		/// Starts the manager (boxes of unfinished services closed), shows the main window and gives the editor service it started.
 		/// </summary>
 		private static EditorWindowsServiceProvider StartWithEditorService(out CServiceManager manager)
 		{
@@ -74,12 +74,8 @@ namespace ELDENIA.ADK.UI.Tests
 			CServiceManager started = null;
 			UiTestHelper.RunClosingBoxes(() => started = new CServiceManager());
 			manager = started;
-			EditorWindowsServiceProvider service = (EditorWindowsServiceProvider)FormatterServices.GetUninitializedObject(typeof(EditorWindowsServiceProvider));
-			typeof(EditorWindowsServiceProvider).GetField("m_manager", Members).SetValue(service, manager);
-			typeof(EditorWindowsServiceProvider).GetField("m_editors", Members).SetValue(service, new EditorWindowsCollection());
-			typeof(ServiceWrapper).GetField("m_Service", Members).SetValue(manager.ServiceWrappers[typeof(EditorWindowsServiceProvider)], service);
 			manager.Parent.Show();
-			return service;
+			return EditorWindowsServiceProvider.Instance;
 		}
 
 		private static void Stop(CServiceManager manager)
@@ -93,7 +89,6 @@ namespace ELDENIA.ADK.UI.Tests
 			TestEditor editor = new TestEditor(service, text);
 			editor.MdiParent = service.ServiceManager.Parent;
 			service.EditorWindows.Add(editor);
-			MDITabServiceProvider.Instance.addWindow(editor);
 			editor.Show();
 			return editor;
 		}
