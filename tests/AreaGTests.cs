@@ -105,9 +105,12 @@ namespace ELDENIA.ADK.UI.Tests
 					TabControlCore core = (TabControlCore)strip.Controls[0];
 					TestEditor a = ShowEditor(service, "A"), b = ShowEditor(service, "B"), c = ShowEditor(service, "C");
 
-					// activating a window selects its tab; a tab click activates its window; the tab follows the text
+					// activating a window, also by a click in it, selects its tab; a tab click activates its window; the tab follows the text
 					a.Activate();
 					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 0));
+					// WM_PARENTNOTIFY of WM_LBUTTONDOWN: what a click on a control of window B sends it
+					typeof(Form).GetMethod("WndProc", Members).Invoke(b, new object[] { Message.Create(b.Handle, 0x210, (IntPtr)0x201, IntPtr.Zero) });
+					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 1));
 					core.ActiveTabItem = 2;
 					Assert.True(UiTestHelper.PumpUntil(() => manager.Parent.ActiveMdiChild == c));
 					b.Text = "B*";

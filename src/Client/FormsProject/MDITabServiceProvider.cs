@@ -84,6 +84,7 @@ namespace ELDENIA.ADK.UI.Services
 				TabControl.addWindow(form);
 				form.TextChanged += new EventHandler(textChanged);
 				form.Disposed += new EventHandler(mdiChildDisposed);
+				form.Activated += new EventHandler(mdiChildFocus);	// Mono raises no MdiChildActivate for a child activated by a click
 			}
 			catch (Exception e)
 			{
