@@ -10,6 +10,7 @@ using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Diagnostics;
 using ELDENIA.ADK.UI.Dialogs;
+using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.States;
@@ -215,6 +216,22 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal("saved", DocumentManagementBase.FromFileName(created.FullName).LoadDocument(created.FullName, null, false).LoadChildren().Single().Name);
 				port.CloseDocument();
 				File.SetAttributes(copy, FileAttributes.Normal);
+			});
+		}
+
+		[Fact]
+		public void ItemEditorOfAReadOnlyDocumentDoesNotLetTheNotesChange()
+		{
+			WithServices(folder =>
+			{
+				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
+				FileInfo document = WriteDocument(folder, "read-only.a23", "2.0", "<member id='item' notes='kept'/>");
+				File.SetAttributes(document.FullName, FileAttributes.ReadOnly);
+				Assert.True(OpenBehindLicenceCheck(port, document));
+
+				EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(port.DocumentRoot.LoadChildren().Single());
+				Assert.EndsWith("(Read-only)", editor.Text);
+				Assert.True(editor.Controls.OfType<TextBox>().Single().ReadOnly);
 			});
 		}
 

@@ -325,6 +325,12 @@ namespace DocumentPackage
 			Controls.Add(m_Notes);
 		}
 
+		protected override void OnAfterEditorModeChange()
+		{
+			m_Notes.ReadOnly = EditorMode == EditMode.ReadOnly;
+			base.OnAfterEditorModeChange();
+		}
+
 		protected override void OnApplyChanges(ref PromptResult result)
 		{
 			if (result == PromptResult.Save)
