@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ComCtrlsNet;
 using ELDENIA.ADK.UI.Commands;
+using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.States;
@@ -401,6 +402,31 @@ namespace ELDENIA.ADK.UI.Tests
 				target.Select(target.Text.Length, 0);
 				clipboard.OnPasteItem(null);
 				Assert.Equal("here:  this", target.Text);
+			});
+		}
+
+		[Fact]
+		public void TextSelectedInTheItemEditorCanBeCopied()
+		{
+			NoReports(() =>
+			{
+				m_manager.Parent.Show();
+				try
+				{
+					Assert.True(AreaHTests.OpenSample("<member id='item' notes='copy me'/>"));
+					EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.LoadChildren().Single());
+					TextBox notes = editor.Controls.OfType<TextBox>().Single();
+					notes.SelectAll();
+					editor.ValidateApplicationFocusedControl();
+
+					Assert.Same(notes, CStateServiceProvider.Instance.GetState<Application_FocusedControl>().Value);
+					Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CopyEnabled>().Value);
+				}
+				finally
+				{
+					CDataAccessServiceProvider.Instance.DocumentPort.CloseDocument();
+					m_manager.Parent.Hide();
+				}
 			});
 		}
 

@@ -45,7 +45,7 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 
-		private static FileInfo WriteDocument(string folder, string name, string format, string content)
+		internal static FileInfo WriteDocument(string folder, string name, string format, string content)
 		{
 			string path = Path.Combine(folder, name);
 			File.WriteAllText(path, "<document id='root' DocumentID='" + Guid.NewGuid() + "' DocumentFormat='" + format + "'>" + content + "</document>");
@@ -68,13 +68,21 @@ namespace ELDENIA.ADK.UI.Tests
 		/// What OpenDocument does once the licence check of BeforeOpenDocument has passed: the format check,
 		/// the load and the states.
 		/// </summary>
-		private static bool OpenBehindLicenceCheck(DataAccessPort port, FileInfo document)
+		internal static bool OpenBehindLicenceCheck(DataAccessPort port, FileInfo document)
 		{
 			UseManagement(port, document);
 			object[] check = { document, false };
 			if ((bool)Call(port, "DocumentFormatCheck", check) && (bool)Call(port, "LoadDocumentData", check[0], null, false))
 				Call(port, "AfterOpenDocument", true);
 			return port.IsLoaded;
+		}
+
+		/// <summary>
+		/// Opens a sample document of the user's folder behind the licence check.
+		/// </summary>
+		internal static bool OpenSample(string content)
+		{
+			return OpenBehindLicenceCheck(CDataAccessServiceProvider.Instance.DocumentPort, WriteDocument(Environment.GetEnvironmentVariable("HOME"), "sample.a23", "2.0", content));
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@
 // and the integration document type "Solution" (.sol, package "Solution"), their business classes over the
 // data store, a New dialog extension and an item editor. DocumentPackage.registry.xml registers them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -323,6 +324,11 @@ namespace DocumentPackage
 			m_Notes.Text = ((Member)instance.Data)["notes"];
 			m_Notes.TextChanged += delegate { Dirty = true; };
 			Controls.Add(m_Notes);
+		}
+
+		protected override IEnumerable<Control> ProvideActiveControlSet()
+		{
+			yield return m_Notes;
 		}
 
 		protected override void OnAfterEditorModeChange()
