@@ -298,6 +298,19 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
+		public void ConvertingADocumentOfTheCurrentFormatSaysThereIsNoNeed()
+		{
+			AreaITests.WithManager(new string[0], manager =>
+			{
+				FileInfo current = WriteDocument(Environment.GetEnvironmentVariable("HOME"), "current.a23", "2.0", "");
+				ApplicationCommands commands = new ApplicationCommands(new[] { "/convert", current.FullName });
+
+				Assert.Equal(new[] { "The document data are stored in the latest format. There is no need for conversion." },
+					AreaITests.Messages(() => Assert.Throws<StopManagerExecutionException>(() => commands.ExecuteServiceCommands())));
+			});
+		}
+
+		[Fact]
 		public void FileFiltersListTheDocumentTypesAndValidationNamesTheFault()
 		{
 			WithServices(folder =>

@@ -23,7 +23,7 @@ namespace ELDENIA.ADK.UI.Tests
 		/// <summary>
 		/// Starts the program's services with the command line; the manager is disposed after the test.
 		/// </summary>
-		private static void WithManager(string[] args, Action<CServiceManager> test)
+		internal static void WithManager(string[] args, Action<CServiceManager> test)
 		{
 			new ApplicationCommands(args);
 			CServiceManager manager = null;
@@ -41,7 +41,7 @@ namespace ELDENIA.ADK.UI.Tests
 		/// <summary>
 		/// Runs the action and returns the texts of the message boxes it showed, each closed as it shows.
 		/// </summary>
-		private static List<string> Messages(Action action)
+		internal static List<string> Messages(Action action)
 		{
 			List<string> seen = new List<string>();
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 20 };

@@ -141,7 +141,7 @@ namespace DocumentPackage
 		protected override BCRootBase CreateDocumentInternal(string documentPath, string documentTemplate, object[] args) { return Store.Create<SampleRoot>(documentPath, documentTemplate); }
 		public override BCRootBase LoadDocument(string documentPath, object[] args, bool writeAccess) { return Store.Load<SampleRoot>(documentPath, writeAccess); }
 		protected override bool AddForeignDocumentInternal(string targetPath, string sourcePath, string nativeDocumentRefPath, string role) { return false; }
-		public override bool IsConversionAvailable(DocumentFormat version) { return version < GetCurrentDocumentFormat(); }
+		public override bool IsConversionAvailable(DocumentFormat version) { return version < GetCurrentDocumentFormat() || version == GetCurrentDocumentFormat(); }
 		protected override bool ConvertDocumentInternal(ConversionInfo info) { return Store.Convert(info); }
 
 		protected override BCRootBase AddExistingDocumentInternal(ref string targetPath, ref string sourcePath)
