@@ -98,7 +98,7 @@ namespace ELDENIA.ADK.UI.Tests
 
 			CRegistryNode topic = registry.SelectSingleNode("//package/options/optionTopic[@id='Environment/Settings']");
 			Assert.Equal(typeof(GeneralPanel), ReflectionHelper.GetTypeFromAssembly(topic.Attributes["assembly"], topic.Attributes["class"]));
-			Assert.True(ToolWindows.ToolWrapper.FromRegistryNode(registry.SelectSingleNode("//toolWindows/toolWindow[@id='StateViewer']")).Debug);
+			Assert.True(ToolWindows.ToolWrapper.FromRegistryNode(registry.SelectSingleNode(app + "/toolWindows/toolWindow[@id='StateViewer']")).Debug);
 			Assert.Equal("ELDENIA.ADK.UI.VirtualDataClasses.VDCStartUpScreenObject", EditorWrapper.FromRegistryNode(registry.SelectSingleNode("//editorWindows/editorWindow[@id='StartUpScreen']")).DataClass);
 			Assert.Equal(typeof(StateBooleanEditor).FullName, registry.SelectSingleNode("//applicationPackages/package/states/state[@id='DataAccess_Dirty']").Attributes["customEditorClass"]);
 			Assert.Null(registry.SelectSingleNode("//states/state[@id='DataAccess_DocumentLoaded']"));
@@ -107,7 +107,7 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				foreach (object a in type.GetCustomAttributes(false))
 				{
-					string xpath = a is ToolWndAttribute ? "//toolWindow[@id='" + ((ToolWndAttribute)a).ID + "']"
+					string xpath = a is ToolWndAttribute ? app + "//toolWindow[@id='" + ((ToolWndAttribute)a).ID + "']"
 						: a is EditorWndAttribute ? "//editorWindow[@id='" + ((EditorWndAttribute)a).EditorId + "']"
 						: a is MacroCommandAttribute ? "//macroCommand[@id='" + ((MacroCommandAttribute)a).TagName + "']"
 						: a is OptionTopicAttribute ? "//optionTopic[@id='" + ((OptionTopicAttribute)a).ID + "']"

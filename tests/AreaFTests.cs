@@ -181,6 +181,21 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
+		public void StateViewerOfDebugStaysAccessibleWhenASampleDocumentOrASolutionLoads()
+		{
+			AreaHTests.WithServices(folder =>
+			{
+				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+				ToolWindow viewer = ToolWindowsServiceProvider.Instance.ToolWindows.GetItem("StateViewer", false).Tool;
+				Assert.True(AreaHTests.OpenBehindLicenceCheck(data.DocumentPort, AreaHTests.WriteDocument(folder, "debug.a23", "2.0", "")));
+				Assert.True(viewer.IsToolAccessible);
+				data.DocumentPort.CloseDocument();
+				Assert.True(AreaHTests.OpenBehindLicenceCheck(data.IntegrationPort, AreaHTests.WriteDocument(folder, "debug.sol", "2.0", "")));
+				Assert.True(viewer.IsToolAccessible);
+			}, "/debug");
+		}
+
+		[Fact]
 		public void NavigationPathsSplitIntoSegmentsAndObjectIdsAreRelative()
 		{
 			NavigationInfo path = new NavigationInfo("/NavigationServiceProvider/ToolWindowsServiceProvider:StateViewer?ObjectID=a=b", NavigationFailureRule.ReturnDirectly);

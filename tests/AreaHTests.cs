@@ -27,9 +27,9 @@ namespace ELDENIA.ADK.UI.Tests
 		/// <summary>
 		/// Runs the test with the services started, in a new folder for its documents; boxes are closed.
 		/// </summary>
-		private static void WithServices(Action<string> test)
+		internal static void WithServices(Action<string> test, params string[] args)
 		{
-			new ApplicationCommands(new string[0]);
+			new ApplicationCommands(args);
 			CServiceManager manager = null;
 			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
 			string folder = Path.Combine(Path.GetTempPath(), "adk-h-" + Guid.NewGuid().ToString("N"));
