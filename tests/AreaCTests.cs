@@ -211,6 +211,8 @@ namespace ELDENIA.ADK.UI.Tests
 			WithStates((manager, states) =>
 			{
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
+				Assert.Same(Mode.Empty, modes.CurrentMode);
+				Assert.True(AreaHTests.OpenSample(""));
 				List<string> seen = new List<string>();
 				states.SubscribeState(s => seen.Add(((Application_PackageMode)s).Value), typeof(Application_PackageMode));
 
@@ -238,7 +240,6 @@ namespace ELDENIA.ADK.UI.Tests
 			WithStates((manager, states) =>
 			{
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
-				modes.Modes.Clear();
 
 				UiTestHelper.RunClosingBoxes(() => modes.LoadModeDefinitions("AreaC_WithoutModes"));
 				Assert.Same(Mode.Empty, modes.CurrentMode);

@@ -106,6 +106,7 @@ namespace ELDENIA.ADK.UI.Tests
 </macro>";
 			WithManager(new string[0], manager =>
 			{
+				Assert.True(AreaHTests.OpenSample(""));
 				MacroCommandMacro macro = MacroCommandMacro.FromMacroScript(script);
 				Assert.Equal(new[] { "procedure & \"quotes\"", "c", "default", "true" }, Messages(macro.Execute));
 

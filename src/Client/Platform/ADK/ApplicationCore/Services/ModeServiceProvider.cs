@@ -29,7 +29,6 @@ namespace ELDENIA.ADK.UI.Services
 			m_state = CStateServiceProvider.Instance;
 			m_state.SubscribeState(new StateChangeHandler(State_DocumentLoaded), typeof(DataAccess_DocumentLoaded));
 			m_state.SubscribeState(new StateChangeHandler(State_PackageMode), typeof(Application_PackageMode), true);
-			AddModeDefinitions(CServiceManager.DefaultPackage);
 		}
 
 		#region System.IDisposable Members
@@ -132,17 +131,9 @@ namespace ELDENIA.ADK.UI.Services
         #region Public Methods
 		public void LoadModeDefinitions(string packageId)
 		{
-			AddModeDefinitions(packageId);
-			CheckDefaultMode();
-		}
-
-		/// <summary>
-		/// Adds the package's modes from the registry.
-		/// </summary>
-		private void AddModeDefinitions(string packageId)
-		{
 			foreach(CRegistryNode modeReg in ((Registry)m_registry).SelectNodes("//package[@id='"+packageId+"']/modes/mode"))
 				m_modes.Add(Mode.FromRegistryNode(modeReg));
+			CheckDefaultMode();
 		}
 
 		public void UnloadModeDefinitions(string packageId)
