@@ -11,6 +11,7 @@ using ELDENIA.ADK.UI.BusinessClasses;
 using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Diagnostics;
 using ELDENIA.ADK.UI.Dialogs;
+using ELDENIA.ADK.UI.Editors;
 using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.Services;
 using ELDENIA.ADK.UI.States;
@@ -27,9 +28,9 @@ namespace ELDENIA.ADK.UI.Tests
 		/// <summary>
 		/// Runs the test with the services started, in a new folder for its documents; boxes are closed.
 		/// </summary>
-		private static void WithServices(Action<string> test)
+		internal static void WithServices(Action<string> test, params string[] args)
 		{
-			new ApplicationCommands(new string[0]);
+			new ApplicationCommands(args);
 			CServiceManager manager = null;
 			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
 			string folder = Path.Combine(Path.GetTempPath(), "adk-h-" + Guid.NewGuid().ToString("N"));
@@ -45,7 +46,7 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 
-		private static FileInfo WriteDocument(string folder, string name, string format, string content)
+		internal static FileInfo WriteDocument(string folder, string name, string format, string content)
 		{
 			string path = Path.Combine(folder, name);
 			File.WriteAllText(path, "<document id='root' DocumentID='" + Guid.NewGuid() + "' DocumentFormat='" + format + "'>" + content + "</document>");
@@ -68,13 +69,21 @@ namespace ELDENIA.ADK.UI.Tests
 		/// What OpenDocument does once the licence check of BeforeOpenDocument has passed: the format check,
 		/// the load and the states.
 		/// </summary>
-		private static bool OpenBehindLicenceCheck(DataAccessPort port, FileInfo document)
+		internal static bool OpenBehindLicenceCheck(DataAccessPort port, FileInfo document)
 		{
 			UseManagement(port, document);
 			object[] check = { document, false };
 			if ((bool)Call(port, "DocumentFormatCheck", check) && (bool)Call(port, "LoadDocumentData", check[0], null, false))
 				Call(port, "AfterOpenDocument", true);
 			return port.IsLoaded;
+		}
+
+		/// <summary>
+		/// Opens a sample document of the user's folder behind the licence check.
+		/// </summary>
+		internal static bool OpenSample(string content)
+		{
+			return OpenBehindLicenceCheck(CDataAccessServiceProvider.Instance.DocumentPort, WriteDocument(Environment.GetEnvironmentVariable("HOME"), "sample.a23", "2.0", content));
 		}
 
 		/// <summary>
@@ -220,6 +229,22 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
+		public void ItemEditorOfAReadOnlyDocumentDoesNotLetTheNotesChange()
+		{
+			WithServices(folder =>
+			{
+				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
+				FileInfo document = WriteDocument(folder, "read-only.a23", "2.0", "<member id='item' notes='kept'/>");
+				File.SetAttributes(document.FullName, FileAttributes.ReadOnly);
+				Assert.True(OpenBehindLicenceCheck(port, document));
+
+				EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(port.DocumentRoot.LoadChildren().Single());
+				Assert.EndsWith("(Read-only)", editor.Text);
+				Assert.True(editor.Controls.OfType<TextBox>().Single().ReadOnly);
+			});
+		}
+
+		[Fact]
 		public void NativeDocumentIsPairedWithTheSolutionOfItsFolder()
 		{
 			WithServices(folder =>
@@ -286,6 +311,19 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal("old notes", converted.DocumentMemo);
 				Assert.Equal(new DocumentFormat("2.0"), DocumentManagementBase.FromFileName(old.FullName).GetDocumentFormat(old.FullName));
 				Assert.True(File.Exists(old.FullName + ".1.0"));
+			});
+		}
+
+		[Fact]
+		public void ConvertingADocumentOfTheCurrentFormatSaysThereIsNoNeed()
+		{
+			AreaITests.WithManager(new string[0], manager =>
+			{
+				FileInfo current = WriteDocument(Environment.GetEnvironmentVariable("HOME"), "current.a23", "2.0", "");
+				ApplicationCommands commands = new ApplicationCommands(new[] { "/convert", current.FullName });
+
+				Assert.Equal(new[] { "The document data are stored in the latest format. There is no need for conversion." },
+					AreaITests.Messages(() => Assert.Throws<StopManagerExecutionException>(() => commands.ExecuteServiceCommands())));
 			});
 		}
 

@@ -2,6 +2,7 @@
 // and the integration document type "Solution" (.sol, package "Solution"), their business classes over the
 // data store, a New dialog extension and an item editor. DocumentPackage.registry.xml registers them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -140,7 +141,7 @@ namespace DocumentPackage
 		protected override BCRootBase CreateDocumentInternal(string documentPath, string documentTemplate, object[] args) { return Store.Create<SampleRoot>(documentPath, documentTemplate); }
 		public override BCRootBase LoadDocument(string documentPath, object[] args, bool writeAccess) { return Store.Load<SampleRoot>(documentPath, writeAccess); }
 		protected override bool AddForeignDocumentInternal(string targetPath, string sourcePath, string nativeDocumentRefPath, string role) { return false; }
-		public override bool IsConversionAvailable(DocumentFormat version) { return version < GetCurrentDocumentFormat(); }
+		public override bool IsConversionAvailable(DocumentFormat version) { return version < GetCurrentDocumentFormat() || version == GetCurrentDocumentFormat(); }
 		protected override bool ConvertDocumentInternal(ConversionInfo info) { return Store.Convert(info); }
 
 		protected override BCRootBase AddExistingDocumentInternal(ref string targetPath, ref string sourcePath)
@@ -323,6 +324,17 @@ namespace DocumentPackage
 			m_Notes.Text = ((Member)instance.Data)["notes"];
 			m_Notes.TextChanged += delegate { Dirty = true; };
 			Controls.Add(m_Notes);
+		}
+
+		protected override IEnumerable<Control> ProvideActiveControlSet()
+		{
+			yield return m_Notes;
+		}
+
+		protected override void OnAfterEditorModeChange()
+		{
+			m_Notes.ReadOnly = EditorMode == EditMode.ReadOnly;
+			base.OnAfterEditorModeChange();
 		}
 
 		protected override void OnApplyChanges(ref PromptResult result)
