@@ -435,22 +435,19 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			NoReports(() =>
 			{
-				m_manager.Parent.Show();
 				try
 				{
 					Assert.True(AreaHTests.OpenSample("<member id='item' notes='copy me'/>"));
 					EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.LoadChildren().Single());
 					TextBox notes = editor.Controls.OfType<TextBox>().Single();
 					notes.SelectAll();
-					editor.ValidateApplicationFocusedControl();
 
-					Assert.Same(notes, CStateServiceProvider.Instance.GetState<Application_FocusedControl>().Value);
+					Assert.True(UiTestHelper.PumpUntil(() => CStateServiceProvider.Instance.GetState<Application_FocusedControl>().Value == notes));
 					Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CopyEnabled>().Value);
 				}
 				finally
 				{
 					CDataAccessServiceProvider.Instance.DocumentPort.CloseDocument();
-					m_manager.Parent.Hide();
 				}
 			});
 		}

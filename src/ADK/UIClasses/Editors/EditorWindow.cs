@@ -747,7 +747,7 @@ namespace ELDENIA.ADK.UI.Editors
 
         private void EditorWindow_Activated(object sender, System.EventArgs e)
         {
-            
+            this.BeginInvoke(new MethodInvoker(this.ValidateApplicationFocusedControl));
         }
 
         protected override void OnHelpRequested(HelpEventArgs hevent)
