@@ -18,8 +18,6 @@ namespace ELDENIA.ADK.UI.Tests
 {
 	public class AreaITests
 	{
-		private const string WorkspaceGroup = "Environment/Workspace";
-
 		/// <summary>
 		/// Starts the program's services with the command line; the manager is disposed after the test.
 		/// </summary>
@@ -297,43 +295,21 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
-		public void WorkspaceOptionsDecideWhichWorkspacesAreSavedAndWhatTheyKeep()
+		public void OnlyThePerUserWorkspaceIsSavedWithTheEditorAndToolWindowLayouts()
 		{
 			string documentWorkspace = TempFile("document.user"), userWorkspace = TempFile("UserWorkspaceData.xml");
 			WithManager(new string[0], manager =>
 			{
-				CUserPreferencesService preferences = CUserPreferencesService.Instance;
-				XmlDocument before = new XmlDocument();
-				before.LoadXml(preferences.OptionsToXml);
-				preferences.UpdateOptionsXml(before.DocumentElement.InnerXml + "<topic id='" + WorkspaceGroup + "'>"
-					+ "<item id='SavePerDocument' dataType='Bool' value='True'/><item id='RememberToolWindows' dataType='Bool' value='False'/></topic>");
-				try
-				{
-					manager.ServiceWrappers[typeof(WorkspaceServiceProvider)].StopService();
-					WorkspaceServiceProvider workspace = WorkspaceServiceProvider.Instance;
-					workspace.PersistEditorLayout("editor", null);
-					workspace.PersistToolWindowLayout("tool", null);
-					CallProtected(workspace, "PerDocumentWorkspaceSave", documentWorkspace);
-					CallProtected(workspace, "PerUserWorkspaceSave", userWorkspace);
-
-					foreach (string file in new[] { documentWorkspace, userWorkspace })
-					{
-						workspace.Layouts.Clear();
-						Assert.Empty(Messages(() => workspace.LoadPublicWorkspace(file)));
-						Assert.Equal(new[] { "editor" }, workspace.Layouts.Cast<Layout>().Select(l => l.Id));
-					}
-					Assert.Contains("<currentUser value=\"" + Environment.UserName + "\"/>", File.ReadAllText(documentWorkspace));
-				}
-				finally
-				{
-					preferences.UpdateOptionsXml(before.DocumentElement.InnerXml);
-					manager.ServiceWrappers[typeof(WorkspaceServiceProvider)].StopService();
-				}
-
-				// by default only the per-user workspace is saved
-				File.Delete(documentWorkspace);
-				CallProtected(WorkspaceServiceProvider.Instance, "PerDocumentWorkspaceSave", documentWorkspace);
+				WorkspaceServiceProvider workspace = WorkspaceServiceProvider.Instance;
+				workspace.PersistEditorLayout("editor", null);
+				workspace.PersistToolWindowLayout("tool", null);
+				CallProtected(workspace, "PerDocumentWorkspaceSave", documentWorkspace);
+				CallProtected(workspace, "PerUserWorkspaceSave", userWorkspace);
 				Assert.False(File.Exists(documentWorkspace));
+
+				workspace.Layouts.Clear();
+				Assert.Empty(Messages(() => workspace.LoadPublicWorkspace(userWorkspace)));
+				Assert.Equal(new[] { "editor", "tool", "TWDocking" }, workspace.Layouts.Cast<Layout>().Select(l => l.Id));
 			});
 		}
 

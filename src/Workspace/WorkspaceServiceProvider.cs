@@ -736,34 +736,18 @@ namespace ELDENIA.ADK.UI.Services
             {
                 try
                 {
-                    m_UPSavePerUser = GetWorkspaceOption("SavePerUser", true);
-                    m_UPSavePerDoc = GetWorkspaceOption("SavePerDocument", false);
+                    m_UPSavePerUser = true;
+                    m_UPSavePerDoc = false;
 
-                    m_UPRemEW = GetWorkspaceOption("RememberEditorWindows", true);
-                    m_UPRemTW = GetWorkspaceOption("RememberToolWindows", true);
-                    m_UPRemExplorer = GetWorkspaceOption("RememberExplorer", true);
+                    m_UPRemEW = true;
+                    m_UPRemTW = true;
+                    m_UPRemExplorer = true;
                 }
                 catch (Exception x)
                 {
                     CReports.ReportError(x);
                 }
             }
-        }
-
-        /// <summary>
-        /// The workspace option item of the user preferences; the default while it is not set.
-        /// </summary>
-        private bool GetWorkspaceOption(string item, bool defaultValue)
-        {
-            object value = null;
-            try
-            {
-                value = m_ups.GetOptionItem(_WorkspaceOptionGroup + "/" + item);
-            }
-            catch
-            {
-            }
-            return value is bool ? (bool)value : defaultValue;
         }
 
         protected virtual void OnRestore()
