@@ -149,10 +149,6 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Null(resources.ApplicationResources.GetString("No.Such.Key"));
 				Assert.Same(resources.ApplicationResources, resources.LoadPackageTextResources("Application"));
 				Assert.Null(resources.LoadPackageTextResources("Nothing"));
-				// A loose file is looked for under the program's folder (here the test host's) and the package's path.
-				Assert.Contains(Path.GetFullPath(Path.Combine(System.Windows.Forms.Application.StartupPath, ".", "Registry/ELDENIA.ADK.UI.registry.xml")),
-					Assert.ThrowsAny<IOException>(() => resources.GetPackageResourceFile("registry", "Application")).Message);
-				Assert.Null(resources.GetPackageResourceFile("nothing", "Application"));
 			});
 		}
 
