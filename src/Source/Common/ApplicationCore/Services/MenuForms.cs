@@ -211,6 +211,11 @@ namespace ELDENIA.ADK.UI
 
         public override void SetParentCommand(MenuItemEx ParentCommandObj)
         {
+            SetParentCommand(ParentCommandObj as MenuItemMSP);
+        }
+
+        public void SetParentCommand(MenuItemMSP ParentCommandObj)
+        {
             if (_parentCommand != ParentCommandObj)
             {
                 if (IsMainMenuRoot)
