@@ -906,7 +906,7 @@ namespace ELDENIA.ADK.UI.Services
 
         public object InvokeOnClickMethod(object MyService, string MethodName, object Sender, EventArgs e)
         {
-            EditorWindow window = EditorWindowsServiceProvider.Instance != null ? EditorWindowsServiceProvider.Instance.ActiveEditorWindow : null;
+            EditorWindow window = EditorWindowsServiceProvider.Instance.ActiveEditorWindow;
             if (window != null && window.DataObject != null && string.Equals(window.DataObject.Type, "Optimization"))
             {
                 if (string.Equals(MethodName, "StartSimulationWithMenuHandler") || string.Equals(MethodName, "StopSimulationWithMenuHandler"))

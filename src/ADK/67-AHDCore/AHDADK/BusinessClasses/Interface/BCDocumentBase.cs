@@ -83,16 +83,8 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 				//-------------------------------------- Check if document ID matches.
 				if(status == BusinessClassStatus.Valid)
 				{
-					try
-					{
-						if(this.GetDataObjectDocumentID() != DocumentManagementBase.GetDocumentID(this.File.FullName))
-							status = BusinessClassStatus.InvalidIdentity;
-					}
-					catch
-					{
-						// the identity of a file of no registered type cannot be read
+					if(this.GetDataObjectDocumentID() != DocumentManagementBase.GetDocumentID(this.File.FullName))
 						status = BusinessClassStatus.InvalidIdentity;
-					}
 				}
 				//-------------------------------------- end
 
