@@ -137,7 +137,6 @@ namespace ELDENIA.ADK.UI.Tests
 			Assert.Equal("No.Such.Key", ResourceReader.GetResourceString(table, Program, "No.Such.Key"));
 			Assert.NotNull(ResourceHelper.GetManifestResourceStream(Program, "LocalSettingsTemplate.xml"));
 			Assert.Null(ResourceHelper.GetManifestResourceStream(Program, "Nothing.xml"));
-			Assert.Equal(16, ResourceHelper.LoadBitmap(Program, "Nothing.bmp").Width);
 
 			WithManager(manager =>
 			{

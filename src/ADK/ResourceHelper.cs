@@ -31,12 +31,11 @@ namespace ELDENIA.ADK.UI
 		}
 
 		/// <summary>
-		/// The image of the file embedded in the assembly; a blank image if there is none.
+		/// The image of the file embedded in the assembly.
 		/// </summary>
 		public static Image LoadBitmap(Assembly assembly, string fileName)
 		{
-			Stream stream = GetManifestResourceStream(assembly, fileName);
-			return stream == null ? new Bitmap(16, 16) : new Bitmap(stream);
+			return new Bitmap(GetManifestResourceStream(assembly, fileName));
 		}
 
 		/// <summary>

@@ -27,8 +27,8 @@ namespace ELDENIA.ADK.UI {
 			Assembly thisAssembly = Assembly.GetAssembly(assemblyType);
 			Stream stream = thisAssembly.GetManifestResourceStream(imageName);
 
-			// load the bitmap into an imagelist (a missing image is a blank placeholder)
-			Bitmap bitmap = stream != null ? new Bitmap(stream) : new Bitmap(imageSize.Width, imageSize.Height);
+			// load the bitmap into an imagelist
+			Bitmap bitmap = new Bitmap(stream);
 			if(makeTransparent)
 			{
 				Color left = bitmap.GetPixel(transparentPixel.X, transparentPixel.Y);
