@@ -226,8 +226,8 @@ namespace ELDENIA.ADK.UI.Diagnostics
                 // We are in situation when driver initialization failed. Send message to message box and send messages to trace or default log.
                 CReports.ReportError(exc);
 				// The application Trace log, if enabled, may hold errors too.
-				if(m_traceLog == null)
-					m_defaultService.LogManager?.AddItem(new DiagnosticLogItem(exc));
+				if(m_traceLog == null && m_defaultService.LogManager != null)
+					m_defaultService.LogManager.AddItem(new DiagnosticLogItem(exc));
 			}
 		}
 
@@ -239,8 +239,8 @@ namespace ELDENIA.ADK.UI.Diagnostics
 		{
 			if(PrimaryService != null)
 				PrimaryService.LogManager.AddItem(item);
-			else
-				DefaultService.LogManager?.AddItem(item);
+			else if(DefaultService.LogManager != null)
+				DefaultService.LogManager.AddItem(item);
 		}
 
 		/// <summary>
@@ -298,8 +298,8 @@ namespace ELDENIA.ADK.UI.Diagnostics
                             MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                             CReports.ReportError(exc);
                         // The application Trace log, if enabled, may hold errors too.
-						if(m_traceLog == null)
-							m_defaultService.LogManager?.AddItem(new DiagnosticLogItem(exc));
+						if(m_traceLog == null && m_defaultService.LogManager != null)
+							m_defaultService.LogManager.AddItem(new DiagnosticLogItem(exc));
 						//----------- end of multiple diagnostic logging and reporting.
 					}
 				}

@@ -294,7 +294,7 @@ namespace ELDENIA.ADK.UI.Layouts
 		
 		public Object Clone()
 		{
-			return new LayoutItem(m_Name?.Clone() as string, m_Value?.Clone() as String);
+			return new LayoutItem(m_Name == null ? null : m_Name.Clone() as string, m_Value == null ? null : m_Value.Clone() as String);
 		}
 		public string Name
 		{

@@ -38,8 +38,10 @@ namespace ELDENIA.ADK.UI
 					throw new FormatException(String.Format("Unexpected '{0}' in expression '{1}'", m_tokens[m_position], expression));
 				return condition();
 			}
-			catch (Exception) when (handleExceptions)
+			catch (Exception)
 			{
+				if (!handleExceptions)
+					throw;
 				return defaultValue;
 			}
 		}
