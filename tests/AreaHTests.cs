@@ -173,8 +173,11 @@ namespace ELDENIA.ADK.UI.Tests
 				FileInfo newer = WriteDocument(folder, "newer.a23", "3.0", "");
 				FileInfo unknown = WriteDocument(folder, "unknown.xyz", "2.0", "");
 
-				data.OpenDocument(new FileInfo(Path.Combine(folder, "missing.a23")), null, false);
-				data.OpenDocument(unknown, null, false);
+				string missing = Path.Combine(folder, "missing.a23");
+				Assert.Contains("The document \"" + missing + "\" cannot be opened: it does not exist.",
+					UiTestHelper.RunClosingBoxes(() => data.OpenDocument(new FileInfo(missing), null, false)));
+				Assert.Contains("The document \"" + unknown.FullName + "\" is of no registered document type.",
+					UiTestHelper.RunClosingBoxes(() => data.OpenDocument(unknown, null, false)));
 				Assert.False(OpenBehindLicenceCheck(data.DocumentPort, newer));
 
 				Assert.False(data.IsLoaded);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -12,7 +13,7 @@ namespace ELDENIA.ADK.UI.Tests
 {
 	/// <summary>
 	/// Runs code that may show message boxes: each box is closed as soon as it shows, and what the
-	/// reports wrote to the trace is kept. The user's data folder is a temporary one.
+	/// reports wrote to the trace is kept, with the text of each box. The user's data folder is a temporary one.
 	/// </summary>
 	static class UiTestHelper
 	{
@@ -32,7 +33,11 @@ namespace ELDENIA.ADK.UI.Tests
 			timer.Tick += delegate
 			{
 				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is CProgress)).ToArray())
+				{
+					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					Trace.WriteLine(text == null ? form.Text : text.GetValue(form));
 					form.Close();
+				}
 			};
 			Trace.Listeners.Add(listener);
 			timer.Start();
