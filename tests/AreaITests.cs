@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml;
 using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Layouts;
 using ELDENIA.ADK.UI.Macros;
