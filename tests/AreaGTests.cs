@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -186,6 +187,37 @@ namespace ELDENIA.ADK.UI.Tests
 			}
 		}
 #pragma warning restore CS0612, CS0618
+
+		[Fact]
+		public void ClosingTheMainWindowClosesTheDocumentAndYesSavesIt()
+		{
+			EditorWindowsServiceProvider service = StartWithEditorService(out CServiceManager manager);
+			try
+			{
+				Assert.True(AreaHTests.OpenSample("<member id='item' notes='old'/>"));
+				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
+				string path = port.DocumentFullName;
+				service.OpenEditor(port.DocumentRoot.LoadChildren().Single()).Controls.OfType<TextBox>().Single().Text = "new";
+				// Yes to the save prompt; any other box is closed
+				Timer answer = new Timer { Interval = 50 };
+				answer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+						if (box is SaveDialog) ((Button)box.AcceptButton).PerformClick(); else box.Close();
+				};
+				answer.Start();
+				manager.Parent.Close();
+				answer.Dispose();
+
+				Assert.True(manager.Parent.IsDisposed);
+				Assert.Contains("notes=\"new\"", File.ReadAllText(path));
+				Assert.Equal(path, CUserPreferencesService.Instance.GetOptionItem("Environment/Settings/LastLoadedDocumentPath"));
+			}
+			finally
+			{
+				Stop(manager);
+			}
+		}
 
 		[Fact]
 		public void EditorsOpenAsMdiChildrenAndAreReusedOrSharedPerObject()

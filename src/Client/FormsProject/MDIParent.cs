@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using ELDENIA.ADK.UI.Services;
 
 namespace ELDENIA.ADK.UI
 {
@@ -20,6 +21,18 @@ namespace ELDENIA.ADK.UI
 		/// Raised once the close is confirmed (no FormClosing handler cancelled it).
 		/// </summary>
 		public event EventHandler ClosingCommited;
+
+		/// <summary>
+		/// WM_CLOSE first closes the open documents as File/Close Solution and File/Close do, before the editors are asked;
+		/// the window stays open when that close is cancelled.
+		/// </summary>
+		protected override void WndProc(ref Message m)
+		{
+			CDataAccessServiceProvider data = m.Msg == 0x10 ? CDataAccessServiceProvider.Instance : null;
+			DataAccessPort port = data == null ? null : data.IntegrationPort.IsLoaded ? (DataAccessPort)data.IntegrationPort : data.DocumentPort;
+			if (port == null || !port.IsLoaded || port.CloseDocument())
+				base.WndProc(ref m);
+		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
