@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -59,6 +60,26 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				UiTestHelper.RunClosingBoxes(() => manager.Dispose());
 			}
+		}
+
+		[Fact]
+		public void ResetRecentListLeavesTheOpenSolutionAloneInTheStartPagesList()
+		{
+			AreaHTests.WithServices(folder =>
+			{
+				RecentFilesList solutions = ApplicationServiceProvider.Instance.RecentFilesProcessors.Single(p => p.PackageId == "Solution").RecentFiles;
+				solutions.AddRecentFile(new RecentFile("/docs/old.sol"));
+				FileInfo solution = DocumentDataAccessPort.CreateIntegrationDocument(AreaHTests.WriteDocument(folder, "native.a23", "2.0", ""));
+				Assert.True(AreaHTests.OpenBehindLicenceCheck(CDataAccessServiceProvider.Instance.IntegrationPort, solution));
+
+				using (OptionsDialog dialog = new OptionsDialog { SelectedOptionTopic = "Environment/Settings" })
+				{
+					dialog.Show();
+					Find<Button>(dialog, b => b.Name == "m_ResetRecentDocuments").PerformClick();
+				}
+				Assert.Equal(1, solutions.Count);
+				Assert.Equal(solution.FullName, solutions[0].Name);
+			});
 		}
 
 		class CheckPanel : OptionsPanel

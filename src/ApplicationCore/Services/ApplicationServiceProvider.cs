@@ -25,6 +25,13 @@ namespace ELDENIA.ADK.UI.Services
 			int depth = RecentDocumentsListDepth;
 			m_Processors = CRegistryServiceProvider.Instance.SelectNodes("//applicationPackages/package")
 				.Select(package => new RecentFilesProcessor(package.Attributes["id"], depth)).ToArray();
+			// Reset Recent List clears the list of all packages: the packages' lists are cleared with it, and the open documents come back
+			RecentFiles.Cleared += delegate
+			{
+				foreach (RecentFilesProcessor processor in m_Processors.Where(p => p.RecentFiles != RecentFiles))
+					processor.RecentFiles.Clear();
+				RefreshTitleAndRecentList();
+			};
 			CServiceManager.Instance.ManagerStateUpdate += new ManagerStateEventHandler(ManagerStateUpdate);
 			CStateServiceProvider.Instance.SubscribeState(new StateChangeHandler(DocumentLoaded), typeof(DataAccess_DocumentLoaded));
 		}

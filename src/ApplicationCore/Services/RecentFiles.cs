@@ -35,6 +35,11 @@ namespace ELDENIA.ADK.UI.Services
 
 		public event EventHandler Changed;
 
+		/// <summary>
+		/// Raised once Clear has emptied the list.
+		/// </summary>
+		public event EventHandler Cleared;
+
 		public int Count
 		{
 			get { return m_Files.Count; }
@@ -63,6 +68,8 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			m_Files.Clear();
 			OnChanged();
+			if (Cleared != null)
+				Cleared(this, EventArgs.Empty);
 		}
 
 		/// <summary>
