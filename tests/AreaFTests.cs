@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using ELDENIA.ADK.UI.Commands;
@@ -193,6 +196,28 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.True(AreaHTests.OpenBehindLicenceCheck(data.IntegrationPort, AreaHTests.WriteDocument(folder, "debug.sol", "2.0", "")));
 				Assert.True(viewer.IsToolAccessible);
 			}, "/debug");
+		}
+
+		[Fact]
+		public void F1InAToolWindowHandsTheShippedHelpFileAndTheTopicToTheHelpViewer()
+		{
+			AreaHTests.WithServices(folder =>
+			{
+				// Mono's Help.ShowHelp runs the viewer that MONO_HELP_VIEWER names with "file::/topic"
+				string viewer = Path.Combine(folder, "viewer"), shown = viewer + ".shown";
+				File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" > \"$0.shown\"\n");
+				Process.Start("chmod", "+x " + viewer).WaitForExit();
+				Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+				HelpEventArgs help = new HelpEventArgs(Point.Empty);
+				typeof(Control).GetMethod("OnHelpRequested", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new SampleTool(), new object[] { help });
+				Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
+
+				Assert.True(help.Handled);
+				Assert.True(UiTestHelper.PumpUntil(() => File.Exists(shown) && File.ReadAllText(shown).EndsWith("\n")));
+				string[] fileAndTopic = File.ReadAllText(shown).Trim().Split(new[] { "::/" }, StringSplitOptions.None);
+				Assert.True(File.Exists(fileAndTopic[0]));
+				Assert.Equal(typeof(SampleTool).FullName + ".htm", fileAndTopic[1]);
+			});
 		}
 
 		[Fact]
