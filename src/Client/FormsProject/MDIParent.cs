@@ -28,10 +28,14 @@ namespace ELDENIA.ADK.UI
 		/// </summary>
 		protected override void WndProc(ref Message m)
 		{
-			CDataAccessServiceProvider data = m.Msg == 0x10 ? CDataAccessServiceProvider.Instance : null;
-			DataAccessPort port = data == null ? null : data.IntegrationPort.IsLoaded ? (DataAccessPort)data.IntegrationPort : data.DocumentPort;
-			if (port == null || !port.IsLoaded || port.CloseDocument())
-				base.WndProc(ref m);
+			if (m.Msg == 0x10)	// WM_CLOSE
+			{
+				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
+				DataAccessPort port = data.IntegrationPort.IsLoaded ? (DataAccessPort)data.IntegrationPort : data.DocumentPort;
+				if (port.IsLoaded && !port.CloseDocument())
+					return;
+			}
+			base.WndProc(ref m);
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
