@@ -846,8 +846,7 @@ namespace ELDENIA.ADK.UI.Services
             if (!ApplicationCommands.Test.IsEmpty)
             {
                 System.Windows.Forms.Application.DoEvents();
-                Process proc = Process.GetCurrentProcess();
-                proc.WaitForExit(3000);
+                System.Threading.Thread.Sleep(3000);
             }
 
         }
