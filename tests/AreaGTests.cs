@@ -109,7 +109,13 @@ namespace ELDENIA.ADK.UI.Tests
 					a.Activate();
 					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 0));
 					// WM_PARENTNOTIFY of WM_LBUTTONDOWN: what a click on a control of window B sends it
-					typeof(Form).GetMethod("WndProc", Members).Invoke(b, new object[] { Message.Create(b.Handle, 0x210, (IntPtr)0x201, IntPtr.Zero) });
+					Action clickB = () => typeof(Form).GetMethod("WndProc", Members).Invoke(b, new object[] { Message.Create(b.Handle, 0x210, (IntPtr)0x201, IntPtr.Zero) });
+					clickB();
+					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 1));
+					// a click on tab A (it takes the focus), then in window B: Mono raises only B's GotFocus
+					((Control)core.TabItems[0]).Focus();
+					core.ActiveTabItem = 0;
+					clickB();
 					Assert.True(UiTestHelper.PumpUntil(() => strip.ActiveTabIndex == 1));
 					core.ActiveTabItem = 2;
 					Assert.True(UiTestHelper.PumpUntil(() => manager.Parent.ActiveMdiChild == c));

@@ -85,6 +85,7 @@ namespace ELDENIA.ADK.UI.Services
 				form.TextChanged += new EventHandler(textChanged);
 				form.Disposed += new EventHandler(mdiChildDisposed);
 				form.Activated += new EventHandler(mdiChildFocus);	// Mono raises no MdiChildActivate for a child activated by a click
+				form.GotFocus += new EventHandler(mdiChildFocus);	// nor Activated once a click outside the MDI area (the tab strip) skipped its Deactivate; GotFocus comes each time
 			}
 			catch (Exception e)
 			{
