@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ComCtrlsNet;
 using ELDENIA.ADK.UI.Commands;
@@ -431,7 +432,7 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 
 		[Fact]
-		public void TextSelectedInTheItemEditorCanBeCopied()
+		public void TextSelectedInTheItemEditorCanBeCopiedAndCutWithTheToolbar()
 		{
 			NoReports(() =>
 			{
@@ -440,10 +441,19 @@ namespace ELDENIA.ADK.UI.Tests
 					Assert.True(AreaHTests.OpenSample("<member id='item' notes='copy me'/>"));
 					EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.LoadChildren().Single());
 					TextBox notes = editor.Controls.OfType<TextBox>().Single();
-					notes.SelectAll();
+					notes.Select(0, 5);
 
 					Assert.True(UiTestHelper.PumpUntil(() => CStateServiceProvider.Instance.GetState<Application_FocusedControl>().Value == notes));
 					Assert.True(CStateServiceProvider.Instance.GetState<MenuService_CopyEnabled>().Value);
+
+					// a click on the toolbar's Cut: the toolbar takes no focus, so the cut goes to the notes
+					Control toolbar = (Control)typeof(MenuServiceProvider).GetField("_ApplicationToolbar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MenuServiceProvider.Instance);
+					ToolBarButtonEx cut = toolbar.Controls.OfType<ToolBar>().SelectMany(bar => bar.Buttons.OfType<ToolBarButtonEx>()).Single(button => button.MenuItemRef == "Edit/Cut");
+					IntPtr at = (IntPtr)(cut.Rectangle.Top + 2 << 16 | cut.Rectangle.Left + 2);
+					foreach (int message in new[] { 0x201, 0x202 })
+						typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cut.Parent, new object[] { Message.Create(cut.Parent.Handle, message, (IntPtr)1, at) });
+					Assert.Equal("me", notes.Text);
+					editor.Dirty = false;
 				}
 				finally
 				{

@@ -10,6 +10,7 @@ namespace ELDENIA.ADK.UI
     {
         public ToolBarGraphicsIcons()
         {
+            SetStyle(ControlStyles.Selectable, false); // as on Windows, a click leaves the focus where it is (Mono's ToolBar takes it)
         }
 
         protected override void Dispose(bool disposing)
