@@ -1,6 +1,7 @@
 // Stand-in for the ELDENIA.Winform rich tool tip control.
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace ELDENIA.Winform
@@ -21,9 +22,15 @@ namespace ELDENIA.Winform
 
 		public void Show(Point screenPosition, string rtf)
 		{
+			// Mono ignores ShowWithoutActivation and puts the focus in the text: it goes back to the control that had it
+			Control focused = Application.OpenForms.Cast<Control>().FirstOrDefault(c => c.ContainsFocus);
+			while (focused != null && !focused.Focused)
+				focused = focused.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus);
 			m_Text.Rtf = rtf;
 			m_Form.Location = screenPosition;
 			m_Form.Show();
+			if (focused != null)
+				focused.Focus();
 			// as high as the text, wrapped at the width
 			m_Form.ClientSize = new Size(m_Form.ClientSize.Width, m_Text.GetPositionFromCharIndex(m_Text.TextLength - 1).Y + m_Text.Font.Height + 4);
 		}
