@@ -84,8 +84,9 @@ namespace ELDENIA.ADK.UI.Services
 				TabControl.addWindow(form);
 				form.TextChanged += new EventHandler(textChanged);
 				form.Disposed += new EventHandler(mdiChildDisposed);
-				form.Activated += new EventHandler(mdiChildFocus);	// Mono raises no MdiChildActivate for a child activated by a click
-				form.GotFocus += new EventHandler(mdiChildFocus);	// nor Activated once a click outside the MDI area (the tab strip) skipped its Deactivate; GotFocus comes each time
+				// Mono raises no MdiChildActivate for a child activated by a click, nor Activated once a click outside
+				// the MDI area (the tab strip) skipped its Deactivate; GotFocus comes each time
+				form.GotFocus += new EventHandler(mdiChildFocus);
 			}
 			catch (Exception e)
 			{
