@@ -203,6 +203,13 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.True(AreaHTests.OpenSample("<member id='item' notes='old'/>"));
 				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
 				string path = port.DocumentFullName;
+				// while a modal dialog is up the main window is disabled: a close leaves the document and the window
+				Form dialog = new Form();
+				dialog.Shown += delegate { manager.Parent.Close(); dialog.Close(); };
+				dialog.ShowDialog(manager.Parent);
+				Assert.True(port.IsLoaded);
+				Assert.False(manager.Parent.IsDisposed);
+
 				service.OpenEditor(port.DocumentRoot.LoadChildren().Single()).Controls.OfType<TextBox>().Single().Text = "new";
 				// Yes to the save prompt; any other box is closed
 				Timer answer = new Timer { Interval = 50 };

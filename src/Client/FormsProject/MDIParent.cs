@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using ELDENIA.ADK.UI.Services;
 
@@ -24,11 +25,11 @@ namespace ELDENIA.ADK.UI
 
 		/// <summary>
 		/// WM_CLOSE first closes the open documents as File/Close Solution and File/Close do, before the editors are asked;
-		/// the window stays open when that close is cancelled.
+		/// the window stays open when that close is cancelled, and while a modal dialog is up nothing is closed.
 		/// </summary>
 		protected override void WndProc(ref Message m)
 		{
-			if (m.Msg == 0x10)	// WM_CLOSE
+			if (m.Msg == 0x10 && !Application.OpenForms.Cast<Form>().Any(f => f.Modal))	// WM_CLOSE, not disabled by a modal dialog
 			{
 				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
 				DataAccessPort port = data.IntegrationPort.IsLoaded ? (DataAccessPort)data.IntegrationPort : data.DocumentPort;
