@@ -154,43 +154,55 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void LocalSettingsRoundTripReloadAndReset()
 		{
-			WithManager(manager =>
+			// a package whose template resource begins with an XML declaration
+			string fragment = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Registry", "AreaBTemplate.registry.xml");
+			File.WriteAllText(fragment, "<applicationPackages><package id='AreaBTemplate'><resources>"
+				+ "<localSettingsTemplate assembly='ELDENIA.ADK.UI.Tests' name='DeclaredTemplate.xml'/></resources></package></applicationPackages>");
+			try
 			{
-				LocalSettingsServiceProvider settings = LocalSettingsServiceProvider.Instance;
-				string file = Path.Combine(ELDENIA.ADKSetup.ApplicationDataFolder, "LocalSettings.xml");
-				int resets = 0;
-				settings.LocalSettingsReset += delegate { resets++; };
-				settings.ResetLocalSettings();
-				Assert.Equal(1, resets);
-				XmlDocument saved = new XmlDocument();
-				saved.Load(file);
-				Assert.Equal(CRegistryServiceProvider.Instance.SelectNodes("//package").Select(p => p.Attributes["id"]),
-					saved.SelectNodes("/localSettings/package/@id").Cast<XmlNode>().Select(a => a.Value));
-				Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='Application']/options"));
+				WithManager(manager =>
+				{
+					LocalSettingsServiceProvider settings = LocalSettingsServiceProvider.Instance;
+					string file = Path.Combine(ELDENIA.ADKSetup.ApplicationDataFolder, "LocalSettings.xml");
+					int resets = 0;
+					settings.LocalSettingsReset += delegate { resets++; };
+					settings.ResetLocalSettings();
+					Assert.Equal(1, resets);
+					XmlDocument saved = new XmlDocument();
+					saved.Load(file);
+					Assert.Equal(CRegistryServiceProvider.Instance.SelectNodes("//package").Select(p => p.Attributes["id"]),
+						saved.SelectNodes("/localSettings/package/@id").Cast<XmlNode>().Select(a => a.Value));
+					Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='Application']/options"));
+					Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='AreaBTemplate']/options"));
 
-				Assert.Equal("", settings.GetLocalSettingsXml("Application", "testSetting"));
-				settings.SetLocalSettingsXml("Application", "testSetting", "<a x=\"1\" />");
-				Assert.Equal("<a x=\"1\" />", settings.GetLocalSettingsXml("Application", "testSetting"));
-				Assert.Contains("<a x=\"1\" />", File.ReadAllText(file));
+					Assert.Equal("", settings.GetLocalSettingsXml("Application", "testSetting"));
+					settings.SetLocalSettingsXml("Application", "testSetting", "<a x=\"1\" />");
+					Assert.Equal("<a x=\"1\" />", settings.GetLocalSettingsXml("Application", "testSetting"));
+					Assert.Contains("<a x=\"1\" />", File.ReadAllText(file));
 
-				// Another instance (another run of the program) sees the value and its change is read back here.
-				LocalSettingsServiceProvider other = new LocalSettingsServiceProvider();
-				Assert.Equal("<a x=\"1\" />", other.GetLocalSettingsXml("Application", "testSetting"));
-				other.SetLocalSettingsXml("Application", "testSetting", "<b />");
-				((IDisposable)other).Dispose();
-				Assert.Equal("<b />", settings.GetLocalSettingsXml("Application", "testSetting"));
+					// Another instance (another run of the program) sees the value and its change is read back here.
+					LocalSettingsServiceProvider other = new LocalSettingsServiceProvider();
+					Assert.Equal("<a x=\"1\" />", other.GetLocalSettingsXml("Application", "testSetting"));
+					other.SetLocalSettingsXml("Application", "testSetting", "<b />");
+					((IDisposable)other).Dispose();
+					Assert.Equal("<b />", settings.GetLocalSettingsXml("Application", "testSetting"));
 
-				settings.ResetLocalSettings();
-				Assert.Equal(2, resets);
-				Assert.Equal("", settings.GetLocalSettingsXml("Application", "testSetting"));
+					settings.ResetLocalSettings();
+					Assert.Equal(2, resets);
+					Assert.Equal("", settings.GetLocalSettingsXml("Application", "testSetting"));
 
-				// A damaged file is rebuilt.
-				File.WriteAllText(file, "not xml");
-				other = new LocalSettingsServiceProvider();
-				Assert.Equal("", other.GetLocalSettingsXml("Application", "options"));
-				((IDisposable)other).Dispose();
-				new XmlDocument().Load(file);
-			});
+					// A damaged file is rebuilt.
+					File.WriteAllText(file, "not xml");
+					other = new LocalSettingsServiceProvider();
+					Assert.Equal("", other.GetLocalSettingsXml("Application", "options"));
+					((IDisposable)other).Dispose();
+					new XmlDocument().Load(file);
+				});
+			}
+			finally
+			{
+				File.Delete(fragment);
+			}
 		}
 
 		[Fact]

@@ -202,6 +202,8 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.Equal(new[] { "Copy ", "area E" }, TextExpressionHelper.Evaluate(labels));
 				Assert.Equal(new[] { "Save project (Ctrl+S)" }, TextExpressionHelper.Evaluate("Save project (Ctrl+S)"));
 				Assert.Equal(new[] { "MenuService_CopyEnabled" }, TextExpressionChecker.StatesList(labels));
+				Assert.Equal(new[] { "Copy ", "area E", "area E" }, TextExpressionHelper.Evaluate(labels + " service.AreaETestService.Name"));
+				Assert.Equal(new[] { "quoted " }, TextExpressionHelper.Evaluate("(false->x) \"quoted \""));
 			});
 		}
 
@@ -403,6 +405,11 @@ namespace ELDENIA.ADK.UI.Tests
 				DataItem item = DtoHelper.DataItemsFromDataObject(control.Transferred.Data).Single();
 				Assert.Equal("object1", item.ObjectId);
 				Assert.Equal(DragDropEffects.Copy, item.RequestedOperation);
+
+				// another type's data under the format, as another process may place it, is not built
+				System.IO.MemoryStream foreign = new System.IO.MemoryStream();
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(foreign, new Version(1, 0));
+				Assert.Throws<System.Runtime.Serialization.SerializationException>(() => DtoHelper.DataItemsFromDataObject(new DataObject(DtoHelper.FormatName, foreign.ToArray())));
 			});
 		}
 

@@ -373,6 +373,8 @@ namespace ELDENIA.ADK.UI.Tests
 			Assert.Equal(16, gsp.GetIcon("unknown").Width);
 			Assert.Equal(-1, gsp.GetDisabledPictureIndex32x32("unknown"));
 			Assert.Equal(3, derived);
+			gsp.AddImage32x32("Blank", new Bitmap(32, 32));
+			Assert.Equal(32, gsp.GetIcon32x32("unknown").Width);
 
 			typeof(GraphicsServiceProvider).GetMethod("UnloadIconResources", Members, null, Type.EmptyTypes, null).Invoke(gsp, null);
 			Assert.False(gsp.ContainsImage16x16("package") || gsp.ContainsImage16x16("bw_package"));

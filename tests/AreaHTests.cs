@@ -357,6 +357,14 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.False(SaveFileDialogEx.ValidateFilePath(existing.FullName, filter, out message));
 				Assert.Contains("already exists", message);
 				Assert.True(DocumentManagementBase.FromFileExtension("a23").DocumentExtensions.Contains("a23"));
+				System.Xml.XmlDocument lower = new System.Xml.XmlDocument();
+				lower.LoadXml("<package id='P'><m><m><e><documentExtension fileExtension='a23' name='Lower' documentCategory='Native'/></e></m></m></package>");
+				Assert.Equal("Lower", new DocumentExtensionsCollection(new[] { new CRegistryNode(lower.SelectSingleNode("//documentExtension")) }, null)["a23"].DocumentTypeName);
+
+				// a registration run reads no registry, so its document managements know no extensions
+				new ApplicationCommands(new[] { "/register" });
+				Assert.Equal(0, DocumentManagementBase.FromFileExtension("a23").DocumentExtensions.Count);
+				new ApplicationCommands(new string[0]);
 			});
 		}
 

@@ -13,6 +13,8 @@ namespace ELDENIA.ADK.UI.Tests
 		public static int Shared = 7;
 		public string Name;
 		public SerializedSample[] Items;
+		public DateTime When;
+		public double Ratio;
 		public EventHandler Changed;
 		public Action<int> Callback;
 	}
@@ -22,7 +24,8 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void XmlSerializationSkipsConstantsStaticsAndDelegatesAndNullElements()
 		{
-			SerializedSample sample = new SerializedSample { Name = "a", Items = new[] { new SerializedSample { Name = "b" }, null }, Callback = i => { } };
+			SerializedSample sample = new SerializedSample { Name = "a", Items = new[] { null, new SerializedSample { Name = "b" }, null }, Callback = i => { },
+				When = new DateTime(2026, 12, 11, 10, 30, 15, 123), Ratio = 0.1 + 0.2 };
 
 			string xml = XmlSerializeHelper.ObjectToXml(sample);
 			SerializedSample copy = (SerializedSample)XmlSerializeHelper.XmlToObject(xml);
@@ -31,8 +34,11 @@ namespace ELDENIA.ADK.UI.Tests
 			Assert.DoesNotContain("Shared", xml);
 			Assert.DoesNotContain("Callback", xml);
 			Assert.Equal("a", copy.Name);
-			Assert.Equal("b", copy.Items[0].Name);
-			Assert.Equal(2, copy.Items.Length);
+			Assert.Null(copy.Items[0]);
+			Assert.Equal("b", copy.Items[1].Name);
+			Assert.Equal(3, copy.Items.Length);
+			Assert.Equal(sample.When, copy.When);
+			Assert.Equal(sample.Ratio, copy.Ratio);
 		}
 
 		[Fact]

@@ -262,6 +262,20 @@ namespace ELDENIA.ADK.UI
         #region Static methods
 
         /// <summary>
+        /// Binds the types of the transferred items only, as the data may come from another process.
+        /// </summary>
+        private class DataItemBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in new Type[] { typeof(DataItem[]), typeof(DataItem), typeof(DataItemType), typeof(DragDropEffects) })
+                    if (type.FullName == typeName)
+                        return type;
+                throw new System.Runtime.Serialization.SerializationException("The type '" + typeName + "' is not transferred data.");
+            }
+        }
+
+        /// <summary>
         /// Gets the DataItems from a standard <see cref="System.Windows.Forms.IDataObject"/>
         /// </summary>
         /// <param name="dataObject">Standard <see cref="System.Windows.Forms.IDataObject"/> that represents the XML</param>
@@ -277,6 +291,7 @@ namespace ELDENIA.ADK.UI
                     memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
 
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    binaryFormatter.Binder = new DataItemBinder();
                     System.Array obj = binaryFormatter.Deserialize(memoryStream) as System.Array;
                     DataItem[] dataItm = new DataItem[obj.Length];
                     obj.CopyTo(dataItm, 0);

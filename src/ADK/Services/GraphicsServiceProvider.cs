@@ -22,6 +22,7 @@ namespace ELDENIA.ADK.UI.Services
 		protected CStateServiceProvider m_state;
 
 		private IconLibrary m_iconLib;
+		private IconLibrary m_iconLib32x32;
 		private IconDictionary m_dict;
 		private IconDictionary m_dict24x16;
 		private IconDictionary m_dict32x16;
@@ -36,6 +37,7 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			m_manager = CServiceManager.Instance;
 			m_iconLib = new IconLibrary();
+			m_iconLib32x32 = new IconLibrary();
 
 			ImageList = new ImageList();
 			ImageList.ColorDepth = ColorDepth.Depth24Bit;
@@ -76,6 +78,7 @@ namespace ELDENIA.ADK.UI.Services
 		void IDisposable.Dispose()
 		{
 			m_iconLib.Dispose();
+			m_iconLib32x32.Dispose();
 			ImageList.Dispose();
 			ImageList24x16.Dispose();
 			ImageList32x16.Dispose();
@@ -679,13 +682,13 @@ namespace ELDENIA.ADK.UI.Services
 
 		public System.Drawing.Icon GetIcon32x32(string key)
 		{
-			if(m_iconLib.Contains(key))
-				return m_iconLib[key];
+			if(m_iconLib32x32.Contains(key))
+				return m_iconLib32x32[key];
 
 			Bitmap bmp = GetPictureItem32x32(key).Image as Bitmap;
 			if(bmp != null)
 			{
-				return m_iconLib.AddBitmap(key, bmp);
+				return m_iconLib32x32.AddBitmap(key, bmp);
 			}
 			return null;
 		}

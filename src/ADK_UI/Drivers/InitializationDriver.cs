@@ -37,6 +37,7 @@ namespace ELDENIA.ADK.UI
 		{
 			// Tells the whole application that the ApplicationLoaded is active
 			CStateServiceProvider.Instance.SetState(new Application_ApplicationLoaded(true));
+			GeneralProperties.Instance.ApplicationReady = true;
 
 			ApplicationCommands.Instance.ExecuteServiceCommands();
 

@@ -109,10 +109,14 @@ namespace ELDENIA.ADK.UI.Services
 						return fieldXmlOpen + xmlBody + fieldXmlClose;
 					}
 					else
+					{
+						// dates and floating point numbers in their round-trip forms, so that they are read back whole
+						string format = val is DateTime ? "o" : val is double || val is float ? "R" : null;
 						return "<field name=\"" + fieldName
 							+ "\" type=\"" + con.GetTypeCode().ToString()
-							+ "\" value=\"" + EncodeText(Convert.ChangeType(val, con.GetTypeCode()).ToString())
+							+ "\" value=\"" + EncodeText(format != null ? ((IFormattable)val).ToString(format, null) : Convert.ChangeType(val, con.GetTypeCode()).ToString())
 							+ "\" />";
+					}
 					// Otherwise, it's an enumeration
 				}
 				else
@@ -232,7 +236,9 @@ namespace ELDENIA.ADK.UI.Services
                             if (!xtr.IsEmptyElement)
                                 while (xtr.Read() && xtr.NodeType == XmlNodeType.Element)
                                 {
-                                    arr.SetValue(XmlToObject(xtr), result_index++);
+                                    // the items keep their indexes in their names, as null items are not written
+                                    result_index = int.Parse(xtr.GetAttribute("name").Substring("Item_".Length));
+                                    arr.SetValue(XmlToObject(xtr), result_index);
                                 } // while...
                             return arr;
                         }

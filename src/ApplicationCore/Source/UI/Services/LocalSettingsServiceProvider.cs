@@ -362,10 +362,11 @@ namespace ELDENIA.ADK.UI.Services
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
 				var assembly = ReflectionHelper.ProbeAssembly(localSettingsTemplate.Attributes["assembly"]);
-				doc.Load(ELDENIA.ADK.UI.ResourceHelper.GetManifestResourceStream(
+				using (Stream template = ELDENIA.ADK.UI.ResourceHelper.GetManifestResourceStream(
 						assembly,
-						localSettingsTemplate.Attributes["name"]));
-				return doc.FirstChild.InnerXml;
+						localSettingsTemplate.Attributes["name"]))
+					doc.Load(template);
+				return doc.DocumentElement.InnerXml;
 			}
 			return "";
 		}

@@ -21,7 +21,7 @@ namespace ELDENIA.ADK.UI
             {
                 foreach(CRegistryNode documentExtension in documentExtensions)
                 {
-                    this.m_InnerList.Add(documentExtension.Attributes["fileExtension"], new DocumentExtensionInfo(documentExtension, resourceManager));
+                    this.m_InnerList.Add(documentExtension.Attributes["fileExtension"].ToUpper(), new DocumentExtensionInfo(documentExtension, resourceManager));
                 }
             }
         }

@@ -138,7 +138,8 @@ namespace ELDENIA.ADK.UI
                                     "/"+ REGISTRY_PATH_DOCUMENT_EXTENSION;
 
  
-                    this.m_DocumentExtensions = new DocumentExtensionsCollection(this.m_Registry.SelectNodes(sQuery), resourceManager);
+                    // a registration run reads no registry, so it knows no extensions
+                    this.m_DocumentExtensions = new DocumentExtensionsCollection(this.m_Registry != null ? this.m_Registry.SelectNodes(sQuery) : null, resourceManager);
                 }
 
                 return this.m_DocumentExtensions;

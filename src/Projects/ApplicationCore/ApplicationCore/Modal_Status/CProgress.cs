@@ -57,7 +57,6 @@ namespace ELDENIA.ADK.UI
       this.lbl.Name = "lbl";
       this.lbl.Size = new System.Drawing.Size(328, 32);
       this.lbl.TabIndex = 0;
-      gp.ApplicationReady = true;
       this.lbl.Text = gp.ProductName;
       this.lbl.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
       //

@@ -117,7 +117,7 @@ namespace ELDENIA.ADK.UI
 		private static void AddLiteral(List<string[]> parts, string text)
 		{
 			if (text.Trim() != "")
-				parts.Add(new string[] { null, text });
+				parts.Add(new string[] { null, text.Trim() });
 		}
 
 		/// <summary>
