@@ -24,8 +24,8 @@ namespace ELDENIA.ADK.UI
 		{
 			try
 			{
-				RegistryKey key = Registry.ClassesRoot.CreateSubKey("CLSID\\{" + _GUID + "}\\LocalServer32");
-				key.SetValue(null, t.Assembly.Location);
+				using (RegistryKey key = Registry.ClassesRoot.CreateSubKey("CLSID\\{" + _GUID + "}\\LocalServer32"))
+					key.SetValue(null, t.Assembly.Location);
 
 				COMHelper.RegisterInterface(typeof(IApplicationServerService));
 			}
@@ -52,8 +52,8 @@ namespace ELDENIA.ADK.UI
 
 				if (executablePath != null)
 				{
-					Process p = Process.Start(executablePath, "/nosplash");
-					p.WaitForInputIdle(-1);
+					using (Process p = Process.Start(executablePath, "/nosplash"))
+						p.WaitForInputIdle(-1);
 
 					for (int wait = 0; GetService() == null && wait < 600; wait++)		// a minute at most
 					{
@@ -65,10 +65,11 @@ namespace ELDENIA.ADK.UI
 
 		string GetApplicationExecutablePath()
 		{
-			RegistryKey key = Registry.ClassesRoot.OpenSubKey("CLSID\\{" + _GUID + "}\\LocalServer32");
-
-			if (key != null)
-				return key.GetValue(null) as string;
+			using (RegistryKey key = Registry.ClassesRoot.OpenSubKey("CLSID\\{" + _GUID + "}\\LocalServer32"))
+			{
+				if (key != null)
+					return key.GetValue(null) as string;
+			}
 
 			return null;
 		}

@@ -207,7 +207,11 @@ namespace ELDENIA.ADK.UI.Services
 									}
 
 									// Test, if the found idoc document contains the openDocument handled as native document
-									if (integrationRoot!=null && ContainsNativeDocument(integrationManagement, integrationRoot, openDocument, m_dm.PackageID))
+									bool containsNative = integrationRoot!=null && ContainsNativeDocument(integrationManagement, integrationRoot, openDocument, m_dm.PackageID);
+									// the root loaded for the test is released, as CreateIntegrationDocument releases the one it creates
+									if (integrationRoot != null && integrationRoot.Data != null)
+										integrationRoot.Data.Dispose();
+									if (containsNative)
 									{
 										integrationDocument = file;
 										break;

@@ -107,7 +107,16 @@ namespace ELDENIA.ADK.UI.Services
             if (!m_updating)
             {
                 IntegrationManagement.Update += new ManagementUpdateEventHandler(this.im_Update);
-                IntegrationManagement.BeginUpdate(IntegrationManagement.LoadDocument(m_DocumentPath, null, true), m_DocumentPath);
+                try
+                {
+                    IntegrationManagement.BeginUpdate(IntegrationManagement.LoadDocument(m_DocumentPath, null, true), m_DocumentPath);
+                }
+                catch
+                {
+                    // no update started, so none will end it
+                    IntegrationManagement.Update -= new ManagementUpdateEventHandler(this.im_Update);
+                    throw;
+                }
             }
             else
                 throw new Exception("BeginUpdate method failed. Integration object model update process already started.");

@@ -21,8 +21,9 @@ namespace ELDENIA.ADK.UI.Macros
 		/// </summary>
 		public void ExecuteMacro()
 		{
-			StreamReader script = new StreamReader("d:\\ec-projects\\phaseocs_v5\\application\\test.mcs");
-			string xscript = script.ReadToEnd();
+			string xscript;
+			using (StreamReader script = new StreamReader("d:\\ec-projects\\phaseocs_v5\\application\\test.mcs"))
+				xscript = script.ReadToEnd();
 			MacroCommandMacro macro = MacroCommandMacro.FromMacroScript(xscript);
 			macro.Execute();
 			string output = macro.ToXml();

@@ -184,18 +184,17 @@ namespace ELDENIA.ADK.UI.Services
                 if (overwriteExisting || !File.Exists(tplRes))
                 {
                     Assembly assembly = ReflectionHelper.ProbeAssembly(node.Attributes["assembly"]);
-                    Stream resource = ResourceHelper.GetManifestResourceStream(assembly,
-                        node.Attributes["resourceID"]);
+                    using (Stream resource = ResourceHelper.GetManifestResourceStream(assembly,
+                        node.Attributes["resourceID"]))
+                    using (StreamReader tplReader = new StreamReader(resource, Encoding.UTF8))
+                    using (FileStream tplStream = new FileStream(tplRes, FileMode.Create, FileAccess.Write))
+                    using (StreamWriter tplWriter = new StreamWriter(tplStream, Encoding.UTF8))
+                    {
+                        tplWriter.Write(tplReader.ReadToEnd());
 
-                    StreamReader tplReader = new StreamReader(resource, Encoding.UTF8);
-
-                    FileStream tplStream = new FileStream(tplRes, FileMode.Create, FileAccess.Write);
-                    StreamWriter tplWriter = new StreamWriter(tplStream, Encoding.UTF8);
-
-                    tplWriter.Write(tplReader.ReadToEnd());
-
-                    tplWriter.Close();
-                    tplReader.Close();
+                        tplWriter.Close();
+                        tplReader.Close();
+                    }
                 }
             }
         }
@@ -481,9 +480,11 @@ namespace ELDENIA.ADK.UI.Services
         /* Saves a workspace to a file */
         public void SaveMacro(String workspaceFile, MacroCommand macro)
         {
-            StreamWriter outStream = new StreamWriter(workspaceFile);
-            outStream.Write(macro.ToXml());
-            outStream.Close();
+            using (StreamWriter outStream = new StreamWriter(workspaceFile))
+            {
+                outStream.Write(macro.ToXml());
+                outStream.Close();
+            }
         }
 
         /* Loads a workspace from an arbitrary file. 

@@ -26,7 +26,8 @@ namespace ELDENIA.ADK.UI.Services
 
 		public void Dispose()
 		{
-			this.Clear();
+			if(m_list != null)
+				this.Clear();
 			m_list = null;
 		}
 
@@ -81,8 +82,8 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			System.Drawing.Icon orig = System.Drawing.Icon.FromHandle(bmp.GetHicon());
 			System.Drawing.Icon icon = orig.Clone() as System.Drawing.Icon;
-			Add(iconID, icon);
 			User32.DestroyIcon(orig.Handle);
+			Add(iconID, icon);
 			return icon;
 		}
 		#endregion

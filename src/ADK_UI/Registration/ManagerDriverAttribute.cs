@@ -18,6 +18,7 @@ namespace ELDENIA.ADK.UI.Registration
 		/// </summary>
 		public ManagerDriverAttribute(DriverType type)
 		{
+			Order = int.MinValue;
 			Type = type;
 		}
 

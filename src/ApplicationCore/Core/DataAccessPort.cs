@@ -109,10 +109,11 @@ namespace ELDENIA.ADK.UI.Services
                 string extension = "";
                 if (m_DocumentPath != null)
                 {
-                    int pos = m_DocumentPath.LastIndexOf(".");
-                    if (pos > 0 && pos < m_DocumentPath.Length - 1)
-                        // position of dot in document path must be greater than 0 (some dot) and document path can´t end with dot
-                        extension = m_DocumentPath.Substring(pos + 1);
+                    string name = Path.GetFileName(m_DocumentPath);
+                    int pos = name.LastIndexOf(".");
+                    if (pos > 0 && pos < name.Length - 1)
+                        // position of dot in document name must be greater than 0 (some dot) and document name can´t end with dot
+                        extension = name.Substring(pos + 1);
                 }
                 return extension;
             }

@@ -447,6 +447,11 @@ namespace ELDENIA.ADK.UI.Services
         {
             try {
                 Application.RemoveMessageFilter(this);
+                _mdiParentForm.SizeChanged -= new EventHandler(_mdiParentForm_SizeChanged);
+                _mdiParentForm.Load -= new EventHandler(MainFormLoadedHandler);
+                _SManager.Parent.Activated -= new EventHandler(Parent_Activated);
+                GetLocalSettingsService().LocalSettingsReset -= new EventHandler(MenuServiceProvider_LocalSettingsReset);
+                if (_ToolbarHndlr != null) _ToolbarHndlr.Rebar.LayoutChanged -= new EventHandler(Rebar_LayoutChanged);
                 
                 _SManager.Parent.Menu = null;
 

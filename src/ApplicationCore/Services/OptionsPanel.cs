@@ -318,6 +318,7 @@ namespace ELDENIA.ADK.UI.Services
                     catch (Exception inner)
                     {
                         CReports.ReportError(inner);
+                        rv = false;
                     }
                 }
             }

@@ -539,7 +539,7 @@ namespace ELDENIA.ADK.UI
                 str = str + string.Format("; {0}", base.Pushed ? "Checked" : "Unchecked");
                 str = str + string.Format("; {0}", base.Enabled ? "Enabled" : "Disabled");
                 str = str + string.Format("; {0}", base.Visible ? "Visible" : "Invisible");
-                str = str + string.Format("; Triggers=\"{0}\"", string.Join(",", this.Triggers));
+                str = str + string.Format("; Triggers=\"{0}\"", this.Triggers != null ? string.Join(",", this.Triggers) : "");
                 str = str + string.Format("; ToolTipText=\"{0}\"", base.ToolTipText);
                 str = str + string.Format("; actionType=\"{0}\"", this.ActionType);
                 str = str + string.Format("; actionAsembly=\"{0}\"", this.ActionAssembly);

@@ -28,6 +28,8 @@ namespace ELDENIA.ADK.UI
 		public void Dispose()
 		{
 			_menuService.GetStateService().UnsubscribeState(new StateChangeHandler(OnFocusedControlHandler), "Application_FocusedControl");
+			// lets go of the recorded control's events as a focus on nothing does
+			OnFocusedControlHandler(new Application_FocusedControl(null));
 		}
 		#endregion
 
@@ -161,7 +163,11 @@ namespace ELDENIA.ADK.UI
 				
 				SetStateBool(new MenuService_PasteEnabled(false));
 			}
-			catch(Exception) {}
+			catch(Exception)
+			{
+				// no paste where the clipboard or the target cannot tell
+				SetStateBool(new MenuService_PasteEnabled(false));
+			}
 		}
 
 		#endregion

@@ -58,7 +58,7 @@ namespace ELDENIA.ADK.UI
 
 		public override string GetRegistryName()
 		{
-			return m_file.Extension.Substring(1).ToUpper();
+			return m_file.Extension.TrimStart('.').ToUpper();
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace ELDENIA.ADK.UI.Workspace
         protected bool CheckDocLoaded(string docName)
         {
             DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
-            return (port.DocumentFullName != null && port.DocumentFullName.EndsWith(docName,
+            return (port.DocumentFullName != null && string.Equals(port.DocumentFullName, Path.GetFullPath(docName),
                 Path.DirectorySeparatorChar == '\\' ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
         }
 

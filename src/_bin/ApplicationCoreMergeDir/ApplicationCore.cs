@@ -202,6 +202,8 @@ namespace ELDENIA.ADK.UI.Dialogs {
 
 		public void Remove(FilterExtension ext) {
 			int index = m_list.IndexOf(ext);
+			if (index < 0)
+				return;
 			this.OnRemoving(index, ext);
 			m_list.Remove(ext);
 			this.OnRemoved(index, ext);

@@ -457,6 +457,7 @@ namespace ELDENIA.ADK.UI.Editors
 
         protected void RefreshActiveControlSetMonitoring()
         {
+            this.ClearActiveControlSet();
             m_acs = new List<Control>(this.ProvideActiveControlSet());
             this.MonitorActiveControlSet(true);
         }

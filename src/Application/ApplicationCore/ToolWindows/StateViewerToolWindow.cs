@@ -480,6 +480,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
             StateEditorWindow oStateEditor = (StateEditorWindow) ReflectionHelper.CreateInstance(CST_InternalEditorClass, new Object[]{m_StateService, oState});                
 
             oStateEditor.ShowDialog();
+            oStateEditor.Dispose();
         }
 
         private void SetStateAlarmHandler(Object sender, EventArgs args)

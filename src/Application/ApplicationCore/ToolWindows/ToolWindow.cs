@@ -329,6 +329,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
 
         protected void RefreshActiveControlSetMonitoring()
         {
+            MonitorActiveControlSet(false);
             m_acs = new List<Control>(ProvideActiveControlSet());
             MonitorActiveControlSet(true);
         }

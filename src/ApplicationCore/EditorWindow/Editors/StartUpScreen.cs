@@ -684,7 +684,9 @@ namespace ELDENIA.ADK.UI.Editors
 			// Remove all controls from the list.
 			if (m_PanelRightInner.Controls.Count > 0)
 			{
-				m_PanelRightInner.Controls.Clear();
+				// disposed, a control leaves its parent
+				while (m_PanelRightInner.Controls.Count > 0)
+					m_PanelRightInner.Controls[0].Dispose();
 			}
 			
 			// Create the content of the right panel with all recent used documents.

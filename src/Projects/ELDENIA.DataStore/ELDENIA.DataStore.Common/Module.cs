@@ -73,20 +73,22 @@ namespace ELDENIA.ADK {
     /// <i>Guid</i> attribute.</param>
     public static void RegisterInterface(Type ifType) {
 
-      RegistryKey rootNode =
+      using (RegistryKey rootNode =
         Microsoft.Win32.Registry.ClassesRoot.CreateSubKey("Interface\\"
-          + GetGuidForType(ifType));
-      rootNode.SetValue(null, ifType.Name);
+          + GetGuidForType(ifType))) {
+        rootNode.SetValue(null, ifType.Name);
 
-      RegistryKey stubKey = rootNode.CreateSubKey("ProxyStubClsid");
-      stubKey.SetValue(null, PSDispatchGuid);
+        using (RegistryKey stubKey = rootNode.CreateSubKey("ProxyStubClsid"))
+          stubKey.SetValue(null, PSDispatchGuid);
 
-      RegistryKey stubKey32 = rootNode.CreateSubKey("ProxyStubClsid32");
-      stubKey32.SetValue(null, PSDispatchGuid);
+        using (RegistryKey stubKey32 = rootNode.CreateSubKey("ProxyStubClsid32"))
+          stubKey32.SetValue(null, PSDispatchGuid);
 
-      RegistryKey typeLibKey = rootNode.CreateSubKey("TypeLib");
-      typeLibKey.SetValue(null, GetTypeLibGuidForAssembly(ifType));
-      typeLibKey.SetValue("Version", GetTypeLibVersionForAssembly(ifType));
+        using (RegistryKey typeLibKey = rootNode.CreateSubKey("TypeLib")) {
+          typeLibKey.SetValue(null, GetTypeLibGuidForAssembly(ifType));
+          typeLibKey.SetValue("Version", GetTypeLibVersionForAssembly(ifType));
+        }
+      }
     }
 
     /// <summary>

@@ -42,9 +42,9 @@ namespace ELDENIA.ADK.UI
 				{
 					int lPARAM = (int)m.LParam;
 					Point p = new Point(5,5);
-                    if (lPARAM > -1)
+                    if (lPARAM != -1)    // -1: from the keyboard
                     {
-                        int x = lPARAM & 0xffff;
+                        int x = (short)(lPARAM & 0xffff);
                         int y = (lPARAM >> 16);
 						p = new Point(x, y);
                         p = m_ControlRef.PointToClient(p);
@@ -636,6 +636,8 @@ namespace ELDENIA.ADK.UI
                 }
 
                 ContextMenuStrip toolStripMenu = CreateContextMenuItemsForPropertyGridView(isAllTextSelected);
+                // disposed once closed, after its item's click is done
+                toolStripMenu.Closed += delegate { BeginInvoke(new MethodInvoker(toolStripMenu.Dispose)); };
                 toolStripMenu.Show( gridViewControl.PointToScreen(new Point(drawingPoint.X, drawingPoint.Y)));
             }
         }
@@ -750,7 +752,10 @@ namespace ELDENIA.ADK.UI
                     m_DescriptionAreaHeightSet = true;
                     int growBy = value - m_docComment.Height;
                     if (growBy == 0)
-                        return;  // nothing to do
+                    {
+                        m_DescriptionAreaHeight = value;
+                        return;  // nothing else to do
+                    }
                     if (m_docComment.Top - growBy > m_propertyGridView.Top)
                     {
                         m_docComment.Height = value;

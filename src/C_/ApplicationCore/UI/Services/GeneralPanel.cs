@@ -320,16 +320,17 @@ namespace ELDENIA.ADK.UI.Services
 
         private void m_DefaultDocumentLocationBrowse_Click(object sender, System.EventArgs e)
         {
-            FolderBrowserDialog f = new FolderBrowserDialog();
-
-            if (m_DefaultDocumentsLocation.Text != null && m_DefaultDocumentsLocation.Text != "")
+            using (FolderBrowserDialog f = new FolderBrowserDialog())
             {
-                f.SelectedPath = m_DefaultDocumentsLocation.Text;
-            }
+                if (m_DefaultDocumentsLocation.Text != null && m_DefaultDocumentsLocation.Text != "")
+                {
+                    f.SelectedPath = m_DefaultDocumentsLocation.Text;
+                }
 
-            if (f.ShowDialog() == DialogResult.OK)
-            {
-                m_DefaultDocumentsLocation.Text = f.SelectedPath;
+                if (f.ShowDialog() == DialogResult.OK)
+                {
+                    m_DefaultDocumentsLocation.Text = f.SelectedPath;
+                }
             }
         }
 

@@ -104,6 +104,7 @@ namespace ELDENIA.ADK.UI.Services
 				LoadLocalSettings();
 			}
 			m_LastSelectedOptionTopic = m_OptionsDialog.SelectedOptionTopic; 
+			m_OptionsDialog.Dispose();
 			m_OptionsDialog = null;			
 		}
 

@@ -473,7 +473,9 @@ namespace ELDENIA.ADK.UI
 			public void AddBatchRecord(IActionHistoryItem item)
 			{
 				AddBatch();
-                if (!m_end)
+                if (!m_end && m_batchUndoList.Count == 0)
+                    AddSingleRecord(item);
+                else if (!m_end)
                 {
                     List<IActionHistoryItem> list = m_batchUndoList.Peek();
                     list.Add(item);
@@ -742,7 +744,7 @@ namespace ELDENIA.ADK.UI
 			ActionHistoryPath p = this;
 			bool first = true;
 			StringBuilder sb = new StringBuilder();
-			while (p != null && !String.IsNullOrEmpty(p.Path)) 
+			while (p != null) 
 			{
 				if (first) 
 					first = false;

@@ -851,7 +851,7 @@ namespace ELDENIA.ADK.UI
 
         protected static string CutResourceName(string resourceName)
         {
-            return resourceName.Substring(0, resourceName.IndexOf(".resources"));
+            return resourceName.Substring(0, resourceName.LastIndexOf(".resources"));
         }
     }
 

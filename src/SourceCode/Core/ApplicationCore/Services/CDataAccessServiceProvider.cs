@@ -241,6 +241,7 @@ namespace ELDENIA.ADK.UI.Services
 			catch (Exception e)
 			{
 				CReports.ReportError( e );
+				result = DialogResult.Abort;
 			}
 			finally
 			{

@@ -284,7 +284,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 		{
 			get
 			{
-				if(_parentData == null)
+				if(_parentData == null && Data != null)
 					_parentData = Data.Owner as IMember;
 
 				return _parentData;
