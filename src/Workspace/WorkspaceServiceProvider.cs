@@ -191,9 +191,6 @@ namespace ELDENIA.ADK.UI.Services
                     using (StreamWriter tplWriter = new StreamWriter(tplStream, Encoding.UTF8))
                     {
                         tplWriter.Write(tplReader.ReadToEnd());
-
-                        tplWriter.Close();
-                        tplReader.Close();
                     }
                 }
             }
@@ -481,10 +478,7 @@ namespace ELDENIA.ADK.UI.Services
         public void SaveMacro(String workspaceFile, MacroCommand macro)
         {
             using (StreamWriter outStream = new StreamWriter(workspaceFile))
-            {
                 outStream.Write(macro.ToXml());
-                outStream.Close();
-            }
         }
 
         /* Loads a workspace from an arbitrary file. 

@@ -681,13 +681,9 @@ namespace ELDENIA.ADK.UI.Editors
 			// Suspend the layout logic until later.
 			m_PanelRightInner.SuspendLayout();
 		
-			// Remove all controls from the list.
-			if (m_PanelRightInner.Controls.Count > 0)
-			{
-				// disposed, a control leaves its parent
-				while (m_PanelRightInner.Controls.Count > 0)
-					m_PanelRightInner.Controls[0].Dispose();
-			}
+			// Remove all controls from the list: disposed, a control leaves its parent.
+			while (m_PanelRightInner.Controls.Count > 0)
+				m_PanelRightInner.Controls[0].Dispose();
 			
 			// Create the content of the right panel with all recent used documents.
 			CreateRecentDocumentsPanel();
