@@ -13,9 +13,9 @@ using Xunit;
 namespace ELDENIA.ADK.UI.Tests
 {
 	[State]
-	public class AreaC_Number : StateObject
+	public class NumberState : StateObject
 	{
-		public AreaC_Number(int value) : base(value) { }
+		public NumberState(int value) : base(value) { }
 
 		public int Number
 		{
@@ -24,9 +24,9 @@ namespace ELDENIA.ADK.UI.Tests
 	}
 
 	[State(typeof(StateBooleanEditor))]
-	public class AreaC_Flag : StateBoolean
+	public class FlagState : StateBoolean
 	{
-		public AreaC_Flag(bool value) : base(value) { }
+		public FlagState(bool value) : base(value) { }
 	}
 
 	/// <summary>
@@ -34,18 +34,18 @@ namespace ELDENIA.ADK.UI.Tests
 	/// and a post rule (0) that sees the published state.
 	/// </summary>
 	[ServiceProvider(ServiceStartup.Default)]
-	public class AreaCRuleService
+	public class StateRuleService
 	{
 		public static readonly List<string> Applied = new List<string>();
 
 		private static int Log(string rule, StateBase state)
 		{
-			int number = ((AreaC_Number)state).Number;
+			int number = ((NumberState)state).Number;
 			Applied.Add(rule + ":" + number);
 			return number;
 		}
 
-		[StateRule("AreaC_Number", 20)]
+		[StateRule("NumberState", 20)]
 		private class Doubles : StateRuleBase
 		{
 			public Doubles(string packageId, int priority) : base(packageId, priority) { }
@@ -53,24 +53,24 @@ namespace ELDENIA.ADK.UI.Tests
 			public override RuleResult Apply(ref StateBase newState)
 			{
 				int number = Log("20", newState);
-				newState = new AreaC_Number(number * 2);
+				newState = new NumberState(number * 2);
 				return number == 0 ? RuleResult.Cancel : RuleResult.Update;
 			}
 		}
 
-		[StateRule("AreaC_Number", 10)]
+		[StateRule("NumberState", 10)]
 		public class AddsOne : StateRuleBase
 		{
 			public AddsOne(string packageId, int priority) : base(packageId, priority) { }
 
 			public override RuleResult Apply(ref StateBase newState)
 			{
-				newState = new AreaC_Number(Log("10", newState) + 1);
+				newState = new NumberState(Log("10", newState) + 1);
 				return RuleResult.Update;
 			}
 		}
 
-		[StateRule("AreaC_Number", 30)]
+		[StateRule("NumberState", 30)]
 		private class KeepsTheState : StateRuleBase
 		{
 			public KeepsTheState(string packageId, int priority) : base(packageId, priority) { }
@@ -78,25 +78,25 @@ namespace ELDENIA.ADK.UI.Tests
 			public override RuleResult Apply(ref StateBase newState)
 			{
 				Log("30", newState);
-				newState = new AreaC_Number(-99);
+				newState = new NumberState(-99);
 				return RuleResult.Continue;
 			}
 		}
 
-		[StatePostRule("AreaC_Number", 0)]
+		[StatePostRule("NumberState", 0)]
 		private class Published : StateRuleBase
 		{
 			public Published(string packageId, int priority) : base(packageId, priority) { }
 
 			public override RuleResult Apply(ref StateBase newState)
 			{
-				Log("post stored " + CStateServiceProvider.Instance.GetState<AreaC_Number>().Number, newState);
+				Log("post stored " + CStateServiceProvider.Instance.GetState<NumberState>().Number, newState);
 				return RuleResult.Continue;
 			}
 		}
 	}
 
-	public class AreaCTests
+	public class StateTests
 	{
 		/// <summary>
 		/// Runs the test on a started service manager whose default package also holds this assembly's services and states.
@@ -108,9 +108,9 @@ namespace ELDENIA.ADK.UI.Tests
 			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
 			try
 			{
-				manager.RegisterServices(typeof(AreaCTests).Assembly, CServiceManager.DefaultPackage);
+				manager.RegisterServices(typeof(StateTests).Assembly, CServiceManager.DefaultPackage);
 				CStateServiceProvider.Instance.LoadPackageStates(CServiceManager.DefaultPackage);
-				AreaCRuleService.Applied.Clear();
+				StateRuleService.Applied.Clear();
 				test(manager, CStateServiceProvider.Instance);
 			}
 			finally
@@ -149,14 +149,14 @@ namespace ELDENIA.ADK.UI.Tests
 			WithStates((manager, states) =>
 			{
 				List<int> seen = new List<int>();
-				states.SubscribeState<AreaC_Number>(s => seen.Add(((AreaC_Number)s).Number));
+				states.SubscribeState<NumberState>(s => seen.Add(((NumberState)s).Number));
 
-				states.SetState(new AreaC_Number(1));
-				states.SetState(new AreaC_Number(-1));
+				states.SetState(new NumberState(1));
+				states.SetState(new NumberState(-1));
 
-				Assert.Equal(new[] { "10:1", "20:2", "30:4", "post stored 4:4", "10:-1", "20:0" }, AreaCRuleService.Applied);
+				Assert.Equal(new[] { "10:1", "20:2", "30:4", "post stored 4:4", "10:-1", "20:0" }, StateRuleService.Applied);
 				Assert.Equal(new[] { 4 }, seen);
-				Assert.Equal(4, states.GetState<AreaC_Number>().Number);
+				Assert.Equal(4, states.GetState<NumberState>().Number);
 			});
 		}
 
@@ -167,18 +167,18 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				List<bool> seen = new List<bool>();
 				int emptied = 0;
-				states.SubscribeState(s => { seen.Add(((StateBoolean)s).Value); states.SetState(new AreaC_Number(0)); }, typeof(AreaC_Flag));
+				states.SubscribeState(s => { seen.Add(((StateBoolean)s).Value); states.SetState(new NumberState(0)); }, typeof(FlagState));
 				states.StateChangeQueueEmpty += delegate { emptied++; };
 
-				states.SuspendStateChange("AreaC_Flag");
-				states.SetState(new AreaC_Flag(true));
-				states.SetState(new AreaC_Flag(false));
-				Assert.Null(states.GetState("AreaC_Flag"));
-				states.ResumeStateChange("AreaC_Flag");
-				states.ResumeStateChange("AreaC_Flag");
+				states.SuspendStateChange("FlagState");
+				states.SetState(new FlagState(true));
+				states.SetState(new FlagState(false));
+				Assert.Null(states.GetState("FlagState"));
+				states.ResumeStateChange("FlagState");
+				states.ResumeStateChange("FlagState");
 
 				Assert.Equal(new[] { false }, seen);
-				Assert.False(states.GetState<AreaC_Flag>().Value);
+				Assert.False(states.GetState<FlagState>().Value);
 				Assert.Equal(1, emptied);
 			});
 		}
@@ -189,19 +189,19 @@ namespace ELDENIA.ADK.UI.Tests
 			WithStates((manager, states) =>
 			{
 				List<string> events = new List<string>();
-				states.BeforeStateListChange += delegate { events.Add("before " + states.StateListToArray().Contains("AreaC_Flag")); };
-				states.AfterStateListChange += delegate { events.Add("after " + states.StateListToArray().Contains("AreaC_Flag")); };
+				states.BeforeStateListChange += delegate { events.Add("before " + states.StateListToArray().Contains("FlagState")); };
+				states.AfterStateListChange += delegate { events.Add("after " + states.StateListToArray().Contains("FlagState")); };
 
 				states.UnloadPackageStates(CServiceManager.DefaultPackage);
 				Assert.Empty(states.StateListToArray());
-				states.SetState(new AreaC_Number(1));
-				Assert.Equal(1, states.GetState<AreaC_Number>().Number);
+				states.SetState(new NumberState(1));
+				Assert.Equal(1, states.GetState<NumberState>().Number);
 				states.LoadPackageStates(CServiceManager.DefaultPackage);
 				states.LoadPackageStates(CServiceManager.DefaultPackage);
-				states.SetState(new AreaC_Number(1));
+				states.SetState(new NumberState(1));
 
 				Assert.Equal(new[] { "before True", "after False", "before False", "after False", "before False", "after True", "before True", "after True" }, events);
-				Assert.Equal(new[] { "10:1", "20:2", "30:4", "post stored 4:4" }, AreaCRuleService.Applied);
+				Assert.Equal(new[] { "10:1", "20:2", "30:4", "post stored 4:4" }, StateRuleService.Applied);
 			});
 		}
 
@@ -212,7 +212,7 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
 				Assert.Same(Mode.Empty, modes.CurrentMode);
-				Assert.True(AreaHTests.OpenSample(""));
+				Assert.True(DocumentTests.OpenSample(""));
 				List<string> seen = new List<string>();
 				states.SubscribeState(s => seen.Add(((Application_PackageMode)s).Value), typeof(Application_PackageMode));
 
@@ -241,10 +241,10 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				ModeServiceProvider modes = ModeServiceProvider.Instance;
 
-				UiTestHelper.RunClosingBoxes(() => modes.LoadModeDefinitions("AreaC_WithoutModes"));
+				UiTestHelper.RunClosingBoxes(() => modes.LoadModeDefinitions("PackageWithoutModes"));
 				Assert.Same(Mode.Empty, modes.CurrentMode);
 				Assert.False(modes.SetPackageMode(Mode.Empty.Id));
-				UiTestHelper.RunClosingBoxes(() => modes.UnloadModeDefinitions("AreaC_WithoutModes"));
+				UiTestHelper.RunClosingBoxes(() => modes.UnloadModeDefinitions("PackageWithoutModes"));
 
 				Assert.Equal(0, modes.Modes.Count);
 			});
@@ -258,8 +258,8 @@ namespace ELDENIA.ADK.UI.Tests
 				CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
 				try
 				{
-					states.SetState(new AreaC_Flag(false));
-					using (StateBooleanEditor editor = new StateBooleanEditor(states, states.GetState("AreaC_Flag")))
+					states.SetState(new FlagState(false));
+					using (StateBooleanEditor editor = new StateBooleanEditor(states, states.GetState("FlagState")))
 					{
 						editor.Show();
 						editor.Controls.OfType<CheckBox>().Single().Checked = true;
@@ -273,7 +273,7 @@ namespace ELDENIA.ADK.UI.Tests
 						UiTestHelper.RunClosingBoxes(() => editor.Controls.OfType<Button>().Single().PerformClick());
 					}
 
-					Assert.True(states.GetState<AreaC_Flag>().Value);
+					Assert.True(states.GetState<FlagState>().Value);
 					Assert.Equal("cs-CZ", Thread.CurrentThread.CurrentUICulture.Name);
 					Assert.Equal("cs-CZ", ((Application_CultureInfo)states.GetState(typeof(Application_CultureInfo))).UICultureInfo.Name);
 				}

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
 {
-	public class AreaJTests
+	public class OptionsTests
 	{
 		private static T Find<T>(Control parent, Func<T, bool> match) where T : Control
 		{
@@ -65,12 +65,12 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void ResetRecentListLeavesTheOpenSolutionAloneInTheStartPagesList()
 		{
-			AreaHTests.WithServices(folder =>
+			DocumentTests.WithServices(folder =>
 			{
 				RecentFilesList solutions = ApplicationServiceProvider.Instance.RecentFilesProcessors.Single(p => p.PackageId == "Solution").RecentFiles;
 				solutions.AddRecentFile(new RecentFile("/docs/old.sol"));
-				FileInfo solution = DocumentDataAccessPort.CreateIntegrationDocument(AreaHTests.WriteDocument(folder, "native.a23", "2.0", ""));
-				Assert.True(AreaHTests.OpenBehindLicenceCheck(CDataAccessServiceProvider.Instance.IntegrationPort, solution));
+				FileInfo solution = DocumentDataAccessPort.CreateIntegrationDocument(DocumentTests.WriteDocument(folder, "native.a23", "2.0", ""));
+				Assert.True(DocumentTests.OpenBehindLicenceCheck(CDataAccessServiceProvider.Instance.IntegrationPort, solution));
 
 				using (OptionsDialog dialog = new OptionsDialog { SelectedOptionTopic = "Environment/Settings" })
 				{

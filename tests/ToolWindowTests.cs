@@ -65,7 +65,7 @@ namespace ELDENIA.ADK.UI.Tests
 		public override NavigationServicePriority Priority { get { return NavigationServicePriority.Preferred; } }
 	}
 
-	public class AreaFTests
+	public class ToolWindowTests
 	{
 		private static DockingManager DockingForm(Form form, out Control front, out Control back)
 		{
@@ -186,14 +186,14 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void StateViewerOfDebugStaysAccessibleWhenASampleDocumentOrASolutionLoads()
 		{
-			AreaHTests.WithServices(folder =>
+			DocumentTests.WithServices(folder =>
 			{
 				CDataAccessServiceProvider data = CDataAccessServiceProvider.Instance;
 				ToolWindow viewer = ToolWindowsServiceProvider.Instance.ToolWindows.GetItem("StateViewer", false).Tool;
-				Assert.True(AreaHTests.OpenBehindLicenceCheck(data.DocumentPort, AreaHTests.WriteDocument(folder, "debug.a23", "2.0", "")));
+				Assert.True(DocumentTests.OpenBehindLicenceCheck(data.DocumentPort, DocumentTests.WriteDocument(folder, "debug.a23", "2.0", "")));
 				Assert.True(viewer.IsToolAccessible);
 				data.DocumentPort.CloseDocument();
-				Assert.True(AreaHTests.OpenBehindLicenceCheck(data.IntegrationPort, AreaHTests.WriteDocument(folder, "debug.sol", "2.0", "")));
+				Assert.True(DocumentTests.OpenBehindLicenceCheck(data.IntegrationPort, DocumentTests.WriteDocument(folder, "debug.sol", "2.0", "")));
 				Assert.True(viewer.IsToolAccessible);
 			}, "/debug");
 		}
@@ -201,7 +201,7 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void F1InAToolWindowHandsTheShippedHelpFileAndTheTopicToTheHelpViewer()
 		{
-			AreaHTests.WithServices(folder =>
+			DocumentTests.WithServices(folder =>
 			{
 				// Mono's Help.ShowHelp runs the viewer that MONO_HELP_VIEWER names with "file::/topic"
 				string viewer = Path.Combine(folder, "viewer"), shown = viewer + ".shown";
@@ -253,7 +253,7 @@ namespace ELDENIA.ADK.UI.Tests
 			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
 			try
 			{
-				manager.RegisterServices(typeof(AreaFTests).Assembly, "Tests");
+				manager.RegisterServices(typeof(ToolWindowTests).Assembly, "Tests");
 				Assert.NotNull(manager.Services[typeof(LowNavigation)]);
 				Assert.NotNull(manager.Services[typeof(PreferredNavigation)]);
 				NavigationServiceProvider navigation = new NavigationServiceProvider();

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
 {
-	public class AreaBTests
+	public class RegistryAndSettingsTests
 	{
 		class XmlRegistry : Registry
 		{
@@ -155,8 +155,8 @@ namespace ELDENIA.ADK.UI.Tests
 		public void LocalSettingsRoundTripReloadAndReset()
 		{
 			// a package whose template resource begins with an XML declaration
-			string fragment = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Registry", "AreaBTemplate.registry.xml");
-			File.WriteAllText(fragment, "<applicationPackages><package id='AreaBTemplate'><resources>"
+			string fragment = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Registry", "DeclaredTemplate.registry.xml");
+			File.WriteAllText(fragment, "<applicationPackages><package id='DeclaredTemplate'><resources>"
 				+ "<localSettingsTemplate assembly='ELDENIA.ADK.UI.Tests' name='DeclaredTemplate.xml'/></resources></package></applicationPackages>");
 			try
 			{
@@ -173,7 +173,7 @@ namespace ELDENIA.ADK.UI.Tests
 					Assert.Equal(CRegistryServiceProvider.Instance.SelectNodes("//package").Select(p => p.Attributes["id"]),
 						saved.SelectNodes("/localSettings/package/@id").Cast<XmlNode>().Select(a => a.Value));
 					Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='Application']/options"));
-					Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='AreaBTemplate']/options"));
+					Assert.NotNull(saved.SelectSingleNode("/localSettings/package[@id='DeclaredTemplate']/options"));
 
 					Assert.Equal("", settings.GetLocalSettingsXml("Application", "testSetting"));
 					settings.SetLocalSettingsXml("Application", "testSetting", "<a x=\"1\" />");

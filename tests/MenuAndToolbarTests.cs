@@ -15,13 +15,13 @@ using Xunit;
 namespace ELDENIA.ADK.UI.Tests
 {
 	[ServiceProvider(ServiceStartup.Initialize)]
-	public class AreaETestService
+	public class ExpressionTestService
 	{
 		public readonly List<object> Senders = new List<object>();
 
 		public string Name
 		{
-			get { return "area E"; }
+			get { return "test service"; }
 		}
 
 		public bool Ready
@@ -81,15 +81,15 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
-	public class AreaEFixture : IDisposable
+	public class MainWindowFixture : IDisposable
 	{
 		public CServiceManager Manager;
 
-		public AreaEFixture()
+		public MainWindowFixture()
 		{
 			new ApplicationCommands(new string[0]);
 			UiTestHelper.RunClosingBoxes(() => Manager = new CServiceManager());
-			Manager.RegisterServices(typeof(AreaETests).Assembly, "Tests");
+			Manager.RegisterServices(typeof(MenuAndToolbarTests).Assembly, "Tests");
 			UiTestHelper.RunClosingBoxes(() => Manager.Parent.Show());
 		}
 
@@ -99,11 +99,11 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
-	public class AreaETests : IClassFixture<AreaEFixture>
+	public class MenuAndToolbarTests : IClassFixture<MainWindowFixture>
 	{
 		private readonly CServiceManager m_manager;
 
-		public AreaETests(AreaEFixture fixture)
+		public MenuAndToolbarTests(MainWindowFixture fixture)
 		{
 			m_manager = fixture.Manager;
 		}
@@ -189,8 +189,8 @@ namespace ELDENIA.ADK.UI.Tests
 				CStateServiceProvider.Instance.SetState(new MenuService_CopyEnabled(true));
 				CStateServiceProvider.Instance.SetState(new MenuService_CutEnabled(false));
 
-				Assert.True(ExpressionHelper.Evaluate("STATE.MenuService_CopyEnabled && !MenuService_CutEnabled && (service.AreaETestService.Ready || false) && commands.debug.IsEmpty", false, true, false));
-				Assert.True(ExpressionHelper.Evaluate("EqualStr(service.AreaETestService.Name, \"area E\") && !EqualStr(\"a\", \"b\")", false, true, false));
+				Assert.True(ExpressionHelper.Evaluate("STATE.MenuService_CopyEnabled && !MenuService_CutEnabled && (service.ExpressionTestService.Ready || false) && commands.debug.IsEmpty", false, true, false));
+				Assert.True(ExpressionHelper.Evaluate("EqualStr(service.ExpressionTestService.Name, \"test service\") && !EqualStr(\"a\", \"b\")", false, true, false));
 				// || and && do not evaluate what cannot change the result
 				Assert.True(ExpressionHelper.Evaluate("true || toolwindow.Missing.Visible", false, true, false));
 				Assert.False(ExpressionHelper.Evaluate("false && management.Missing.Enabled", true, true, false));
@@ -198,11 +198,11 @@ namespace ELDENIA.ADK.UI.Tests
 				Assert.True(ExpressionHelper.Evaluate("state.NotSet && service.Missing.Value", false, false, false));
 				Assert.Equal(new[] { "A", "B", "C" }, ExpressionChecker.StatesList("!state.A && (B || service.S.P) && EqualStr(state.C.Value, \"x\") && A"));
 
-				string labels = "(state.MenuService_CopyEnabled->\"Copy \")(!state.MenuService_CopyEnabled->Nothing)(true->service.AreaETestService.Name)";
-				Assert.Equal(new[] { "Copy ", "area E" }, TextExpressionHelper.Evaluate(labels));
+				string labels = "(state.MenuService_CopyEnabled->\"Copy \")(!state.MenuService_CopyEnabled->Nothing)(true->service.ExpressionTestService.Name)";
+				Assert.Equal(new[] { "Copy ", "test service" }, TextExpressionHelper.Evaluate(labels));
 				Assert.Equal(new[] { "Save project (Ctrl+S)" }, TextExpressionHelper.Evaluate("Save project (Ctrl+S)"));
 				Assert.Equal(new[] { "MenuService_CopyEnabled" }, TextExpressionChecker.StatesList(labels));
-				Assert.Equal(new[] { "Copy ", "area E", "area E" }, TextExpressionHelper.Evaluate(labels + " service.AreaETestService.Name"));
+				Assert.Equal(new[] { "Copy ", "test service", "test service" }, TextExpressionHelper.Evaluate(labels + " service.ExpressionTestService.Name"));
 				Assert.Equal(new[] { "quoted " }, TextExpressionHelper.Evaluate("(false->x) \"quoted \""));
 			});
 		}
@@ -222,11 +222,11 @@ namespace ELDENIA.ADK.UI.Tests
 		public void ClickOfAMenuItemOrToolbarButtonCallsTheServiceMethod()
 		{
 			MenuServiceProvider menuService = MenuServiceProvider.Instance;
-			AreaETestService service = (AreaETestService)m_manager.Services["AreaETestService"];
+			ExpressionTestService service = (ExpressionTestService)m_manager.Services["ExpressionTestService"];
 			List<IMenuItem> clicked = new List<IMenuItem>();
 			menuService.MenuItemClicked += clicked.Add;
-			MenuItemMSP item = new MenuItemMSP("&Run", menuService.OnMenuItemClick) { ID = "Run", ActionClass = "AreaETestService", ActionMember = "Run" };
-			ToolBarButtonEx button = new ToolBarButtonEx(CStateServiceProvider.Instance) { ActionClass = "AreaETestService", ActionMember = "Run", MenuItemRef = "Tools/Run" };
+			MenuItemMSP item = new MenuItemMSP("&Run", menuService.OnMenuItemClick) { ID = "Run", ActionClass = "ExpressionTestService", ActionMember = "Run" };
+			ToolBarButtonEx button = new ToolBarButtonEx(CStateServiceProvider.Instance) { ActionClass = "ExpressionTestService", ActionMember = "Run", MenuItemRef = "Tools/Run" };
 			try
 			{
 				NoReports(() =>
@@ -445,7 +445,7 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				try
 				{
-					Assert.True(AreaHTests.OpenSample("<member id='item' notes='copy me'/>"));
+					Assert.True(DocumentTests.OpenSample("<member id='item' notes='copy me'/>"));
 					EditorWindow editor = EditorWindowsServiceProvider.Instance.OpenEditor(CDataAccessServiceProvider.Instance.DocumentPort.DocumentRoot.LoadChildren().Single());
 					TextBox notes = editor.Controls.OfType<TextBox>().Single();
 					notes.Select(0, 5);

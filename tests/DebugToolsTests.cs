@@ -26,7 +26,7 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
-	public class AreaKTests
+	public class DebugToolsTests
 	{
 		/// <summary>
 		/// Starts the program's services with the command line; the manager is disposed after the test.
@@ -86,7 +86,7 @@ namespace ELDENIA.ADK.UI.Tests
 			{
 				// no running object table under Mono: caught where it is registered, the start goes on
 				Assert.Contains(traced, line => line.Contains("The automation server is not registered"));
-				manager.RegisterServices(typeof(AreaKTests).Assembly, "AreaK");
+				manager.RegisterServices(typeof(DebugToolsTests).Assembly, "Probe");
 				IApplicationServerService server = ApplicationServerServiceProvider.Instance;
 				ProbeService probe = (ProbeService)manager.Services[typeof(ProbeService)];
 
@@ -202,7 +202,7 @@ namespace ELDENIA.ADK.UI.Tests
 			Assert.Equal(names.Length, names.Distinct().Count());
 			Assert.Contains('z', String.Concat(names));
 
-			string folder = Path.Combine(Path.GetTempPath(), "adk-k-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "adk-utilities-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			string current = Environment.CurrentDirectory;
 			Environment.CurrentDirectory = folder;

@@ -65,7 +65,7 @@ namespace ELDENIA.ADK.UI.Tests
 		public override bool Initialize() { return !Broken && base.Initialize(); }
 	}
 
-	public class AreaDTests
+	public class DiagnosticsTests
 	{
 		private static void WithManager(Action<CServiceManager> test)
 		{
@@ -92,7 +92,7 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			WithManager(manager =>
 			{
-				manager.RegisterServices(typeof(AreaDTests).Assembly, "Tests");
+				manager.RegisterServices(typeof(DiagnosticsTests).Assembly, "Tests");
 				DiagnosticsService diagnostics = DiagnosticsService.Instance;
 				TestDiagnostics.Broken = true;
 				try
@@ -168,7 +168,7 @@ namespace ELDENIA.ADK.UI.Tests
 		{
 			WithManager(manager =>
 			{
-				manager.RegisterServices(typeof(AreaDTests).Assembly, "Tests");
+				manager.RegisterServices(typeof(DiagnosticsTests).Assembly, "Tests");
 				UiTestHelper.RunClosingBoxes(() =>
 				{
 					manager.Parent.Show();

@@ -21,7 +21,7 @@ using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
 {
-	public class AreaHTests
+	public class DocumentTests
 	{
 		#region Helpers
 
@@ -33,7 +33,7 @@ namespace ELDENIA.ADK.UI.Tests
 			new ApplicationCommands(args);
 			CServiceManager manager = null;
 			UiTestHelper.RunClosingBoxes(() => manager = new CServiceManager());
-			string folder = Path.Combine(Path.GetTempPath(), "adk-h-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "adk-documents-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			try
 			{
@@ -320,13 +320,13 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void ConvertingADocumentOfTheCurrentFormatSaysThereIsNoNeed()
 		{
-			AreaITests.WithManager(new string[0], manager =>
+			WorkspaceTests.WithManager(new string[0], manager =>
 			{
 				FileInfo current = WriteDocument(Environment.GetEnvironmentVariable("HOME"), "current.a23", "2.0", "");
 				ApplicationCommands commands = new ApplicationCommands(new[] { "/convert", current.FullName });
 
 				Assert.Equal(new[] { "The document data are stored in the latest format. There is no need for conversion." },
-					AreaITests.Messages(() => Assert.Throws<StopManagerExecutionException>(() => commands.ExecuteServiceCommands())));
+					WorkspaceTests.Messages(() => Assert.Throws<StopManagerExecutionException>(() => commands.ExecuteServiceCommands())));
 			});
 		}
 

@@ -62,7 +62,7 @@ namespace ELDENIA.ADK.UI.Tests
 		}
 	}
 
-	public class AreaGTests
+	public class EditorWindowTests
 	{
 		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -200,7 +200,7 @@ namespace ELDENIA.ADK.UI.Tests
 			EditorWindowsServiceProvider service = StartWithEditorService(out CServiceManager manager);
 			try
 			{
-				Assert.True(AreaHTests.OpenSample("<member id='item' notes='old'/>"));
+				Assert.True(DocumentTests.OpenSample("<member id='item' notes='old'/>"));
 				DocumentDataAccessPort port = CDataAccessServiceProvider.Instance.DocumentPort;
 				string path = port.DocumentFullName;
 				// while a modal dialog is up the main window is disabled: a close leaves the document and the window

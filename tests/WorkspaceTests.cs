@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ELDENIA.ADK.UI.Tests
 {
-	public class AreaITests
+	public class WorkspaceTests
 	{
 		/// <summary>
 		/// Starts the program's services with the command line; the manager is disposed after the test.
@@ -65,7 +65,7 @@ namespace ELDENIA.ADK.UI.Tests
 
 		private static string TempFile(string name)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "adk-area-i-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "adk-workspace-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			return Path.Combine(folder, name);
 		}
@@ -103,7 +103,7 @@ namespace ELDENIA.ADK.UI.Tests
 </macro>";
 			WithManager(new string[0], manager =>
 			{
-				Assert.True(AreaHTests.OpenSample(""));
+				Assert.True(DocumentTests.OpenSample(""));
 				MacroCommandMacro macro = MacroCommandMacro.FromMacroScript(script);
 				Assert.Equal(new[] { "procedure & \"quotes\"", "c", "default", "true" }, Messages(macro.Execute));
 
@@ -334,13 +334,13 @@ namespace ELDENIA.ADK.UI.Tests
 		[Fact]
 		public void RegisteredWorkspaceTemplatesAreCopiedToTheUserFolder()
 		{
-			string fragment = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Registry", "AreaITemplates.registry.xml");
-			File.WriteAllText(fragment, "<applicationPackages><package id='AreaITemplate'><workspaceTemplate name='AreaITemplateUserWorkspaceData.xml'"
+			string fragment = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Registry", "TestTemplates.registry.xml");
+			File.WriteAllText(fragment, "<applicationPackages><package id='TestTemplate'><workspaceTemplate name='TestTemplateUserWorkspaceData.xml'"
 				+ " assembly='ELDENIA.ADK.UI' resourceID='LocalSettingsTemplate.xml'/></package></applicationPackages>");
 			try
 			{
 				WithManager(new string[0], manager =>
-					Assert.Contains("<options />", File.ReadAllText(Path.Combine(ADKSetup.ApplicationDataFolder, "AreaITemplateUserWorkspaceData.xml"))));
+					Assert.Contains("<options />", File.ReadAllText(Path.Combine(ADKSetup.ApplicationDataFolder, "TestTemplateUserWorkspaceData.xml"))));
 			}
 			finally
 			{
