@@ -195,7 +195,7 @@ namespace ELDENIA.ADK.UI
                 nextCount = 1;
             for (int i=0; i < nextCount; ++i )
             {
-                if (!SingetionDo())
+                if (!SingleDo())
                     return false;
             }
             m_batch.RestoreBatch();
@@ -237,14 +237,14 @@ namespace ELDENIA.ADK.UI
                 curCount = 1;
             for (int i = 0; i < curCount; ++i )
             {
-                if (!SingetionUndo())
+                if (!SingleUndo())
                     return false;
             }
             m_batch.RemoveBatch();
 			return true;
 		}
 
-		private bool SingetionUndo()
+		private bool SingleUndo()
 		{
 			int index = m_LastDoneIndex;
 			if(index >= 0)
@@ -273,7 +273,7 @@ namespace ELDENIA.ADK.UI
 			return false;
 		}
 
-		private bool SingetionDo()
+		private bool SingleDo()
 		{
 			int index = m_LastDoneIndex;
 			if(index < (m_list.Count - 1))
@@ -425,8 +425,8 @@ namespace ELDENIA.ADK.UI
                 {
                     if (m_batchUndoList.Count > 0)
                     {
-                        List<IActionHistoryItem> item = m_batchUndoList.Peek();
-                        return item.Count;
+                        List<IActionHistoryItem> batch = m_batchUndoList.Peek();
+                        return batch.Count;
                     }
                     return 0;
                 }
@@ -438,8 +438,8 @@ namespace ELDENIA.ADK.UI
                 {
                     if (m_batchDoList.Count > 0)
                     {
-                        List<IActionHistoryItem> item = m_batchDoList.Peek();
-                        return item.Count;
+                        List<IActionHistoryItem> batch = m_batchDoList.Peek();
+                        return batch.Count;
                     }
                     return 0;
                 }
@@ -506,8 +506,8 @@ namespace ELDENIA.ADK.UI
 			{
                 if (m_batchDoList.Count == 0)
                     return false;
-                List<IActionHistoryItem> item = m_batchDoList.Peek();
-                m_batchUndoList.Push(item);
+                List<IActionHistoryItem> batch = m_batchDoList.Peek();
+                m_batchUndoList.Push(batch);
                 m_batchDoList.Pop();
                 
                 if (!m_end)

@@ -51,10 +51,10 @@ namespace ELDENIA.ADK.UI
         {
             if (this.OutputDocuments != null)
             {
-                foreach (DocumentInfo outDocuments in this.OutputDocuments)
+                foreach (DocumentInfo outDocument in this.OutputDocuments)
                 {
-                    if (outDocuments.DocumentType.Equals(type))
-                        return outDocuments;
+                    if (outDocument.DocumentType.Equals(type))
+                        return outDocument;
                 }
             }
 
@@ -67,11 +67,11 @@ namespace ELDENIA.ADK.UI
             {
                 ArrayList result = new ArrayList();
 
-                foreach (DocumentInfo outDocuments in this.OutputDocuments)
+                foreach (DocumentInfo outDocument in this.OutputDocuments)
                 {
-                    if (outDocuments.DocumentType.Equals(type))
+                    if (outDocument.DocumentType.Equals(type))
                     {
-                        result.Add(outDocuments);
+                        result.Add(outDocument);
                     }
                 }
 

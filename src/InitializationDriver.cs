@@ -15,7 +15,7 @@ namespace ELDENIA.ADK.UI
 
 		public InitializationDriver()
 		{
-			((MDIParent)CServiceManager.Instance.Parent).ClosingCommited += new EventHandler(ECMDI_ClosingCommited);
+			((MDIParent)CServiceManager.Instance.Parent).ClosingCommited += new EventHandler(MDIParent_ClosingCommited);
 
 			CServiceManager.Instance.LoadPackageServices(CServiceManager.DefaultPackage);
 		}
@@ -45,15 +45,15 @@ namespace ELDENIA.ADK.UI
 			Command cmd = ApplicationCommands.ApplicationOption;
 			if (!cmd.IsEmpty && cmd.Params.Count > 0 && cmd.Params[0].IsSpecified)
 			{
-				string docID = cmd.Params[0].ParameterValue;
-				if (!InvalidPath.Check(docID))
-					ApplicationServerServiceProvider.Instance.AddTask( () => CDataAccessServiceProvider.Instance.OpenDocument(new FileInfo(docID), null, true));
+				string documentPath = cmd.Params[0].ParameterValue;
+				if (!InvalidPath.Check(documentPath))
+					ApplicationServerServiceProvider.Instance.AddTask( () => CDataAccessServiceProvider.Instance.OpenDocument(new FileInfo(documentPath), null, true));
 			}
 		}
 
 		#endregion
 
-		private void ECMDI_ClosingCommited(object sender, EventArgs e)
+		private void MDIParent_ClosingCommited(object sender, EventArgs e)
 		{
 			// If it is still loaded, tells the whole application that the ApplicationLoaded is not anymore active
 			if (((StateBoolean)CStateServiceProvider.Instance.GetState(typeof(Application_ApplicationLoaded))).Value)

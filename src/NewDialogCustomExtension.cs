@@ -25,11 +25,11 @@ namespace ELDENIA.ADK.UI
         }
 
         public virtual void OnSelectedDocumentChange(DocumentItem item) { }
-        public virtual void OnLocationChange(string item)
+        public virtual void OnLocationChange(string location)
         {
             m_dialogOnLocationChange();
         }
-        public virtual  void OnNameChange(string item)
+        public virtual  void OnNameChange(string name)
         {
             if(CurrentDocument.LocationControl != null)
             {

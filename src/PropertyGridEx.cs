@@ -691,8 +691,8 @@ namespace ELDENIA.ADK.UI
             if(gridItem != null)
             {
                 gridItem.Select();
-                DragDropEffects srcEffects = this.GetTargetEffects(drgevent.Data);
-                drgevent.Effect = DtoHelper.GetResultEffect(drgevent.AllowedEffect, srcEffects, drgevent.KeyState);
+                DragDropEffects targetEffects = this.GetTargetEffects(drgevent.Data);
+                drgevent.Effect = DtoHelper.GetResultEffect(drgevent.AllowedEffect, targetEffects, drgevent.KeyState);
             }
             base.OnDragOver(drgevent);
         }
@@ -705,8 +705,8 @@ namespace ELDENIA.ADK.UI
             {
                 this.InvokeMethod("SelectGridEntry", m_GridView, m_GridView.GetType(), new object[] { gridItem, false });
 
-                DragDropEffects srcEffects = this.GetTargetEffects(drgevent.Data);
-                DragDropEffects dragDropResult = DtoHelper.GetResultEffect(drgevent.AllowedEffect, srcEffects, drgevent.KeyState);
+                DragDropEffects targetEffects = this.GetTargetEffects(drgevent.Data);
+                DragDropEffects dragDropResult = DtoHelper.GetResultEffect(drgevent.AllowedEffect, targetEffects, drgevent.KeyState);
                 TransferDataDTArgs transferDataArgs = new TransferDataDTArgs(drgevent.Data, dragDropResult);
                 this.TransferData(transferDataArgs);
             }

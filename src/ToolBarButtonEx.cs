@@ -159,23 +159,23 @@ namespace ELDENIA.ADK.UI
             {
                 if (this._defaultToolTipText != value)
                 {
-                    string[] strArray;
+                    string[] states;
                     int num;
                     if ((this._defaultToolTipText != null) && (this._defaultToolTipText.Length > 0) && (this._defaultToolTipText[0] == '('))
                     {
-                        strArray = TextExpressionChecker.StatesList(this._defaultToolTipText);
-                        for (num = 0; num < strArray.Length; num++)
+                        states = TextExpressionChecker.StatesList(this._defaultToolTipText);
+                        for (num = 0; num < states.Length; num++)
                         {
-                            this._stateService.UnsubscribeState(new StateChangeHandler(this.UpdateCultureInfoHandler), strArray[num]);
+                            this._stateService.UnsubscribeState(new StateChangeHandler(this.UpdateCultureInfoHandler), states[num]);
                         }
                     }
                     this._defaultToolTipText = value;
                     if ((this._defaultToolTipText != null) && (this._defaultToolTipText.Length > 0) && (this._defaultToolTipText[0] == '('))
                     {
-                        strArray = TextExpressionChecker.StatesList(this._defaultToolTipText);
-                        for (num = 0; num < strArray.Length; num++)
+                        states = TextExpressionChecker.StatesList(this._defaultToolTipText);
+                        for (num = 0; num < states.Length; num++)
                         {
-                            this._stateService.SubscribeState(new StateChangeHandler(this.UpdateCultureInfoHandler), strArray[num], true);
+                            this._stateService.SubscribeState(new StateChangeHandler(this.UpdateCultureInfoHandler), states[num], true);
                         }
                     }
                 }
@@ -350,23 +350,23 @@ namespace ELDENIA.ADK.UI
 
         internal void UpdateCultureInfo()
         {
-            string str = null;
+            string toolTip = null;
             if (this._resHelper != null)
             {
-                str = this._resHelper.GetString(this.ToolTipResourceKey);
+                toolTip = this._resHelper.GetString(this.ToolTipResourceKey);
             }
-            if ((str == null) || (str == ""))
+            if ((toolTip == null) || (toolTip == ""))
             {
                 if (this._resHelper != null)
                 {
-                    str = this._resHelper.GetString(this._menuItemRef);
+                    toolTip = this._resHelper.GetString(this._menuItemRef);
                 }
-                if ((str == null) || (str == ""))
+                if ((toolTip == null) || (toolTip == ""))
                 {
-                    str = this.UpdateToolTip();
+                    toolTip = this.UpdateToolTip();
                 }
             }
-            base.ToolTipText = str;
+            base.ToolTipText = toolTip;
         }
 
         public string UpdateToolTip()
@@ -436,12 +436,12 @@ namespace ELDENIA.ADK.UI
 
         public void UpdateState()
         {
-            bool flag = false;
+            bool changed = false;
             this.UpdateCultureInfo();
-            flag |= this.UpdateVisibleState();
-            flag |= this.UpdateEnabledState();
-            flag |= this.UpdatePushedState();
-            if (flag)
+            changed |= this.UpdateVisibleState();
+            changed |= this.UpdateEnabledState();
+            changed |= this.UpdatePushedState();
+            if (changed)
             {
                 this.OnStateChange();
             }
@@ -528,12 +528,12 @@ namespace ELDENIA.ADK.UI
             string str = "";
             try
             {
-                string str2 = "";
+                string indent = "";
                 for (int i = 1; i <= Indent; i++)
                 {
-                    str2 = str2 + " ";
+                    indent = indent + " ";
                 }
-                str = str + str2 + base.GetType().Name;
+                str = str + indent + base.GetType().Name;
                 str = str + string.Format("Text=\"{0}\"", base.Text);
                 str = str + string.Format("; Order=\"{0}\"", this.Order);
                 str = str + string.Format("; {0}", base.Pushed ? "Checked" : "Unchecked");

@@ -44,12 +44,12 @@ namespace ELDENIA.ADK.UI
                     try
                     {
                         string iconKey;
-                        STRINGBUFFER80 stringbuffer2 = default(STRINGBUFFER80);
+                        STRINGBUFFER80 stringbuffer = default(STRINGBUFFER80);
                         int buttonIndex = (int) m.WParam;
                         ToolBarButton button = base.Buttons[buttonIndex];
                         iconKey = GraphicsServiceProvider.Instance.Icons16x16.GetByIconIndex(button.ImageIndex).Key;
-                        stringbuffer2.szText = iconKey.Substring(0, Math.Min(iconKey.Length, 40));
-                        Marshal.StructureToPtr(stringbuffer2, m.LParam, true);
+                        stringbuffer.szText = iconKey.Substring(0, Math.Min(iconKey.Length, 40));
+                        Marshal.StructureToPtr(stringbuffer, m.LParam, true);
                         m.Result = new IntPtr(1);
                     }
                     catch

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using Mainframe = System.Windows.Forms;
+using System.Windows.Forms;
 
 using ELDENIA.ADK.UI.Commands;
 using ELDENIA.ADK.UI.Dialogs;
@@ -135,7 +135,7 @@ namespace ELDENIA.ADK.UI.Commands
 						}
 						else if (documentFormat == dm.GetCurrentDocumentFormat())
 						{
-							CReports.ReportInfo("The document data are stored in the latest format. There is no need for conversion.", Mainframe.MessageBoxButtons.OK, Mainframe.MessageBoxIcon.Asterisk);
+							CReports.ReportInfo("The document data are stored in the latest format. There is no need for conversion.", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 						}
 					}
 					// Conversion is not available.
@@ -200,7 +200,7 @@ namespace ELDENIA.ADK.UI.Commands
 				filter.Lines.Sort();
 				dlg.FileFilter = filter;
 
-				if (dlg.ShowDialog() == Mainframe.DialogResult.OK)
+				if (dlg.ShowDialog() == DialogResult.OK)
 				{
 					// indicate that it started via menu
 					IsStartedFromCommandLine = false;

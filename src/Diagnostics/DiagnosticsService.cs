@@ -253,9 +253,9 @@ namespace ELDENIA.ADK.UI.Diagnostics
 			Array.Sort(diagS, new __PriorityComparer());
 			for(int i = diagS.Length - 1; i >= 0; i--)
 			{
-				IDiagnosticService lm = diagS[i];
-				if(lm.IsActive)
-					lm.LogManager.AddItem(item);
+				IDiagnosticService ids = diagS[i];
+				if(ids.IsActive)
+					ids.LogManager.AddItem(item);
 			}
 		}
 

@@ -431,7 +431,7 @@ namespace ELDENIA.ADK.UI.Editors
 		/// <param name="eventHandler">The click event handler that shows the dialog</param>
 		private void CreateDialogNavigationPanel(int index, IStartUpScreenDialog dialog, LinkLabelLinkClickedEventHandler eventHandler)
 		{
-			string strixFolder = index.ToString();
+			string strIndex = index.ToString();
 			Image navigationImage = m_GraphicService.ImageList.Images[m_GraphicService.GetPictureIndex(dialog.IconKey)];
 			
 			
@@ -452,7 +452,7 @@ namespace ELDENIA.ADK.UI.Editors
 			panel.Controls.Add(linkLabel);
 			panel.Controls.Add(pictureBox);
 			panel.Location = new Point(0, (index) * 42);
-			panel.Name = "panel" + strixFolder;
+			panel.Name = "panel" + strIndex;
 			panel.Size = new Size(200, 40);
 			panel.TabIndex = index;
 			panel.Dock = DockStyle.Top;
@@ -460,7 +460,7 @@ namespace ELDENIA.ADK.UI.Editors
 			pictureBox.Dock = DockStyle.Left;
 			pictureBox.Image = navigationImage;
 			pictureBox.Location = new Point(0, 0);
-			pictureBox.Name = "pictureBox" + strixFolder;
+			pictureBox.Name = "pictureBox" + strIndex;
 			pictureBox.Size = new Size(24, 40);
 			pictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
 			pictureBox.TabIndex = 0;
@@ -469,7 +469,7 @@ namespace ELDENIA.ADK.UI.Editors
 			linkLabel.AutoSize = true;	// Mono draws a link label's text only where it is as high as its text
 			linkLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((Byte)(0)));
 			linkLabel.Location = new Point(24, 13);
-			linkLabel.Name = "linkLabel" + strixFolder;
+			linkLabel.Name = "linkLabel" + strIndex;
 			linkLabel.Size = new Size(264, 40);
 			linkLabel.TabIndex = 1;
 			linkLabel.TabStop = true;
@@ -496,7 +496,7 @@ namespace ELDENIA.ADK.UI.Editors
 		/// <param name="eventHandler">The click event handler that opens the document</param>
 		private void CreateDocumentNavigationPanel(int index, string documentPath, LinkLabelLinkClickedEventHandler eventHandler)
 		{
-			string strixFolder = index.ToString();
+			string strIndex = index.ToString();
 			
 			#region Local Components
 			
@@ -514,7 +514,7 @@ namespace ELDENIA.ADK.UI.Editors
 			panel.Controls.Add(pictureBox);
 			panel.Controls.Add(modLabel);
 			panel.Location = new Point(0, (index) * 42);
-			panel.Name = "panel" + strixFolder;
+			panel.Name = "panel" + strIndex;
 			panel.Size = new Size(200, 40);
 			panel.TabIndex = index;
 			panel.Dock = DockStyle.Top;
@@ -522,7 +522,7 @@ namespace ELDENIA.ADK.UI.Editors
 			pictureBox.Dock = DockStyle.Left;
 			pictureBox.Image = this.GetDocumentIcon(documentPath);
 			pictureBox.Location = new Point(0, 0);
-			pictureBox.Name = "pictureBox" + strixFolder;
+			pictureBox.Name = "pictureBox" + strIndex;
 			pictureBox.Size = new Size(24, 40);
 			pictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
 			pictureBox.TabIndex = 0;
@@ -531,7 +531,7 @@ namespace ELDENIA.ADK.UI.Editors
 			linkLabel.AutoSize = true;	// Mono draws a link label's text only where it is as high as its text
 			linkLabel.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, ((Byte)(0)));
 			linkLabel.Location = new Point(24, 13);
-			linkLabel.Name = "linkLabel" + strixFolder;
+			linkLabel.Name = "linkLabel" + strIndex;
 			linkLabel.Size = new Size(264, 40);
 			linkLabel.TabIndex = 1;
 			linkLabel.TabStop = true;

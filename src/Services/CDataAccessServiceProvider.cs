@@ -226,12 +226,12 @@ namespace ELDENIA.ADK.UI.Services
                     string documentName = DocumentPort.DocumentFullName; 
 
 					//capture the new file path and name
-					string documentFolder = m_SaveDialog.FileName;
+					string documentPath = m_SaveDialog.FileName;
 
 					//If a new path and filename were provided, save the document
-					if (documentFolder != "")
+					if (documentPath != "")
 					{
-						this.SaveDocumentAs(documentFolder);
+						this.SaveDocumentAs(documentPath);
 						result = DialogResult.OK;
 						// refresh title bar and files defined in file history list
 						ApplicationServiceProvider.Instance.RefreshTitleAndRecentList();

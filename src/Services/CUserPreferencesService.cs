@@ -216,8 +216,8 @@ namespace ELDENIA.ADK.UI.Services
 					GetOptionItemInfo(topicID, itemID);
 
 					//item
-					string topiczPath = "//topic[@id='" + topicID + "']";
-					XmlNode topicNode = m_XmlDocument.SelectSingleNode(topiczPath);
+					string topicPath = "//topic[@id='" + topicID + "']";
+					XmlNode topicNode = m_XmlDocument.SelectSingleNode(topicPath);
 					if (topicNode == null)//topic
 					{
 						topicNode = m_XmlDocument.CreateNode(XmlNodeType.Element, NODE_TOPIC, "");

@@ -449,7 +449,7 @@ namespace ELDENIA.ADK.UI.Services
             }
         }
 
-        protected virtual bool BeforeOpenDocument(ref FileInfo openDocument, object[] agrs, bool indicateProgress)
+        protected virtual bool BeforeOpenDocument(ref FileInfo openDocument, object[] args, bool indicateProgress)
         {
             if (this.IsLoaded)
             {

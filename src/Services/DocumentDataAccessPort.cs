@@ -319,9 +319,8 @@ namespace ELDENIA.ADK.UI.Services
 
 					#region Dirty State Execution
 
-					StateBoolean storedModel = (StateBoolean)m_StateService.GetState(typeof(DataAccess_Dirty));
-					bool storedModelValue = storedModel != null ? storedModel.Value: false;
-					if (storedModelValue)
+					StateBoolean dirtyState = (StateBoolean)m_StateService.GetState(typeof(DataAccess_Dirty));
+					if (dirtyState != null && dirtyState.Value)
 						this.OnChangeDirtyState(new StateEventArgs(new DataAccess_Dirty(false)));			
 
 					#endregion 
@@ -588,8 +587,8 @@ namespace ELDENIA.ADK.UI.States
 					PackageType pt = (PackageType)System.Enum.Parse(typeof(PackageType),m_PackageTypeCombo.Text);
 					EditMode em = (EditMode)System.Enum.Parse(typeof(EditMode),m_EditModeCombo.Text);
 
-					CDataAccessServiceProvider oPort = CDataAccessServiceProvider.Instance;
-					String PackageID = (pt == PackageType.Document) ? oPort.DocumentPort.DocumentPackageID : oPort.IntegrationPort.DocumentPackageID;
+					CDataAccessServiceProvider oDataAccess = CDataAccessServiceProvider.Instance;
+					String PackageID = (pt == PackageType.Document) ? oDataAccess.DocumentPort.DocumentPackageID : oDataAccess.IntegrationPort.DocumentPackageID;
 					
 					this.StateValue = new DataAccess_DocumentEditMode(pt, PackageID, em);
 				}

@@ -433,9 +433,9 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			try
 			{
-				string bw_key = "ds_" + key;
-				if(m_dict.Contains(bw_key))
-					return m_dict[bw_key].PictureItem;
+				string ds_key = "ds_" + key;
+				if(m_dict.Contains(ds_key))
+					return m_dict[ds_key].PictureItem;
 
 				Bitmap bmp = MakeDisabledBitmap(key);
 				if(bmp == null)
@@ -443,7 +443,7 @@ namespace ELDENIA.ADK.UI.Services
 
 				ImageList.Images.Add(bmp);
 				int index = ImageList.Images.Count - 1;
-				PictureItem pi = new PictureItem(bw_key, ImageList, index, PictureSize.ps16x16);
+				PictureItem pi = new PictureItem(ds_key, ImageList, index, PictureSize.ps16x16);
 				m_dict.Add(new IconItem(pi, GetPackageIdFromIconKey(key)));
 
 				return pi;

@@ -184,16 +184,16 @@ namespace ELDENIA.ADK.UI.Services
 
         internal bool LoadDocumentInternal(FileInfo openDocument, bool indicateProgress)
         {
-            bool documentData = false;
+            bool loaded = false;
             try
             {
-                documentData = base.LoadDocumentData(openDocument, null, indicateProgress);
+                loaded = base.LoadDocumentData(openDocument, null, indicateProgress);
             }
             catch (Exception exception)
             {
                 CReports.ReportError(exception);
             }
-            return documentData;
+            return loaded;
         }
     }
 }

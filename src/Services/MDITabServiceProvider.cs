@@ -147,9 +147,9 @@ namespace ELDENIA.ADK.UI.Services
 		{
 			try
 			{
-				EditorWindowsServiceProvider wsp = (EditorWindowsServiceProvider)m_manager.Services[typeof(EditorWindowsServiceProvider)];
-				if(wsp.ActiveEditorWindow!=null)
-					tc.focusWindow(wsp.ActiveEditorWindow); 
+				EditorWindowsServiceProvider editorWindows = (EditorWindowsServiceProvider)m_manager.Services[typeof(EditorWindowsServiceProvider)];
+				if(editorWindows.ActiveEditorWindow!=null)
+					tc.focusWindow(editorWindows.ActiveEditorWindow); 
 			}
 			catch (Exception ex)
 			{

@@ -277,8 +277,8 @@ namespace ELDENIA.ADK.UI.Services
                         
         internal LocalSettingsServiceProvider GetLocalSettingsService()
         {
-            LocalSettingsServiceProvider service_registry_provider = (_SManager.Services[typeof(LocalSettingsServiceProvider)] as LocalSettingsServiceProvider);
-            if (service_registry_provider != null) return service_registry_provider;
+            LocalSettingsServiceProvider service = (_SManager.Services[typeof(LocalSettingsServiceProvider)] as LocalSettingsServiceProvider);
+            if (service != null) return service;
 
             throw new Exception("Running Local Settings Service Provider is essential for MenuService");
         }

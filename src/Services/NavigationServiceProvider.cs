@@ -101,7 +101,7 @@ namespace ELDENIA.ADK.UI.Services
 							= (INavigationService[])serviceList.ToArray(typeof(INavigationService));
 
 					// change the navigation failure rule to "return directly".
-					NavigationFailureRule tempNavigationFailureRule
+					NavigationFailureRule originalNavigationFailureRule
 							= navigationInfo.NavigationFailureRule;
 					navigationInfo.NavigationFailureRule = NavigationFailureRule.ReturnDirectly;
 					result = NavigateObject(navigationInfo, navigationServices);
@@ -115,7 +115,7 @@ namespace ELDENIA.ADK.UI.Services
 						string objectId = objectIdAttribute.Value;
 						bool objectFound = true;
 						while (!result && objectFound && 
-							tempNavigationFailureRule == NavigationFailureRule.MoveToParentNavigationServices)
+							originalNavigationFailureRule == NavigationFailureRule.MoveToParentNavigationServices)
 						{
 							IMember parentObject
 									= NavigationServiceProvider.GetParentObjectFromChildObjectID(
@@ -135,7 +135,7 @@ namespace ELDENIA.ADK.UI.Services
 						}
 						objectIdAttribute.Value = objectId;
 					}
-					navigationInfo.NavigationFailureRule = tempNavigationFailureRule;
+					navigationInfo.NavigationFailureRule = originalNavigationFailureRule;
 				}
 			}
 

@@ -38,7 +38,7 @@ namespace ELDENIA.ADK.UI.Services
 
         void IDisposable.Dispose()
         {
-            m_manager.Parent.KeyUp -= new KeyEventHandler(ECmdi_KeyUp);
+            m_manager.Parent.KeyUp -= new KeyEventHandler(Parent_KeyUp);
         }
 
         public static WatchDogServiceProvider Instance
@@ -57,10 +57,10 @@ namespace ELDENIA.ADK.UI.Services
         {
             m_manager.Parent.KeyPreview = true;
             // Wire-up an event listener for the Ctrl+Alt key combinations
-            m_manager.Parent.KeyUp += new KeyEventHandler(ECmdi_KeyUp);
+            m_manager.Parent.KeyUp += new KeyEventHandler(Parent_KeyUp);
         }
 
-        void ECmdi_KeyUp(object sender, KeyEventArgs e)
+        void Parent_KeyUp(object sender, KeyEventArgs e)
         {
             switch (e.KeyData)
             {

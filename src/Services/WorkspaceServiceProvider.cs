@@ -311,17 +311,17 @@ namespace ELDENIA.ADK.UI.Services
         /* Common methods */
         private string GeneratePublicWorkspaceFileName()
         {
-            string HaiX = "";
+            string fileName = "";
 
             if (m_dasp.IntegrationPort.IsLoaded)
-                HaiX += Path.GetFileNameWithoutExtension(m_dasp.IntegrationPort.DocumentName);
-            if (HaiX != "" && m_dasp.DocumentPort.IsLoaded)
-                HaiX += " ";
+                fileName += Path.GetFileNameWithoutExtension(m_dasp.IntegrationPort.DocumentName);
+            if (fileName != "" && m_dasp.DocumentPort.IsLoaded)
+                fileName += " ";
             if (m_dasp.DocumentPort.IsLoaded)
-                HaiX += Path.GetFileNameWithoutExtension(m_dasp.DocumentPort.DocumentName);
+                fileName += Path.GetFileNameWithoutExtension(m_dasp.DocumentPort.DocumentName);
 
-            HaiX += " Workspace.wsm";
-            return HaiX;
+            fileName += " Workspace.wsm";
+            return fileName;
         }
 
         public void MenuHandlerSaveWorkspace(object sender, EventArgs e)
@@ -366,8 +366,8 @@ namespace ELDENIA.ADK.UI.Services
         {
             OnPersist();
 
-            MacroCommand publicWorkspace = new MacroCommandMacro(); 
-            MacroCommand affectedWorkspace = publicWorkspace;
+            MacroCommand privateWorkspace = new MacroCommandMacro(); 
+            MacroCommand affectedWorkspace = privateWorkspace;
             if (perDocument)
             {
                 MacroCommandCheck userCheck = new MacroCommandCheck() /* if (id == currentUser) */;
@@ -379,7 +379,7 @@ namespace ELDENIA.ADK.UI.Services
 
                 userCheck.AddFalseSection(MacroCommandLoadCurrentUserWorkspace.Create());
 
-                publicWorkspace.Commands.Add(userCheck);
+                privateWorkspace.Commands.Add(userCheck);
                 affectedWorkspace = trueSection;
             }
 
@@ -410,7 +410,7 @@ namespace ELDENIA.ADK.UI.Services
                     }
                 }
             }
-            return publicWorkspace;
+            return privateWorkspace;
         }
 
         /// <summary>

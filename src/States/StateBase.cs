@@ -73,10 +73,10 @@ namespace ELDENIA.ADK.UI.States
 		/// <summary>
 		/// Constructs a <b>StateObject</b> object with the specified value.
 		/// </summary>
-		/// <param name="bValue">The value associated with the state.</param>
-		public StateObject(object bValue)
+		/// <param name="oValue">The value associated with the state.</param>
+		public StateObject(object oValue)
 		{
-			m_Value = bValue;
+			m_Value = oValue;
 		} // public StateObject
 
 

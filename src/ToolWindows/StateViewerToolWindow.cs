@@ -344,7 +344,7 @@ namespace ELDENIA.ADK.UI.ToolWindows
         /// <summary>
         /// Handles right-click on the list item to pop-up apropriate context menu
         /// </summary>
-        private void mouseUpHandler( Object system, MouseEventArgs e )
+        private void mouseUpHandler( Object sender, MouseEventArgs e )
         {
             if ( e.Button == MouseButtons.Right ) 
                 ShowContextMenu( e.X, e.Y );
@@ -475,9 +475,9 @@ namespace ELDENIA.ADK.UI.ToolWindows
                 return;
             }
 
-            Type CST_InternalEditorClass = ReflectionHelper.GetTypeFromAssembly(m_CurrentStateEditorInfo.AssemblyName, m_CurrentStateEditorInfo.ClassName);
+            Type editorType = ReflectionHelper.GetTypeFromAssembly(m_CurrentStateEditorInfo.AssemblyName, m_CurrentStateEditorInfo.ClassName);
             StateBase oState = m_StateService.GetState( m_CurrentStateEditorInfo.StateID);                
-            StateEditorWindow oStateEditor = (StateEditorWindow) ReflectionHelper.CreateInstance(CST_InternalEditorClass, new Object[]{m_StateService, oState});                
+            StateEditorWindow oStateEditor = (StateEditorWindow) ReflectionHelper.CreateInstance(editorType, new Object[]{m_StateService, oState});                
 
             oStateEditor.ShowDialog();
             oStateEditor.Dispose();

@@ -13,9 +13,9 @@ namespace ELDENIA.ADK.UI.VirtualDataClasses
 		{
 			if(disposing)
 			{
-				IDisposable dis1 = RelatedDataObject as IDisposable;
-				if(dis1 != null)
-					dis1.Dispose();
+				IDisposable disposable = RelatedDataObject as IDisposable;
+				if(disposable != null)
+					disposable.Dispose();
 			}
 
 			base.Dispose (disposing);

@@ -6,7 +6,7 @@ namespace ELDENIA.ADK.UI.MenuCollections
 	/// <summary>
 	/// A subclassable CollectionBase that provides events.
 	/// </summary>
-    public class CollectionWithEventsXXX : CollectionBase
+    public class CollectionWithEvents : CollectionBase
 	{
 		private CollectionClear OnClearingEventHandler = null;
 		private CollectionClear OnClearedEventHandler = null;
