@@ -171,7 +171,7 @@ namespace ELDENIA.ADK.UI
         Instance.ProcessCallback(callback);
       }
       else if (Instance != null) {
-        ApplicationServerServiceProvider.Instance.AddTask(((Action)(() => CProgress.ShowProgress(label, style, callback))));
+        ApplicationServerServiceProvider.Instance.AddTask(() => CProgress.ShowProgress(label, style, callback));
       }
       else {
         CProgress progress = Instance = new CProgress();

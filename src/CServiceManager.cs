@@ -215,7 +215,7 @@ namespace ELDENIA.ADK.UI
 
 		private static IEnumerable<Assembly> PackageAssemblies(string packageId)
 		{
-			CRegistryNode package = ((Registry)CRegistryServiceProvider.Instance).SelectSingleNode("//package[@id='" + packageId + "']");
+			CRegistryNode package = CRegistryServiceProvider.Instance.SelectSingleNode("//package[@id='" + packageId + "']");
 			string assembly = package == null ? null : package.Attributes["assembly"];
 			if (assembly != null)
 				yield return ReflectionHelper.ProbeAssembly(assembly);

@@ -57,7 +57,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (this.m_InnerList.Count > 0)
                 {
-                    string[] arrKeys = new string[this.m_InnerList.Count] as string[];
+                    string[] arrKeys = new string[this.m_InnerList.Count];
                     m_InnerList.Keys.CopyTo(arrKeys, 0);
 
                     return arrKeys;
@@ -73,7 +73,7 @@ namespace ELDENIA.ADK.UI
             {
                 if (this.m_InnerList.Count > 0)
                 {
-                    DocumentExtensionInfo[] arrValues = new DocumentExtensionInfo[this.m_InnerList.Count] as DocumentExtensionInfo[];
+                    DocumentExtensionInfo[] arrValues = new DocumentExtensionInfo[this.m_InnerList.Count];
                     this.m_InnerList.Values.CopyTo(arrValues, 0);
 
                     return arrValues;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using ComCtrlsNet;
-using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK.UI.Services;
 
 namespace ELDENIA.ADK.UI
@@ -76,7 +75,7 @@ namespace ELDENIA.ADK.UI
 
 		internal void Reload(string PackageID, string ContextID, MenuResourceHelper ResHelp)
 		{
-			CRegistryNode toolBarRegNode = ((Registry)CRegistryServiceProvider.Instance).SelectSingleNode(
+			CRegistryNode toolBarRegNode = CRegistryServiceProvider.Instance.SelectSingleNode(
 				String.Format("//{0}/{1}[@{2}='{3}']/{4}[@{5}='{6}']", 
 				"applicationPackages", 
 				"package", 
@@ -130,7 +129,7 @@ namespace ELDENIA.ADK.UI
 								foreach(string pathPart  in menuPathParts)
 									query += String.Format("/{0}[@{1}='{2}']", "menuItem", "id", pathPart);
 
-								menuRegNode = (CRegistryNode) ((Registry)CRegistryServiceProvider.Instance).SelectSingleNode(query);
+								menuRegNode = CRegistryServiceProvider.Instance.SelectSingleNode(query);
 								if (menuRegNode == null)
 								{
 									query = String.Format("//{0}/{1}[@{2}='{3}']/{4}", 
@@ -143,7 +142,7 @@ namespace ELDENIA.ADK.UI
 									foreach(string pathPart  in menuPathParts)
 										query += String.Format("/{0}[@{1}='{2}']", "menuItem", "id", pathPart);
 
-									menuRegNode = (CRegistryNode) ((Registry)CRegistryServiceProvider.Instance).SelectSingleNode(query);
+									menuRegNode = CRegistryServiceProvider.Instance.SelectSingleNode(query);
 								}
 
 								buttonsList.Add(ToolBarButtonEx.FromMenuRegNode(menuRegNode, reference, order, itemType, toolBarReg.GetChildrenListValues("trigger"), CStateServiceProvider.Instance, GraphicsServiceProvider.Instance, ResHelp));

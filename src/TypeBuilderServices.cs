@@ -269,7 +269,7 @@ namespace ELDENIA.ADK.UI
 			if(parameterTypes != null && parameterTypes.Length > 0)
 			{
 				setParameterTypes = new Type[parameterTypes.Length + 1];
-				((Array)parameterTypes).CopyTo(setParameterTypes, 0);
+				parameterTypes.CopyTo(setParameterTypes, 0);
 				setParameterTypes[parameterTypes.Length] = returnType;
 			}
             m_setMethod = m_type.DefineMethod("set_" + propName, 

@@ -200,9 +200,9 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 			{
 				string strRet = null;
 				if(this.Status != BusinessClassStatus.Valid)
-					strRet = (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledInvalid") + this.PrefixIconToolTip;
+					strRet = CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledInvalid") + this.PrefixIconToolTip;
 				else if((File.Attributes & FileAttributes.ReadOnly) != 0)
-					strRet = (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledReadOnly");
+					strRet = CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.DisabledReadOnly");
 
 				return strRet;
 			}
@@ -268,7 +268,7 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 					}
 					catch(IOException)
 					{
-						CReports.ReportInfo(string.Format((string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.CannontDelete"), 
+						CReports.ReportInfo(string.Format(CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.CannontDelete"), 
 							this.File.Name,Environment.NewLine + Environment.NewLine), 
 							MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}

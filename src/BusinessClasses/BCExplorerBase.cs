@@ -232,13 +232,13 @@ namespace ELDENIA.ADK.UI.BusinessClasses
 			{
 				BusinessClassStatus status = this.Status;
 				if((status & BusinessClassStatus.InvalidDataReference) != 0)
-					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef");
+					return CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingObjectRef");
 				if((status & BusinessClassStatus.InvalidDocumentReference) != 0)
-					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument");
+					return CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.MissingDocument");
 				if((status & BusinessClassStatus.InvalidIdentity) != 0)
-					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.InvalidId");
+					return CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.InvalidId");
 				if((status & BusinessClassStatus.RuntimeError) != 0)
-					return (string)CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.RuntimeError");
+					return CServiceManager.Instance.ApplicationResourceReader.GetString("", "SCBases.RuntimeError");
 
 				return null;
 			}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ELDENIA.ADK.UI.Registration;
 
 namespace ELDENIA.ADK.UI.Dialogs
 {
@@ -166,7 +165,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 				ArrayList extensions = new ArrayList();
 				foreach (string packageID in packageIDs)
 				{
-					CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package[@id='" + packageID + "']/documentManagements/documentManagement/documentExtensions/documentExtension");
+					CRegistryNodeList nodes = CRegistryServiceProvider.Instance.SelectNodes("//package[@id='" + packageID + "']/documentManagements/documentManagement/documentExtensions/documentExtension");
 					foreach(CRegistryNode node in nodes)
 					{
 						DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
@@ -193,7 +192,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 			ArrayList extensions = new ArrayList();
 			if (categories != null)
 			{
-				CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package/documentManagements/documentManagement/documentExtensions/documentExtension");
+				CRegistryNodeList nodes = CRegistryServiceProvider.Instance.SelectNodes("//package/documentManagements/documentManagement/documentExtensions/documentExtension");
 				foreach(CRegistryNode node in nodes)
 				{
 					DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 
@@ -217,7 +216,7 @@ namespace ELDENIA.ADK.UI.Dialogs
 		public void AddIntegrationPackageCategoriesFilterLines(string iPackageID, params ELDENIA.ADK.UI.Registration.DocumentExtensionCategory[] categories)
 		{
 			ArrayList extensions = new ArrayList();
-			CRegistryNodeList nodes = ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//package/documentManagements/documentManagement[@integrationPackage='" + iPackageID + "']/documentExtensions/documentExtension");
+			CRegistryNodeList nodes = CRegistryServiceProvider.Instance.SelectNodes("//package/documentManagements/documentManagement[@integrationPackage='" + iPackageID + "']/documentExtensions/documentExtension");
 			foreach(CRegistryNode node in nodes)
 			{
 				DocumentExtensionInfo extension = ELDENIA.ADK.UI.DocumentManagementBase.GetDocumentExtension(node.Attributes["fileExtension"]); 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ELDENIA.ADK.UI.Registration;
 using ELDENIA.ADK;
 
 namespace ELDENIA.ADK.UI.Macros
@@ -53,7 +52,7 @@ namespace ELDENIA.ADK.UI.Macros
 			m_list.Add("break", typeof(MacroCommandBreak));
 			m_list.Add("callCase", typeof(MacroCommandCallCase));
 			m_list.Add("callDefaultCase", typeof(MacroCommandCallDefaultCase));
-			foreach(CRegistryNode node in ((Registry)CRegistryServiceProvider.Instance).SelectNodes("//macroCommand"))
+			foreach(CRegistryNode node in CRegistryServiceProvider.Instance.SelectNodes("//macroCommand"))
 			{
 				string asmName = node.Attributes["assembly"];
 				string clsName = node.Attributes["class"];

@@ -247,7 +247,7 @@ namespace ELDENIA.ADK.UI.Services
 			{
                 if (result == DialogResult.OK && IntegrationPort.DocumentRoot != null)
                 {
-                    DataAccess_ObjectModified oState = new DataAccess_ObjectModified((BCBase)IntegrationPort.DocumentRoot, ModificationType.UpdateHierarchical, true);
+                    DataAccess_ObjectModified oState = new DataAccess_ObjectModified(IntegrationPort.DocumentRoot, ModificationType.UpdateHierarchical, true);
                     CStateServiceProvider.Instance.SetState(oState);
                 }
 				if (sbService != null)

@@ -383,7 +383,7 @@ namespace ELDENIA.ADK.UI.States
 		}
 
 		public DocumentEditModeEditor(CStateServiceProvider oStateService, DataAccess_DocumentEditMode oDocumentEditMode) 
-			: base(oStateService, (StateBase)oDocumentEditMode)
+			: base(oStateService, oDocumentEditMode)
 		{
 			//
 			// Required for Windows Form Designer support

@@ -138,7 +138,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// </summary>
 		public EditorWindow this[int index]
 		{
-			get { return (EditorWindow)m_list[index]; }
+			get { return m_list[index]; }
 		}
 
 		public EditorWindow this[BCObjectBase dataObject]

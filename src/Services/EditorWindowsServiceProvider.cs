@@ -280,7 +280,7 @@ namespace ELDENIA.ADK.UI.Services
 
         public EditorWindow OpenEditor(BCObjectBase dataObject)
         {
-            return OpenEditor((string)null, dataObject, GetEditMode(dataObject));
+            return OpenEditor(null, dataObject, GetEditMode(dataObject));
         }
 
         public EditorWindow OpenEditor(string ID, BCObjectBase dataObject)
@@ -290,7 +290,7 @@ namespace ELDENIA.ADK.UI.Services
 
         public EditorWindow OpenEditor(BCObjectBase dataObject, EditMode mode)
         {
-            return OpenEditor((string)null, dataObject, mode);
+            return OpenEditor(null, dataObject, mode);
         }
 
         public EditorWindow OpenEditor(string ID, BCObjectBase dataObject, EditMode mode)

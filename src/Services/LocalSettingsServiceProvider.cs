@@ -320,7 +320,7 @@ namespace ELDENIA.ADK.UI.Services
 			XmlDocument doc = new XmlDocument();
 
 			doc.AppendChild(doc.CreateElement("localSettings"));
-			foreach (CRegistryNode package in ((Registry)m_registry).SelectNodes("//package"))
+			foreach (CRegistryNode package in m_registry.SelectNodes("//package"))
 			{
 				var packageId = package.Attributes["id"];
 
@@ -355,7 +355,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// localSettingsTemplate resource in the registry.</remarks>
 		protected string GetLocalSettingsTemplate(string packageId)
 		{
-			CRegistryNode localSettingsTemplate = ((Registry)m_registry).SelectSingleNode("//package[@id='" + packageId + "']/resources/localSettingsTemplate");
+			CRegistryNode localSettingsTemplate = m_registry.SelectSingleNode("//package[@id='" + packageId + "']/resources/localSettingsTemplate");
 			if (localSettingsTemplate != null)
 			{
 				// Read Xml from package resource

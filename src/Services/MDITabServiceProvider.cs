@@ -313,7 +313,7 @@ namespace ELDENIA.ADK.UI.Services
 
 		public Rectangle GetTabRectangle(int tabIndex)
 		{
-			Control tabItemButton = tabCore.TabCoreInternal.Controls[tabIndex] as Control;
+			Control tabItemButton = tabCore.TabCoreInternal.Controls[tabIndex];
 			return new Rectangle(tabItemButton.Location, tabItemButton.Size);
 		}
 		#endregion

@@ -131,7 +131,7 @@ namespace ELDENIA.ADK.UI.Services
         #region Public Methods
 		public void LoadModeDefinitions(string packageId)
 		{
-			foreach(CRegistryNode modeReg in ((Registry)m_registry).SelectNodes("//package[@id='"+packageId+"']/modes/mode"))
+			foreach(CRegistryNode modeReg in m_registry.SelectNodes("//package[@id='"+packageId+"']/modes/mode"))
 				m_modes.Add(Mode.FromRegistryNode(modeReg));
 			CheckDefaultMode();
 		}

@@ -68,7 +68,7 @@ namespace ELDENIA.ADK.UI.Services
 		/// </summary>
 		private void LoadTopics()
 		{
-			CRegistryNodeList topics = ((Registration.Registry)CRegistryServiceProvider.Instance).SelectNodes("//package/options/optionTopic");
+			CRegistryNodeList topics = CRegistryServiceProvider.Instance.SelectNodes("//package/options/optionTopic");
 			foreach (CRegistryNode topic in topics)
 			{
 				try

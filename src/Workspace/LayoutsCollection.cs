@@ -82,9 +82,9 @@ namespace ELDENIA.ADK.UI.Workspace
             {
                 foreach (Layout layout in m_list)
                 {
-                    if ((layout as Layout).Id == layoutId)
+                    if (layout.Id == layoutId)
                     {
-                        return layout as Layout;
+                        return layout;
                     }
                 }
                 return null;
