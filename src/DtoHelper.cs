@@ -237,8 +237,7 @@ namespace ELDENIA.ADK.UI
         /// <returns>The data format used to transfer the operation data</returns>
         public static DataFormats.Format GetFormat()
         {
-            DataFormats.Format format = DataFormats.GetFormat(CUSTOM_DTO_FORMAT);
-            return format;
+            return DataFormats.GetFormat(CUSTOM_DTO_FORMAT);
         }
         public static string GetInstanceID()
         {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-// Core project
-
 namespace ELDENIA.ADK.UI
 {
 	/// <summary>

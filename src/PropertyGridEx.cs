@@ -549,14 +549,12 @@ namespace ELDENIA.ADK.UI
         # region Reflection Helpers
         public FieldInfo GetFieldInfo(string fieldName, Type classType)
 		{
-            FieldInfo fInfo = classType.GetField(fieldName, BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.Instance | BindingFlags.Public);
-			return fInfo;
+            return classType.GetField(fieldName, BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.Instance | BindingFlags.Public);
 		}
 
 		public EventInfo GetEventInfo(string eventName, Type classType)
 		{
-            EventInfo eInfo = classType.GetEvent(eventName);
-			return eInfo;
+            return classType.GetEvent(eventName);
 		}
 
 		public object GetFieldValue(string fieldName, object instance, Type classImplementationType)

@@ -136,7 +136,7 @@ namespace ELDENIA.ADK.UI
 					depth++;
 				else if (!quoted && c == ')')
 					depth--;
-				else if (!quoted && depth == 0 && String.CompareOrdinal(text, i, C_CONDITION_SEPARATOR, 0, 2) == 0)
+				else if (!quoted && depth == 0 && String.CompareOrdinal(text, i, C_CONDITION_SEPARATOR, 0, C_CONDITION_SEPARATOR.Length) == 0)
 					return i;
 			}
 			return -1;

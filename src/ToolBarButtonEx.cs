@@ -371,8 +371,7 @@ namespace ELDENIA.ADK.UI
 
         public string UpdateToolTip()
         {
-            string str = null;
-            if (((str == null) || (str == "")) && ((this.DefaultToolTip != null) && (this.DefaultToolTip != "")))
+            if ((this.DefaultToolTip != null) && (this.DefaultToolTip != ""))
             {
                 if (this.DefaultToolTip[0] != '(')
                 {

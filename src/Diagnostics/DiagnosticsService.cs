@@ -312,8 +312,7 @@ namespace ELDENIA.ADK.UI.Diagnostics
 
 		private void CServiceManager_ManagerStateUpdate(object sender, ManagerStateEventArgs e)
 		{
-			ManagerStateInfo info = e.Info;
-			switch(info)
+			switch(e.Info)
 			{
 				case ManagerStateInfo.FormsApplicationLoaded:
 					ApplicationServerServiceProvider assp = ApplicationServerServiceProvider.Instance;

@@ -378,9 +378,7 @@ namespace ELDENIA.ADK.UI.Editors
                 string s = string.Format("Editor \"[{0}]\" validation failed.\r\nReason:{1}", this.Text, reason);
                 MessageBoxButtons buttons = MessageBoxButtons.OK;
 
-                DialogResult r = ELDENIA.ADK.UI.CReports.ReportInfo(s, buttons);
-
-                return r;
+                return ELDENIA.ADK.UI.CReports.ReportInfo(s, buttons);
             }
             return DialogResult.OK;
         }

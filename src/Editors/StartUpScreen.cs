@@ -562,8 +562,7 @@ namespace ELDENIA.ADK.UI.Editors
 
 		protected override void SetEditorWindowIcon()
 		{
-			GraphicsServiceProvider graphicServices = GraphicsServiceProvider.Instance;
-			Icon = graphicServices.GetIcon(StartUpScreen.EMPTY_ICON_ID);
+			Icon = GraphicsServiceProvider.Instance.GetIcon(StartUpScreen.EMPTY_ICON_ID);
 		} // protected override void SetEditorWindowIcon
 		
 		

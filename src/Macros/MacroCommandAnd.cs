@@ -68,8 +68,7 @@ namespace ELDENIA.ADK.UI.Macros
 		/// <returns> MacroCommandAnd instance.</returns>
 		public static MacroCommandAnd Create(bool optimize)
 		{
-			MacroCommandAnd and = new MacroCommandAnd(null, new[] { new MacroCommandAttr(MacroCommandAnd._OPTIMIZE, optimize.ToString()) }, null);
-			return and;
+			return new MacroCommandAnd(null, new[] { new MacroCommandAttr(MacroCommandAnd._OPTIMIZE, optimize.ToString()) }, null);
 		}
 	}
 }

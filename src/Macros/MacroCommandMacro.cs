@@ -56,7 +56,6 @@ namespace ELDENIA.ADK.UI.Macros
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
-			ArrayList commands = new ArrayList();
 			doc.LoadXml(script);
 			MacroCommandMacro resultCmd = new MacroCommandMacro(null, null, null);
 			resultCmd.ProcessXmlNode(doc.DocumentElement);

@@ -67,8 +67,7 @@ namespace ELDENIA.ADK.UI.Macros
 		/// <returns> MacroCommandOr instance.</returns>
 		public static MacroCommandOr Create(bool optimize)
 		{
-			MacroCommandOr or= new MacroCommandOr(null, new[] { new MacroCommandAttr(MacroCommandOr._OPTIMIZE, optimize.ToString()) }, null);
-			return or;
+			return new MacroCommandOr(null, new[] { new MacroCommandAttr(MacroCommandOr._OPTIMIZE, optimize.ToString()) }, null);
 		}
 	  }
 }

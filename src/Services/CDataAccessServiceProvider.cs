@@ -222,9 +222,6 @@ namespace ELDENIA.ADK.UI.Services
 				//if the user hit OK in the save as dialog: process the result
 				if (result == DialogResult.OK)
 				{
-					//capture the initial path and filename
-                    string documentName = DocumentPort.DocumentFullName; 
-
 					//capture the new file path and name
 					string documentPath = m_SaveDialog.FileName;
 

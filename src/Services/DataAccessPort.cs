@@ -319,8 +319,7 @@ namespace ELDENIA.ADK.UI.Services
             }
             catch (Exception exc1)
             {
-                Exception exc2 = new Exception(m_Resources.ApplicationResources.GetString("DataAccess.DocumentSavingFailed"), exc1);
-                CReports.ReportError(exc2);
+                CReports.ReportError(new Exception(m_Resources.ApplicationResources.GetString("DataAccess.DocumentSavingFailed"), exc1));
                 result = false;
             }
 
@@ -336,8 +335,7 @@ namespace ELDENIA.ADK.UI.Services
             statusBar.ResetStatus();
 
             // Log document save command
-            var item1 = new DiagnosticLogItem("Document \"" + this.DocumentFullName + "\" was saved", DiagSeverity.Minor, DiagAudience.User | DiagAudience.Support);
-            DiagnosticsService.Instance.LogItem(item1);
+            DiagnosticsService.Instance.LogItem(new DiagnosticLogItem("Document \"" + this.DocumentFullName + "\" was saved", DiagSeverity.Minor, DiagAudience.User | DiagAudience.Support));
             OnAfterSave();
             return result;
         }
@@ -367,8 +365,7 @@ namespace ELDENIA.ADK.UI.Services
                     File.SetAttributes(documentPath, FileAttributes.Normal);
                 if (!SaveDocument(documentPath))
                     return;
-                StateEventArgs ea = new StateEventArgs(new DataAccess_ObjectModified(this.DocumentRoot));
-                OnChangeObjectModifiedState(ea);
+                OnChangeObjectModifiedState(new StateEventArgs(new DataAccess_ObjectModified(this.DocumentRoot)));
 
                 if (this.DocumentEditMode != EditMode.ReadWrite)
                 {

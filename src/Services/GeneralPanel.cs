@@ -384,8 +384,7 @@ namespace ELDENIA.ADK.UI.Services
                 SelectNextControl(m_ResetLocalSettings, true, true, true, true);
                 SetEnabledStatusForPanelControl(m_ResetLocalSettings, false);
                 
-                LocalSettingsServiceProvider lssp = LocalSettingsServiceProvider.Instance;
-                lssp.ResetLocalSettings();
+                LocalSettingsServiceProvider.Instance.ResetLocalSettings();
             }
         }
         #endregion

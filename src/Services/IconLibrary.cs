@@ -17,8 +17,7 @@ namespace ELDENIA.ADK.UI.Services
 		#region IEnumerable interface
 		public IEnumerator GetEnumerator()
 		{
-			ArrayList array = new ArrayList(m_list.Values);
-			return array.GetEnumerator();
+			return new ArrayList(m_list.Values).GetEnumerator();
 		}
 		#endregion
 

@@ -56,8 +56,7 @@ namespace ELDENIA.ADK.UI.Services
                 this.m_DocumentEditMode = EditMode.Undefined;
                 this.OnChangeDocumentEditModeState(new StateEventArgs(new DataAccess_DocumentEditMode(this.m_PackageType, closedPackageID, this.m_DocumentEditMode)));
                 StateBoolean state = (StateBoolean) this.m_StateService.GetState(typeof(DataAccess_Dirty));
-                bool flag = (state != null) ? state.Value : false;
-                if (flag)
+                if ((state != null) && state.Value)
                 {
                     this.OnChangeDirtyState(new StateEventArgs(new DataAccess_Dirty(false)));
                 }

@@ -336,8 +336,7 @@ namespace ELDENIA.ADK.UI.Services
         
         internal StatusBarServiceProvider GetStatusBarService()
         {
-            StatusBarServiceProvider service = StatusBarServiceProvider.Instance;
-            return service;
+            return StatusBarServiceProvider.Instance;
         }
                 
         MenuItemMSP CreateMenuItemFromMenuRegNode(CRegistryNode RegMnuNode, MenuItemMSP ParentMenuCommand, string PackageID, MenuItemEx.MergePriorityValues mergePriority)
@@ -595,7 +594,6 @@ namespace ELDENIA.ADK.UI.Services
         {
             try
             {
-                string EwName = ((MenuItemMSP)Sender).ID;
                 EditorWindow window = ((MenuItemMSP)Sender).Tag as EditorWindow;
                 if (window!=null)
                 {

@@ -116,8 +116,7 @@ namespace ELDENIA.ADK.UI.Services
 			switch(boundControl.GetType().FullName)
 			{
 				case CLASS_CHECKBOX:
-					bool control_value = ((CheckBox)boundControl).Checked;
-					currentValue = control_value.ToString();
+					currentValue = ((CheckBox)boundControl).Checked.ToString();
 					break;
 				case CLASS_RADIOBUTTON:
 					currentValue = ((RadioButton)boundControl).Checked.ToString();

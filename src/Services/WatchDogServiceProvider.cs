@@ -106,8 +106,7 @@ namespace ELDENIA.ADK.UI.Services
             {
                 if (ctrl.ContainsFocus)
                 {
-                    Control foundctrl = FocusedControl(ctrl);
-                    return foundctrl;
+                    return FocusedControl(ctrl);
                 }
             }
 

@@ -38,8 +38,7 @@ namespace ELDENIA.ADK.UI.Workspace
                 Layout layout = Layout.Deserialize(Data);
                 if (layout != null)
                 {
-                    LayoutsCollection layouts = WorkspaceServiceProvider.Instance.Layouts;
-                    layouts.AddLayout(layout);
+                    WorkspaceServiceProvider.Instance.Layouts.AddLayout(layout);
                 }
             }
         }
